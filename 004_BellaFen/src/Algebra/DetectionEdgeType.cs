@@ -1,0 +1,11 @@
+namespace BellaFen.Algebra
+{
+    /// <summary>
+    /// Selects which edge kind circle detection reports.
+    /// </summary>
+    public enum DetectionEdgeType
+    {
+        Default,
+        CenterLine,
+    }
+}

@@ -1,0 +1,14 @@
+using BellaFen.Algebra;
+
+namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
+
+/// <summary>
+/// Contains is not implemented and always throws.
+/// </summary>
+public class OperatorCollider : Collider
+{
+	public override bool Contains(Vector3D vector3D, double offset)
+	{
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,168 @@
+using BellaFen.Algebra;
+using BellaFen.Algebra.Matrices;
+using BellaFen.Geometry.Mesh;
+using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
+using System;
+using System.Collections.Generic;
+
+namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
+    /// <summary>
+    /// Conduit connector shape built from a body; it only draws a mesh and reports no circles,
+    /// edges, handles, points, bounds or center.
+    /// </summary>
+    public class ConduitConnectorShapeDefinition : ShapeDefinition {
+        /// <summary>
+        /// This is the mesh connector's global axis scale.
+        /// </summary>
+        public readonly double GlobalScale;
+
+        public override Vector3D Rotation {
+            get;
+            set;
+        }
+
+        public override Vector3D Translation {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Only the global scale, placement, colour and naming are copied; no dimensions of the
+        /// body are read.
+        /// </summary>
+        public ConduitConnectorShapeDefinition (Body body) {
+            Name = body.Name;
+            Path = body.Path;
+
+            // GlobalScale is the only size input to the mesh, so it must be set before GetMesh is
+            // called.
+            GlobalScale = body.GlobalScale;
+
+            Aspect = body.Aspect;
+            Color = body.Color;
+
+            Rotation = body.Rotation;
+            Translation = body.Translation;
+        }
+
+        public override Collider GetCollider () {
+            return new ConduitConnectorCollider();
+        }
+
+        public override Dimension Dimension {
+            get {
+                return Dimension.ThreeD;
+            }
+        }
+
+        public override ShapeType ShapeType {
+            get {
+                return ShapeType.ConduitConnector;
+            }
+        }
+
+        public override bool SupportsCircles {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsEdges {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsHandles {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsCornerPoints {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsMidPoints {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsMeshGeneration {
+            get {
+                return true;
+            }
+        }
+
+        public override bool SupportsBounds {
+            get {
+                return false;
+            }
+        }
+
+        public override bool SupportsCenter {
+            get {
+                return false;
+            }
+        }
+
+        public override IEnumerable<string> CommandString () {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<Circle3D> GetCircles () {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<Polygon3D> GetEdges () {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<AngularHandleShapeDefinition> GetAngularHandles () {
+            throw new NotSupportedException();
+        }
+
+        public override IEnumerable<LinearHandleShapeDefinition> GetLinearHandles () {
+            throw new NotSupportedException();
+        }
+
+        public override IEnumerable<Vector3D> GetCornerPoints () {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<Vector3D> GetMidPoints () {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The quality argument is ignored; the same placeholder connector mesh is produced at
+        /// every quality. It is shared with the elbow connector, so both look alike.
+        /// </summary>
+        public override PseudoMesh GetMesh (int quality) {
+            return PipingConnectorShapeDefinition.PlaceDummyConnector(
+                GlobalScale,
+                Rotation.X, Rotation.Y, Rotation.Z,
+                Translation.X, Translation.Y, Translation.Z,
+                Color
+            );
+        }
+
+        public override IEnumerable<Vector2D> GetPath (int quality) {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// SupportsCenter is false, so callers should check it before calling this.
+        /// </summary>
+        public override Vector3D GetCenter () {
+            throw new NotImplementedException();
+        }
+
+        public override int TriangleCount (int quality) {
+            throw new NotImplementedException();
+        }
+    }
+}

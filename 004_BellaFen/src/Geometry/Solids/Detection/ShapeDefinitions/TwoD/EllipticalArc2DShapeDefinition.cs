@@ -1,0 +1,96 @@
+using System.Collections;
+using System.Collections.Generic;
+using BellaFen.Algebra;
+using BellaFen.Geometry.Mesh;
+using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
+using BellaFen.Formula;
+
+#nullable enable
+
+namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
+    /// <summary>
+    /// An elliptical arc swept from Angle1 to Angle2 and sized by Radius and Diameter.
+    /// SupportsCenter has no setter or initializer, so it is always false.
+    /// </summary>
+    public class EllipticalArc2DShapeDefinition: ShapeDefinition {
+        public readonly double Angle1;
+        public readonly double Angle2;
+        public readonly double Radius;
+        public readonly double Diameter;
+
+
+        public override Dimension Dimension => Dimension.TwoD;
+
+        public override ShapeType ShapeType => ShapeType.EllipticalArc2D;
+
+        public override bool SupportsCircles => false;
+
+        public override bool SupportsEdges => false;
+
+        public override bool SupportsHandles => false;
+
+        public override bool SupportsCornerPoints => false;
+
+        public override bool SupportsMidPoints => false;
+
+        public override bool SupportsMeshGeneration => false;
+
+        public override bool SupportsBounds => false;
+
+        public override bool SupportsCenter { get; }
+
+
+        public override Vector3D Rotation { get; set; }
+        public override Vector3D Translation { get; set; }
+
+
+        /// <summary>
+        /// The argument order is Radius then Diameter, but the command string writes Diameter
+        /// before Radius.
+        /// </summary>
+        public EllipticalArc2DShapeDefinition(int aspect, double angle1, double angle2, double radius, double diameter, double rotation, Vector2D translation) {
+            Aspect = aspect;
+            Angle1 = angle1;
+            Angle2 = angle2;
+            Diameter = diameter;
+            Radius = radius;
+            Rotation = new Vector3D(0, 0, rotation);
+            Translation = new Vector3D(translation.X, translation.Y, 0);
+        }
+
+
+        /// <summary>
+        /// The body's Radius1 and Diameter1 fill Radius and Diameter, and Angle1 and Angle2 are
+        /// copied directly.
+        /// </summary>
+        public EllipticalArc2DShapeDefinition(Body body) {
+            Visible = body.Visible;
+            Color = body.Color;
+            Name = body.Name;
+            Path = body.Path;
+            Aspect = body.Aspect;
+            Angle1 = body.Angle1;
+            Radius = body.Radius1;
+            Angle2 = body.Angle2;
+            Diameter = body.Diameter1;
+            Rotation = body.Rotation;
+            Translation = body.Translation;
+        }
+
+
+        public override IEnumerable<string> CommandString() {
+            // The angles and rotations go out in degrees, and the values follow the order
+            // PlaceEllipticalArc2D expects.
+            yield return CommandString(Aspect, "PlaceEllipticalArc2D", Helper.ToDeg(Angle1), Helper.ToDeg(Angle2), Diameter, Radius, Helper.ToDeg(Rotation.X), Helper.ToDeg(Rotation.Y), Helper.ToDeg(Rotation.Z), Translation.X, Translation.Y, Translation.Z);
+        }
+        /// <summary>
+        /// The path is always empty; the matrix built here is never used.
+        /// </summary>
+        public override IEnumerable<Vector2D> GetPath(int quality) {
+            new Matrix4D(Rotation, Translation);
+
+            yield break;
+        }
+        public override Colliders.Collider GetCollider() { return new EllipticalArc2DCollider(this); }
+    }
+}

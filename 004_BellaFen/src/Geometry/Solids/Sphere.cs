@@ -1,0 +1,129 @@
+using BellaFen.Algebra;
+using System;
+using System.Collections.Generic;
+
+namespace BellaFen.Geometry.Solids
+{
+    /// <summary>
+    /// Emits a unit sphere of diameter D1 as an OpenGL-style script: push matrix, transform,
+    /// colour, latitude bands, pop matrix.
+    /// </summary>
+    public class Sphere : Body
+    {
+        public override string ToString()
+        {
+            List<string> s = new List<string>();
+            // The latitude runs from -90° to +90°, so the span in nphi is always 180°.
+            double phimax = Helper.ToRad(-90);
+            double phimin = Helper.ToRad(90);
+            double umax = Helper.ToRad(360);
+            double umin = Helper.ToRad(-90);
+            double a = -Helper.ToDouble(D1.NumericValue) / 2;
+            double r = Helper.ToDouble(D1.NumericValue) / 2;
+            // With umax at 360°, this gives umax = -450°. Longitude therefore sweeps from -90° to
+            // -450°, one full turn in the negative direction.
+            umax = -(umax + Helper.ToRad(90));
+            s.Add("glPushMatrix()");
+            // Each brace group takes elements i, i+4, i+8 and i+12 of TransformationMatrix, for i
+            // = 0 to 3.
+            s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
+            s.Add("glColor4d(" + ((Color.r / 255)).ToString() + "," + ((Color.g / 255)).ToString() + "," + ((Color.b / 255)).ToString() + "," + ((Color.a / 255)).ToString() + ")");
+            // The checks run in order and each later one overrides the earlier ones. Any D1 below
+            // 100 ends at 36 segments; only D1 of 100 or more keeps 72.
+            int nl = 72;
+            if (Helper.ToDouble(D1.NumericValue) < 0.1)
+            {
+                nl = 8;
+            }
+            if (Helper.ToDouble(D1.NumericValue) < 10)
+            {
+                nl = 18;
+            }
+            if (Helper.ToDouble(D1.NumericValue) < 100)
+            {
+                nl = 36;
+            }
+            int ntheta = nl;
+            // nl / 36 is integer division: 36 gives 1 and 72 gives 2. The band count is then
+            // 180/10 × 1 = 18 or 180/10 × 2 = 36.
+            int nphi = Convert.ToInt32(Helper.ToDeg(phimin - phimax) / 10 * (nl / 36));
+            if (ntheta < 0)
+            {
+                ntheta = -ntheta;
+            }
+            int i;
+            for (i = 0; i <= nphi - 1; i++)
+            {
+                double phi1 = phimax + i * (phimin - phimax) / nphi;
+                double phi2 = phimax + (i + 1) * (phimin - phimax) / nphi;
+                double v1 = Math.Sin(phi1);
+                double v2 = Math.Cos(phi1);
+                double v3 = Math.Sin(phi2);
+                double v4 = Math.Cos(phi2);
+                // Middle bands are triangle strips (mode 5). The first and last bands are triangle
+                // fans (mode 6), opened on one pole vertex emitted only at j == 1.
+                if (i != 0 && i != nphi - 1)
+                {
+                    s.Add("glBegin(5)");
+                    // ntheta + 1 vertices repeat the start angle at the end, which closes the
+                    // ring.
+                    for (int j = 1; j <= ntheta + 1; j++)
+                    {
+                        double theta = umin + (j - 1) * (umax - umin) / ntheta;
+                        double st = Math.Cos(theta);
+                        double ct = Math.Sin(theta);
+                        double x2 = v2 * st;
+                        double y2 = v2 * ct;
+                        s.Add("glVertex3f(" + (v1 * r).ToString() + "," + (-x2 * a).ToString() + "," + (y2 * a).ToString() + ")");
+                        double x1 = v4 * st;
+                        double y1 = v4 * ct;
+                        s.Add("glVertex3f(" + (v3 * r).ToString() + "," + (-x1 * a).ToString() + "," + (y1 * a).ToString() + ")");
+                    }
+                }
+                else
+                {
+                    s.Add("glBegin(6)");
+                    if (i == nphi - 1)
+                    {
+                        for (int j = 1; j <= ntheta + 1; j++)
+                        {
+                            double theta = umin + (j - 1) * (umax - umin) / ntheta;
+                            double st = Math.Cos(theta);
+                            double ct = Math.Sin(theta);
+                            double x1 = v4 * st;
+                            double y1 = v4 * ct;
+                            if (j == 1)
+                            {
+                                s.Add("glVertex3f(" + (v3 * r).ToString() + "," + (-x1 * a).ToString() + "," + (y1 * a).ToString() + ")");
+                            }
+                            double x2 = v2 * st;
+                            double y2 = v2 * ct;
+                            s.Add("glVertex3f(" + (v1 * r).ToString() + "," + (-x2 * a).ToString() + "," + (y2 * a).ToString() + ")");
+                        }
+                    }
+                    else
+                    {
+                        for (int j = 1; j <= ntheta + 1; j++)
+                        {
+                            double theta = umin + (j - 1) * (umax - umin) / ntheta;
+                            double st = Math.Cos(theta);
+                            double ct = Math.Sin(theta);
+                            double x1 = v2 * st;
+                            double y1 = v2 * ct;
+                            if (j == 1)
+                            {
+                                s.Add("glVertex3f(" + (v1 * r).ToString() + "," + (-x1 * a).ToString() + "," + (y1 * a).ToString() + ")");
+                            }
+                            double x2 = v4 * st;
+                            double y2 = v4 * ct;
+                            s.Add("glVertex3f(" + (v3 * r).ToString() + "," + (-x2 * a).ToString() + "," + (y2 * a).ToString() + ")");
+                        }
+                    }
+                }
+                s.Add("glEnd()");
+            }
+            s.Add("glPopMatrix()");
+            return string.Join("\n", s.ToArray());
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using BellaFen.Algebra;
+using BellaFen.Geometry.BezierSplines;
+using BellaFen.Geometry.Triangles;
+
+namespace BellaFen.Geometry.Solids
+{
+    /// <summary>
+    /// A triangular prism written as a drawing-command script: a side profile in the YZ plane,
+    /// extruded along X by L3.
+    /// </summary>
+    public class TriangularSolid : Body
+    {
+        public override string ToString()
+        {
+            var retval = new List<string>();
+            var length = Helper.ToDouble(L3.NumericValue);
+
+
+            retval.Add("glPushMatrix()");
+
+            // The matrix is written in column groups (0,4,8,12), (1,5,9,13) and so on, so each
+            // brace holds one row of a column-major matrix.
+            retval.Add("glMultMatrixd( { " + TransformationMatrix[0] + "," + TransformationMatrix[4] + "," +
+                       TransformationMatrix[8] + "," +
+                       TransformationMatrix[12] + "} {" + TransformationMatrix[1] + "," + TransformationMatrix[5] + "," +
+                       TransformationMatrix[9] + "," +
+                       TransformationMatrix[13] + "} {" + TransformationMatrix[2] + "," + TransformationMatrix[6] +
+                       "," + TransformationMatrix[10] + "," +
+                       TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] +
+                       "," + TransformationMatrix[11] + "," +
+                       TransformationMatrix[15] + "} )");
+            // If Color components are integral types, this division truncates, and anything below
+            // 255 becomes 0.
+            retval.Add("glColor4d(" + (Color.r / 255) + "," + (Color.g / 255) + "," + (Color.b / 255) + "," +
+                       (Color.a / 255) + ")");
+
+            var width = Helper.ToDouble(L1.NumericValue);
+            var height = Helper.ToDouble(L2.NumericValue);
+            // The leading 0 factor makes x and y always 0, so the profile apex sits at the origin
+            // and both base points lie on the axis too.
+            var x = 0 * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
+            var y = 0 * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
+            var points =  new List<Vector2D>();
+            // The closed outline repeats the first point at the end, giving four points for three
+            // corners.
+            points.Add(new Vector2D(y, -height / 2));
+
+            points.Add(new Vector2D(y, height / 2));
+
+            points.Add(new Vector2D(x, 0));
+
+            points.Add(new Vector2D(y, -height / 2));
+
+            var bezierSplinePoints = points;
+            // With degree 1, the spline is the polyline through the points itself.
+            var spline = new BezierSpline(1, bezierSplinePoints);
+            var points2d = new List<Vector2D>();
+            points2d.Clear();
+            var points2 = new Vector3D[spline.Points.Count];
+            for (var i = 0; i <= spline.Points.Count - 1; i++)
+            {
+                points2d.Add(new Vector2D(spline.Points[i].X, spline.Points[i].Y));
+                points2[i] = new Vector3D(length, spline.Points[i].X, spline.Points[i].Y);
+            }
+
+            var crossproduct = new Vector3D[spline.Points.Count];
+            // Stops at Count-2 because each step pairs a point with the next one. The last
+            // crossproduct slot stays null.
+            for (var i = 0; i <= spline.Points.Count - 2; i++)
+            {
+                var point1 = new Vector3D(0, points2d[i].X, points2d[i].Y);
+                crossproduct[i] = new Vector3D(points2[i], points2[i + 1]) * new Vector3D(points2[i], point1);
+            }
+
+            for (var i = 0; i <= points2d.Count - 2; i++)
+            {
+                var p = new Vector3D(0, points2d[i].X, points2d[i].Y);
+                var q = new Vector3D(points2[i].X, points2[i].Y, points2[i].Z);
+                var point2 = new Vector3D(points2[i + 1].X, points2[i + 1].Y, points2[i + 1].Z);
+                p -= q;
+                q = point2 - q;
+                (p * q).Normalize();
+                retval.Add("glBegin(5)");
+                // These vertex lines are literal text. The loop values are not inserted, so every
+                // side quad is written the same way.
+                retval.Add("glVertex3f(0, points2D(i).X, points2D(i).Y)");
+                retval.Add("glVertex3f(0, points2D(i + 1).X, points2D(i + 1).Y)");
+                retval.Add("glVertex3f(points2(i).X, points2(i).Y, points2(i).Z)");
+                retval.Add("glVertex3f(points2(i + 1).X, points2(i + 1).Y, points2(i + 1).Z)");
+                retval.Add("glEnd()");
+            }
+
+            Triangles2D triangles;
+            triangles = new Triangles2D();
+            // The polygon is triangulated for the end caps. Only the first triangle is referenced
+            // by the emitted text.
+            triangles.LoadFromPolygon(points2d);
+
+            retval.Add("glBegin(6)");
+            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
+            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point2.X, triangles.Triangles.Item(1).Point2.Y)");
+            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point3.X, triangles.Triangles.Item(1).Point3.Y)");
+            retval.Add("glEnd()");
+
+            retval.Add("glBegin(6)");
+            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
+            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point2.X, triangles.Triangles.Item(1).Point2.Y)");
+            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point3.X, triangles.Triangles.Item(1).Point3.Y)");
+            retval.Add("glEnd()");
+
+            retval.Add("glPopMatrix()");
+
+            return string.Join("\n", retval.ToArray());
+        }
+    }
+}

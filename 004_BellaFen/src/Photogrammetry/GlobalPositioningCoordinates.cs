@@ -1,0 +1,42 @@
+using System;
+
+namespace BellaFen.Photogrammetry
+{
+    public class GlobalPositioningCoordinates
+    {
+        public double North;
+        public double East;
+        public double Elevation;
+
+        public GlobalPositioningCoordinates(double north, double east, double elevation)
+        {
+            North = north;
+            East = east;
+            Elevation = elevation;
+        }
+
+        public string NorthString()
+        {
+            // Rounds to whole arc seconds. Example: 45.5125 gives 163845, shown as 45° 30′ 45″.
+            // The degrees keep the sign while minutes and seconds are made positive, so values
+            // between −1 and 0 lose their sign.
+            var total = (int)Math.Round(North * 3600);
+            var degrees = total / 3600;
+            total = Math.Abs(total % 3600);
+            var minutes = total / 60;
+            var seconds = total % 60;
+            return degrees + "° " + minutes + "′ " + seconds + "″";
+        }
+
+        public string EastString()
+        {
+            // Same arithmetic as NorthString.
+            var total = (int)Math.Round(East * 3600);
+            var degrees = total / 3600;
+            total = Math.Abs(total % 3600);
+            var minutes = total / 60;
+            var seconds = total % 60;
+            return degrees + "° " + minutes + "′ " + seconds + "″";
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Mesh;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
@@ -95,6 +96,22 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             }
             yield return new Vector3D(
                 matrix.Transform(new Vector3D(xc, 0, 0)));
+        }
+
+        /// <summary>
+        /// The arc is drawn as a thin torus (see GetMesh), so it takes the torus's angle handle.
+        /// </summary>
+        public override IEnumerable<AngularHandleShapeDefinition> GetAngularHandles()
+        {
+            return new TorusShapeDefinition(Aspect, Angle, 0.01, Radius, Rotation, Translation).GetAngularHandles();
+        }
+
+        /// <summary>
+        /// The torus's radius handle; its first handle, the tube diameter, is fixed for an arc.
+        /// </summary>
+        public override IEnumerable<LinearHandleShapeDefinition> GetLinearHandles()
+        {
+            return new TorusShapeDefinition(Aspect, Angle, 0.01, Radius, Rotation, Translation).GetLinearHandles().Skip(1);
         }
 
         public override PseudoMesh GetMesh(int quality)

@@ -42,7 +42,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public BoxShapeDefinition(Body body)
+        public BoxShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

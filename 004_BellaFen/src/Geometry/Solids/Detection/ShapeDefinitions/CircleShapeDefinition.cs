@@ -26,7 +26,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
             set;
         }
 
-        public CircleShapeDefinition (Body body) {
+        public CircleShapeDefinition (BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
 

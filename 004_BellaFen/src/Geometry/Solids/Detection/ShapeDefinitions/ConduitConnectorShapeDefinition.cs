@@ -30,7 +30,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
         /// Only the global scale, placement, colour and naming are copied; no dimensions of the
         /// body are read.
         /// </summary>
-        public ConduitConnectorShapeDefinition (Body body) {
+        public ConduitConnectorShapeDefinition (BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
 

@@ -46,7 +46,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Rotation = rotation;
             Translation = translation;
         }
-        public ConeShapeDefinition(Body body)
+        public ConeShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

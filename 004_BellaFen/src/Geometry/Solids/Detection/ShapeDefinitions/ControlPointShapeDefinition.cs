@@ -25,7 +25,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
             set;
         }
 
-        public ControlPointShapeDefinition (Body body) {
+        public ControlPointShapeDefinition (BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
 
@@ -140,8 +140,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
                 GlobalScale / 10d,
                 Rotation.X, Rotation.Y, Rotation.Z,
                 Translation.X, Translation.Y, Translation.Z,
-                quality: 4,
-                colorOverwrite: Color
+                edges: 4,
+                color: Color
             );
         }
 

@@ -44,7 +44,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Rotation = rotation;
             Translation = translation;
         }
-        public CylinderShapeDefinition(Body body)
+        public CylinderShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

@@ -26,7 +26,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
             set;
         }
 
-        public DatumPointShapeDefinition (Body body) {
+        public DatumPointShapeDefinition (BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
 
@@ -142,9 +142,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
                 GlobalScale / 2d, 0, GlobalScale,
                 Rotation.X, Rotation.Y, Rotation.Z,
                 Translation.X, Translation.Y, Translation.Z,
-                quality: 12,
-                fill: true,
-                colorOverwrite: Color
+                edges: 12,
+                showCaps: true,
+                color: Color
             );
         }
 

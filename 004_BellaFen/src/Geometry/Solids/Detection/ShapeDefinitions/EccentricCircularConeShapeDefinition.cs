@@ -59,7 +59,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public EccentricCircularConeShapeDefinition(Body body)
+        public EccentricCircularConeShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             this.Visible = body.Visible;
             this.Color = body.Color;

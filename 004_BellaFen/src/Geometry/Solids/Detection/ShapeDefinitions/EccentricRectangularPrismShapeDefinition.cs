@@ -56,7 +56,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
             this.Translation = translation;
         }
 
-        public EccentricRectangularPrismShapeDefinition(Body body) {
+        public EccentricRectangularPrismShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             this.Visible = body.Visible;
             this.Color = body.Color;
             this.Name = body.Name;

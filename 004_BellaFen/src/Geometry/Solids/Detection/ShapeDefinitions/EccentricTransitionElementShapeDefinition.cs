@@ -57,7 +57,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// <summary>
         /// Body stores the diameter as Diameter1; the other values map one to one.
         /// </summary>
-        public EccentricTransitionElementShapeDefinition(Body body)
+        public EccentricTransitionElementShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

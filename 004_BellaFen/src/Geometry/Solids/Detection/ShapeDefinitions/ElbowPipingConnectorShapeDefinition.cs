@@ -30,7 +30,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
             set;
         }
 
-        public ElbowPipingConnectorShapeDefinition (Body body) {
+        public ElbowPipingConnectorShapeDefinition (BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
 

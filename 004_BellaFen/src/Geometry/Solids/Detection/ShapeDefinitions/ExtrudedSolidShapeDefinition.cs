@@ -68,7 +68,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 		/// Body.Vertices holds flat X,Y pairs; an odd trailing value is dropped by the integer
 		/// division.
 		/// </summary>
-		public ExtrudedSolidShapeDefinition(Body body)
+		public ExtrudedSolidShapeDefinition(BellaFen.Geometry.Solids.Body body)
 		{
 			Visible = body.Visible;
 			Color = body.Color;

@@ -35,7 +35,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// </summary>
         private static readonly Dictionary<string, double> GlyphWidth;
 
-        public ExtrudedTextShapeDefinition(Body body)
+        public ExtrudedTextShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
 			Text = body.Text;
 			Visible = body.Visible;

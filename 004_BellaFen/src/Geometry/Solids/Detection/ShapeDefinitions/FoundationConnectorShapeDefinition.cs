@@ -29,7 +29,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// are read, so every instance gets the same placeholder, differing only in scale, pose and
         /// colour.
         /// </summary>
-        public FoundationConnectorShapeDefinition(Body body)
+        public FoundationConnectorShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Name = body.Name;
             Path = body.Path;

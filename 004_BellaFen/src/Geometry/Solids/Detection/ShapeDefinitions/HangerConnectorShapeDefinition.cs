@@ -28,7 +28,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// Copies only identity, display and placement data from the body. Every hanger is drawn as
         /// the same placeholder, differing only in scale, pose and colour.
         /// </summary>
-        public HangerConnectorShapeDefinition(Body body)
+        public HangerConnectorShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Name = body.Name;
             Path = body.Path;

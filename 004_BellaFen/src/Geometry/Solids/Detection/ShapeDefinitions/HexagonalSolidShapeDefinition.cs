@@ -39,7 +39,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			Translation = translation;
 		}
 
-		public HexagonalSolidShapeDefinition(Body body)
+		public HexagonalSolidShapeDefinition(BellaFen.Geometry.Solids.Body body)
 		{
 			Visible = body.Visible;
 			Color = body.Color;

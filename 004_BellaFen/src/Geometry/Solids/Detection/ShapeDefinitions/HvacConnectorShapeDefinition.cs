@@ -62,7 +62,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         public sealed override Vector3D Translation { get; set; }
 
 
-        public HvacConnectorShapeDefinition(Body body)
+        public HvacConnectorShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             CornerRadius = HelperMath.ToDouble(body.CornerRadius.NumericValue);
             CrossSectionShape = HelperMath.ToInt(body.CrossSectionShape.NumericValue);

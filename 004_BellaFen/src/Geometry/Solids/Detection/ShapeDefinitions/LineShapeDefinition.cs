@@ -47,7 +47,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public LineShapeDefinition(Body body)
+        public LineShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Name = body.Name;
             Path = body.Path;
@@ -117,6 +117,12 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                 // matrix used for edges and mesh.
                 yield return new Vector3D(matrix.Transform(new Vector3D(vertex.X, vertex.Y, vertex.Z)));
             }
+        }
+
+        public override IEnumerable<Vector3D> GetMidPoints()
+        {
+            foreach (Polygon3D edge in GetEdges())
+                yield return (edge.Vertices[0] + edge.Vertices[1]) / 2;
         }
 
         public override PseudoMesh GetMesh(int quality)

@@ -40,7 +40,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
         public sealed override Vector3D Translation { get; set; }
 
-        public LinearHandleShapeDefinition(Body body)
+        public LinearHandleShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Name = body.Name;
             Path = body.Path;

@@ -47,7 +47,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public OctagonalSolidShapeDefinition(Body body)
+        public OctagonalSolidShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

@@ -29,7 +29,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// Copies only identity, display and placement data from the body, so every operator is
         /// drawn as the same placeholder, differing only in scale, pose and colour.
         /// </summary>
-        public OperatorShapeDefinition(Body body)
+        public OperatorShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Name = body.Name;
             Path = body.Path;

@@ -94,7 +94,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// Copies only visibility, colour, name, path and aspect from the body; Vertices1 and
         /// Vertices2 are not assigned here.
         /// </summary>
-        public PolygonObjectShapeDefinition(Body body)
+        public PolygonObjectShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             this.Visible = body.Visible;
             this.Color = body.Color;

@@ -56,7 +56,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
         /// <summary>
         /// This copies the body's Angle1 and Radius1 into Angle and Radius.
         /// </summary>
-        public RectangularTorusShapeDefinition(Body body) {
+        public RectangularTorusShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Visible = body.Visible;
             Color = body.Color;
             Name = body.Name;

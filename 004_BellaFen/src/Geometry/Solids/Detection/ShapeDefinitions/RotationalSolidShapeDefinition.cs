@@ -44,7 +44,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         }
 
         // Constructor
-        public RotationalSolidShapeDefinition(Body body)
+        public RotationalSolidShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             // Info
             Visible = body.Visible;

@@ -83,32 +83,32 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         /// </summary>
         public abstract Vector3D Translation { get; set; }
 
-        public abstract IEnumerable<string> CommandString();
+        public virtual IEnumerable<string> CommandString() => throw new NotSupportedException();
         #endregion
         #region Getters
-        public abstract IEnumerable<Circle3D> GetCircles();
-        public abstract IEnumerable<Polygon3D> GetEdges();
-        public abstract IEnumerable<AngularHandleShapeDefinition> GetAngularHandles();
-        public abstract IEnumerable<LinearHandleShapeDefinition> GetLinearHandles();
-        public abstract IEnumerable<Vector3D> GetCornerPoints();
-        public abstract IEnumerable<Vector3D> GetMidPoints();
+        public virtual IEnumerable<Circle3D> GetCircles() => throw new NotSupportedException();
+        public virtual IEnumerable<Polygon3D> GetEdges() => throw new NotSupportedException();
+        public virtual IEnumerable<AngularHandleShapeDefinition> GetAngularHandles() => throw new NotSupportedException();
+        public virtual IEnumerable<LinearHandleShapeDefinition> GetLinearHandles() => throw new NotSupportedException();
+        public virtual IEnumerable<Vector3D> GetCornerPoints() => throw new NotSupportedException();
+        public virtual IEnumerable<Vector3D> GetMidPoints() => throw new NotSupportedException();
         /// <summary>
         /// Returns the mesh, based on the quality value.
         /// </summary>
         /// <param name="quality"></param>
         /// <returns></returns>
-        public abstract PseudoMesh GetMesh(int quality);
-        public abstract IEnumerable<Vector2D> GetPath(int quality);
-        public abstract Vector3D GetCenter();
-        public abstract int TriangleCount(int quality);
-        public abstract Collider GetCollider();
+        public virtual PseudoMesh GetMesh(int quality) => throw new NotSupportedException();
+        public virtual IEnumerable<Vector2D> GetPath(int quality) => throw new NotSupportedException();
+        public virtual Vector3D GetCenter() => throw new NotSupportedException();
+        public virtual int TriangleCount(int quality) => throw new NotSupportedException();
+        public virtual Collider GetCollider() => throw new NotSupportedException();
         #endregion
         #region Protected
         /// <summary>
         /// Output layout: aspect, a space, the command name, then each parameter preceded by a
         /// space.
         /// </summary>
-        protected static string CommandString(int aspect, string command, double[] parameters)
+        protected static string CommandString(int aspect, string command, params double[] parameters)
         {
             // Create the string
             var stringBuilder = new StringBuilder();

@@ -40,7 +40,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         }
 
         // Constructor
-        public SphereShapeDefinition(Body body)
+        public SphereShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             // Info
             Visible = body.Visible;

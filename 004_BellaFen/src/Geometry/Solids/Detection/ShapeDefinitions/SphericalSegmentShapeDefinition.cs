@@ -55,7 +55,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
 
         }
-        public SphericalSegmentShapeDefinition(Body body)
+        public SphericalSegmentShapeDefinition(BellaFen.Geometry.Solids.Body body)
 		{
 			this.Visible = body.Visible;
 			this.Color = body.Color;

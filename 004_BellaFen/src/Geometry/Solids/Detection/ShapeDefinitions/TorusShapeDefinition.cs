@@ -265,7 +265,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public TorusShapeDefinition(Body body)
+        public TorusShapeDefinition(BellaFen.Geometry.Solids.Body body)
 		{
 			this.Visible = body.Visible;
 			this.Color = body.Color;

@@ -46,7 +46,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
       /// <summary>
       /// The body's Diameter1 becomes the single diameter of this shape.
       /// </summary>
-      public TransitionElementShapeDefinition(Body body) {
+      public TransitionElementShapeDefinition(BellaFen.Geometry.Solids.Body body) {
          Visible = body.Visible;
          Color = body.Color;
          Name = body.Name;

@@ -55,7 +55,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			Translation = translation;
 		}
 
-		public TriangularSolidShapeDefinition(Body body)
+		public TriangularSolidShapeDefinition(BellaFen.Geometry.Solids.Body body)
 		{
 			Visible = body.Visible;
 			Color = body.Color;

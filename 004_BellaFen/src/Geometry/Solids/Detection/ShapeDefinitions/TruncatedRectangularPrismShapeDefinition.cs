@@ -41,7 +41,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public TruncatedRectangularPrismShapeDefinition(Body body)
+        public TruncatedRectangularPrismShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

@@ -43,7 +43,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             Translation = translation;
         }
 
-        public VesselEndShapeDefinition(Body body)
+        public VesselEndShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
             Visible = body.Visible;
             Color = body.Color;

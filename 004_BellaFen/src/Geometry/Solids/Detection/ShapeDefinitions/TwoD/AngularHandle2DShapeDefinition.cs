@@ -63,7 +63,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         }
 
 
-        public AngularHandle2DShapeDefinition(Body body) {
+        public AngularHandle2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
             GlobalScale = body.GlobalScale;

@@ -56,7 +56,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         }
 
 
-        public Arc2DShapeDefinition(Body body) {
+        public Arc2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Visible = body.Visible;
             Color = body.Color;
             Name = body.Name;

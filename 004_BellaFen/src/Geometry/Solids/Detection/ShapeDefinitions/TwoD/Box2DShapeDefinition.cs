@@ -39,7 +39,7 @@ public class Box2DShapeDefinition : ShapeDefinition
 		Translation = new Vector3D(translation.X, translation.Y, 0);
 	}
 
-	public Box2DShapeDefinition(Body body)
+	public Box2DShapeDefinition(BellaFen.Geometry.Solids.Body body)
 	{
 		Visible = body.Visible;
 		Color = body.Color;

@@ -63,7 +63,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         /// The body's Radius1 and Diameter1 fill Radius and Diameter, and Angle1 and Angle2 are
         /// copied directly.
         /// </summary>
-        public EllipticalArc2DShapeDefinition(Body body) {
+        public EllipticalArc2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Visible = body.Visible;
             Color = body.Color;
             Name = body.Name;

@@ -57,7 +57,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         }
 
 
-        public LinearHandle2DShapeDefinition(Body body) {
+        public LinearHandle2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
             GlobalScale = body.GlobalScale;

@@ -46,7 +46,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         /// The shape can be built only from a body, since there is no constructor that takes
         /// values.
         /// </summary>
-        public PipingConnector2DShapeDefinition(Body body) {
+        public PipingConnector2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Name = body.Name;
             Path = body.Path;
             Length = body.Length1;

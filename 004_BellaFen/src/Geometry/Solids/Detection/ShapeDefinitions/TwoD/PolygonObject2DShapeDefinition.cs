@@ -53,7 +53,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
         }
 
 
-        public PolygonObject2DShapeDefinition(Body body) {
+        public PolygonObject2DShapeDefinition(BellaFen.Geometry.Solids.Body body) {
             Visible = body.Visible;
             Color = body.Color;
             Name = body.Name;
@@ -97,6 +97,15 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
                 // translation.
                 yield return matrix.Transform(vertex);
             }
+        }
+
+        /// <summary>
+        /// Consecutive corners joined, the last back to the first.
+        /// </summary>
+        public override IEnumerable<Polygon3D> GetEdges() {
+            var corners = new List<Vector3D>(GetCornerPoints());
+            for (var i = 0; i < corners.Count; i++)
+                yield return new Polygon3D(corners[i], corners[(i + 1) % corners.Count]);
         }
 
         public override IEnumerable<Vector3D> GetMidPoints() {

@@ -1,0 +1,61 @@
+namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
+{
+    /// <summary>
+    /// The kind of a shape definition. TreeCell parses node types by name, so the names must match
+    /// them; Unknown is the default.
+    /// </summary>
+    public enum ShapeType
+    {
+        Unknown,
+        AngularHandle,
+        AngularHandle2D,
+        Arc,
+        Arc2D,
+        Box,
+        Box2D,
+        CableConnector,
+        CableTrayConnector,
+        CentreOfGravity,
+        Circle,
+        ClearTexture,
+        Color,
+        ConduitConnector,
+        Cone,
+        ControlPoint,
+        Cylinder,
+        DatumPoint,
+        DetectionCircles,
+        EccentricCircularCone,
+        EccentricRectangularPrism,
+        EccentricTransitionElement,
+        ElbowPipingConnector,
+        EllipticalArc2D,
+        ExtrudedSolid,
+        ExtrudedText,
+        FoundationConnector,
+        HangerConnector,
+        HexagonalSolid,
+        HvacConnector,
+        Line,
+        LinearHandle,
+        LinearHandle2D,
+        OctagonalSolid,
+        Operator,
+        PipingConnector2D,
+        Ply,
+        PolygonObject,
+        PolygonObject2D,
+        RectangularTorus,
+        RotationalSolid,
+        Sphere,
+        SphericalSegment,
+        Texture,
+        Torus,
+        TransitionElement,
+        TriangularSolid,
+        TruncatedRectangularPrism,
+        Union,
+        Union2D,
+        VesselEnd
+    }
+}

@@ -84,6 +84,33 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void S1_DroppedLinkIsReopenedWithTheProtocolIdentifier()
+        {
+            var viewer = new TcpListener(IPAddress.Loopback, 0);
+            viewer.Start();
+            try
+            {
+                var consumer = new ApiConsumer();
+                consumer.OpenConnection(((IPEndPoint)viewer.LocalEndpoint).Port);
+                viewer.AcceptTcpClient().Close();
+
+                Assert.True(viewer.Server.Poll(5000000, SelectMode.SelectRead));
+                using (TcpClient second = viewer.AcceptTcpClient())
+                {
+                    var identifier = new byte[8];
+                    second.ReceiveTimeout = 5000;
+                    Assert.Equal(8, second.GetStream().Read(identifier, 0, 8));
+                    Assert.Equal(UniversalPlantViewerApi.Constants.ProtocolIdentifier, identifier);
+                }
+                consumer.CloseConnection();
+            }
+            finally
+            {
+                viewer.Stop();
+            }
+        }
+
+        [Fact]
         public void S1_UnansweredCommandTimesOutWith408()
         {
             var silentViewer = new TcpListener(IPAddress.Loopback, 0);

@@ -5,12 +5,8 @@ using System.Collections.Generic;
 using BellaFen.Utils;
 using BellaFen.Algebra;
 using BellaFen.Geometry;
-using BellaFen.Geometry.Primitives;
-using BellaFen.Utils.Structures.Trees;
-using BellaFen.Utils.Structures.Trees.Nodes;
 
 using BellaFen.Smart3D;
-using BellaFen.Smart3D.Support;
 
 namespace BellaFen.Geometry.Solids
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using BellaFen.Algebra;
-using BellaFen.Geometry.Profiles;
 using BellaFen.Smart3D;
 
 namespace BellaFen.Geometry.Solids

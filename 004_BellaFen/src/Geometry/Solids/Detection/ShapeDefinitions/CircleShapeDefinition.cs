@@ -1,5 +1,4 @@
 using BellaFen.Algebra;
-using BellaFen.Algebra.Matrices;
 using BellaFen.Geometry.Mesh;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
 using System;

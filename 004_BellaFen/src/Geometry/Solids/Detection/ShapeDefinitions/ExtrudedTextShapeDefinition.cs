@@ -8,7 +8,6 @@ using BellaFen.Geometry.BezierSplines;
 using BellaFen.Geometry.Solids;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
 using BellaFen.Geometry.Triangles;
-using BellaFen.Geometry.Solids.Geometry;
 
 namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using BellaFen.Algebra;
-using BellaFen.Geometry.Curves;
 using BellaFen.Geometry.Mesh;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
-using BellaFen.Geometry.Surfaces;
-using BellaFen.Geometry.Shapes;
 using BellaFen.Geometry.Solids;
 
 namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions

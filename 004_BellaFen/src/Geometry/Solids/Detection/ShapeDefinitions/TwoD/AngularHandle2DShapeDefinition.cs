@@ -5,7 +5,6 @@ using System.Linq;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Mesh;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
-using BellaFen.Formula;
 
 #nullable enable
 

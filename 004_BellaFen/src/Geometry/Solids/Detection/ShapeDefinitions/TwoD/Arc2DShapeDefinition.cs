@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Mesh;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
-using BellaFen.Formula;
 
 #nullable enable
 

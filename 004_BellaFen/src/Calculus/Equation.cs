@@ -27,6 +27,7 @@ public class Equation
     private readonly List<TreeCell> _fromReferences;
     private readonly CalculateExpression _calculateExpression;
     private readonly Dictionary<string, string> _parserDictionary = new Dictionary<string, string>();
+    private static readonly string[] NonOperands = { "(", "+", "-", "*", "/", "\\", "^", "mod", "&", "=", "<>", "<", ">", "and", "or", "xor", "not" };
 
     public string Evaluate()
     {
@@ -74,13 +75,14 @@ public class Equation
                 _equation = _equation.Replace("  ", " ");
                 _equation = _equation.Replace("  ", " ");
                 var split = _equation.Trim().Split(' ');
-                // A token equal to a unit symbol is replaced by its factor. After a number or a
-                // closing parenthesis it becomes "* factor", so the value is multiplied by the
-                // unit's factor. "*" becomes its own token once the text is split again.
+                // A token equal to a unit symbol is replaced by its factor. After an operand (a
+                // number, a name or a closing parenthesis) it becomes "* factor", so the value is
+                // multiplied by the unit's factor. "*" becomes its own token once the text is
+                // split again.
                 if (split.GetUpperBound(0) >= 1)
                     for (int i = 1; i <= split.GetUpperBound(0); i++)
                     {
-                        if (Helper.IsNumeric(split[i - 1]) | split[i - 1].Substring(split[i - 1].Length - 1, 1) == ")")
+                        if (!NonOperands.Contains(split[i - 1].ToLowerInvariant()))
                         {
                             foreach (UnitOfMeasure unitOfMeasure in Units.Items)
                                 if (split[i] == unitOfMeasure.Symbol)

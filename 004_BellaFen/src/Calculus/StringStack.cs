@@ -38,7 +38,7 @@ public class StringStack
 
     public int PopInt() => Helper.ToInt(Pop());
 
-    public bool PopBool() => Pop().ToLowerInvariant() != "false";
+    public bool PopBool() => Pop() != "0";
 
     public long Count => _items.Count;
 

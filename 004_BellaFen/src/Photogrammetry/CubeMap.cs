@@ -233,9 +233,10 @@ namespace BellaFen.Photogrammetry
                         yOffset = 0;
                     }
 
-                    // Make sure xPixel and yPixel are within range
-                    xPixel = Math.Abs(xPixel);
-                    yPixel = Math.Abs(yPixel);
+                    // Make sure xPixel and yPixel are within range; on a face's far edge (a
+                    // cube diagonal) the scaling gives the face size itself.
+                    xPixel = Math.Min(Math.Abs(xPixel), srcFaceWidth - 1);
+                    yPixel = Math.Min(Math.Abs(yPixel), srcFaceHeight - 1);
 
                     // The −1f in the back, top and right branches yields −size..0, and the
                     // Math.Abs calls above mirror that into 0..size, which flips those faces.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BellaFen.Algebra;
 
@@ -18,7 +19,7 @@ namespace BellaFen.Photogrammetry
         /// Parses the file name as six space-separated numbers, rotation x, y, z followed by
         /// translation x, y, z. Example: "10 0 90 1.5 2 0.3.jpg". Any other count leaves both
         /// vectors zero, and a piece that fails to parse leaves its component 0. Parsing uses the
-        /// current culture.
+        /// invariant culture.
         /// </summary>
         public Panorama(string imagePath)
             : this(imagePath, new Vector3D(), new Vector3D())
@@ -27,12 +28,12 @@ namespace BellaFen.Photogrammetry
             ImagePath = imagePath;
             var pieces = fileName?.Split(' ');
             if (pieces == null || pieces.Length != 6) return;
-            double.TryParse(pieces[0], out var r1);
-            double.TryParse(pieces[1], out var r2);
-            double.TryParse(pieces[2], out var r3);
-            double.TryParse(pieces[3], out var tx);
-            double.TryParse(pieces[4], out var ty);
-            double.TryParse(pieces[5], out var tz);
+            double.TryParse(pieces[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var r1);
+            double.TryParse(pieces[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var r2);
+            double.TryParse(pieces[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var r3);
+            double.TryParse(pieces[3], NumberStyles.Float, CultureInfo.InvariantCulture, out var tx);
+            double.TryParse(pieces[4], NumberStyles.Float, CultureInfo.InvariantCulture, out var ty);
+            double.TryParse(pieces[5], NumberStyles.Float, CultureInfo.InvariantCulture, out var tz);
             Rotation = new Vector3D(r1, r2, r3);
             Translation = new Vector3D(tx, ty, tz);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using BellaFen.Utils;
 using BellaFen.Algebra;
 using BellaFen.Geometry;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace BellaFen.Photogrammetry.ColorSpaces
 {
@@ -116,7 +117,7 @@ namespace BellaFen.Photogrammetry.ColorSpaces
             // Linear RGB from XYZ. Colours outside the RGB gamut give components below 0 or above
             // 1.
             tmp[0] = X * 3.241 - Y * 1.5374 - Z * 0.4986;
-            tmp[1] = -X * 0.9692 + Y * 1.876 - Z * 0.0416;
+            tmp[1] = -X * 0.9692 + Y * 1.876 + Z * 0.0415;
             tmp[2] = X * 0.0556 - Y * 0.204 + Z * 1.057;
 
             for (var i = 0; i <= 2; i++)
@@ -140,9 +141,9 @@ namespace BellaFen.Photogrammetry.ColorSpaces
             // Each value is formatted to two decimals, read back, then rounded by Convert.ToInt32,
             // which sends .5 ties to the even integer.
             return new Rgb(
-                (Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", r * 255)))),
-                (Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", g * 255)))),
-                (Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", b * 255)))));
+                (Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", r * 255)))),
+                (Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", g * 255)))),
+                (Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", b * 255)))));
         }
     }
 }

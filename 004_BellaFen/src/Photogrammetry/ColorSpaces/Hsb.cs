@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Drawing;
 
 namespace BellaFen.Photogrammetry.ColorSpaces
@@ -104,7 +105,7 @@ namespace BellaFen.Photogrammetry.ColorSpaces
             {
                 // Splits the hue into six 60° sectors, and fractionalSector is the position within
                 // a sector, from 0 to 1. Example: H = 90 gives sector 1 at 0.5.
-                var sectorPos = H / 60.0;
+                var sectorPos = H / 60.0 % 6;
                 var sectorNumber = Convert.ToInt32(Math.Floor(sectorPos));
                 var fractionalSector = sectorPos - sectorNumber;
 
@@ -114,8 +115,8 @@ namespace BellaFen.Photogrammetry.ColorSpaces
                 var q = B * (1.0 - (S * fractionalSector));
                 var t = B * (1.0 - (S * (1 - fractionalSector)));
 
-                // H = 360 gives sector 6, which no case handles, so r, g and b stay 0 and the
-                // result is black. A constructed H outside 0..360 behaves the same way.
+                // H = 360 wraps to sector 0, the same red as H = 0. A constructed H below 0 gives a
+                // sector no case handles, so r, g and b stay 0 and the result is black.
                 switch (sectorNumber)
                 {
                     case 0:
@@ -153,9 +154,9 @@ namespace BellaFen.Photogrammetry.ColorSpaces
             // Example: H = 90, S = 1, B = 1 gives r = 0.5, g = 1, b = 0. Red is 127.5 after
             // scaling and rounds to 128, because Convert.ToInt32 sends ties to even.
             return new Rgb(
-                Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", r * 255))),
-                Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", g * 255))),
-                Convert.ToInt32(Helper.ToDouble(string.Format("{0:0.00}", b * 255))));
+                Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", r * 255))),
+                Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", g * 255))),
+                Convert.ToInt32(Helper.ToDouble(string.Format(CultureInfo.InvariantCulture, "{0:0.00}", b * 255))));
         }
         /// <summary>
         /// Opaque colour built from ToRgb. Color.FromArgb throws if a channel falls outside 0..255.

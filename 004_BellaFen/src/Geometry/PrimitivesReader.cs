@@ -215,19 +215,24 @@ namespace BellaFen.Geometry
                                     break;
                                 case "PlaceDetectionCircles":
                                     List<Circle3D> circles = new List<Circle3D>();
-                                    for (int i = 0; i < (parts.Length - 1) / 6; i++)
+                                    for (int i = 0; i < (parts.Length - 2) / 6; i++)
                                     {
-                                        double r = Helper.ToDouble(parts[1 + i * 6]);
-                                        Vector3D Normal = new Vector3D(0, Helper.ToRad(Helper.ToDouble(parts[1 + i * 6 + 1])), Helper.ToRad(Helper.ToDouble(parts[1 + i * 6 + 2])));
-                                        Vector3D Center = new Vector3D(Helper.ToDouble(parts[1 + i * 6 + 3]), Helper.ToDouble(parts[1 + i * 6 + 4]), Helper.ToDouble(parts[1 + i * 6 + 5]));
+                                        double r = Helper.ToDouble(parts[2 + i * 6]);
+                                        Vector3D Normal = new Vector3D(0, Helper.ToRad(Helper.ToDouble(parts[2 + i * 6 + 1])), Helper.ToRad(Helper.ToDouble(parts[2 + i * 6 + 2])));
+                                        Vector3D Center = new Vector3D(Helper.ToDouble(parts[2 + i * 6 + 3]), Helper.ToDouble(parts[2 + i * 6 + 4]), Helper.ToDouble(parts[2 + i * 6 + 5]));
                                         circles.Add(new Circle3D(r, Normal, Center));
                                     }
 
                                     shape = new DetectionCirclesShapeDefinition(Helper.ToInt(parts[0]), circles);
                                     break;
                                 case "PlacePolygonObject":
+                                    // The outer x,y,z triples fill the first half of the numbers,
+                                    // the inner triples the second half.
                                     List<Vector3D> polygonPoints = new List<Vector3D>();
-                                    shape = new PolygonObjectShapeDefinition(Helper.ToInt(parts[0]), polygonPoints, polygonPoints);
+                                    List<Vector3D> innerPoints = new List<Vector3D>();
+                                    for (int i = 0; i < (parts.Length - 2) / 3; i++)
+                                        (i < (parts.Length - 2) / 6 ? polygonPoints : innerPoints).Add(new Vector3D(Helper.ToDouble(parts[2 + i * 3]), Helper.ToDouble(parts[3 + i * 3]), Helper.ToDouble(parts[4 + i * 3])));
+                                    shape = new PolygonObjectShapeDefinition(Helper.ToInt(parts[0]), polygonPoints, innerPoints);
                                     break;
                                 case "PlaceHexagonalSolid":
                                     shape = new HexagonalSolidShapeDefinition(Helper.ToInt(parts[0]), Helper.ToDouble(parts[2]), Helper.ToDouble(parts[3]),
@@ -323,7 +328,7 @@ namespace BellaFen.Geometry
                                     string text = enumerator.Current;
                                     shape = new ExtrudedTextShapeDefinition(Helper.ToInt(parts[0]), text, Helper.ToDouble(parts[2]), Helper.ToDouble(parts[3]),
                                         new Vector3D(Helper.ToRad(Helper.ToDouble(parts[4])), Helper.ToRad(Helper.ToDouble(parts[5])), Helper.ToRad(Helper.ToDouble(parts[6]))),
-                                        new Vector3D(Helper.ToRad(Helper.ToDouble(parts[7])), Helper.ToRad(Helper.ToDouble(parts[8])), Helper.ToRad(Helper.ToDouble(parts[9]))));
+                                        new Vector3D(Helper.ToDouble(parts[7]), Helper.ToDouble(parts[8]), Helper.ToDouble(parts[9])));
                                     break;
                                 case "PlacePly":
                                     int vertices = 0,
@@ -396,7 +401,7 @@ namespace BellaFen.Geometry
                                     IEnumerable<ShapeDefinition> definitions = ReadDefinitions(lines);
                                     shape = new UnionShapeDefinition(Helper.ToInt(parts[0]), definitions,
                                         new Vector3D(Helper.ToRad(Helper.ToDouble(parts[2])), Helper.ToRad(Helper.ToDouble(parts[3])), Helper.ToRad(Helper.ToDouble(parts[4]))),
-                                        new Vector3D(Helper.ToRad(Helper.ToDouble(parts[5])), Helper.ToRad(Helper.ToDouble(parts[6])), Helper.ToRad(Helper.ToDouble(parts[7])))
+                                        new Vector3D(Helper.ToDouble(parts[5]), Helper.ToDouble(parts[6]), Helper.ToDouble(parts[7]))
                                         );
                                     break;
                             }

@@ -584,15 +584,14 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> value = new List<string>();
-            // The later checks overwrite the earlier ones. The result is 72 segments when D1 is
-            // 100 or more, and 36 for every smaller D1.
+            // 8 segments below a D1 of 0.1, 18 below 10, 36 below 100, else 72.
             int segments = 72;
 
             if (Helper.ToDouble(D1.NumericValue) < .1)
                 segments = 8;
-            if (Helper.ToDouble(D1.NumericValue) < 10)
+            else if (Helper.ToDouble(D1.NumericValue) < 10)
                 segments = 18;
-            if (Helper.ToDouble(D1.NumericValue) < 100)
+            else if (Helper.ToDouble(D1.NumericValue) < 100)
                 segments = 36;
             value.Add("glPushMatrix()");
             // Unlike the other shapes, these matrix values are written unrounded. They are in the
@@ -650,14 +649,14 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> value = new List<string>();
-            // Segment count as in Cone: 72 when D1 is 100 or more, otherwise 36.
+            // Segment count as in Cone.
             int segments = 72;
 
             if (Helper.ToDouble(D1.NumericValue) < .1)
                 segments = 8;
-            if (Helper.ToDouble(D1.NumericValue) < 10)
+            else if (Helper.ToDouble(D1.NumericValue) < 10)
                 segments = 18;
-            if (Helper.ToDouble(D1.NumericValue) < 100)
+            else if (Helper.ToDouble(D1.NumericValue) < 100)
                 segments = 36;
 
             value.Add("glPushMatrix()");
@@ -720,9 +719,9 @@ namespace BellaFen.Geometry.Solids
             int segments = 72;
             if (Helper.ToDouble(D1.NumericValue) < .1)
                 segments = 8;
-            if (Helper.ToDouble(D1.NumericValue) < 10)
+            else if (Helper.ToDouble(D1.NumericValue) < 10)
                 segments = 18;
-            if (Helper.ToDouble(D1.NumericValue) < 100)
+            else if (Helper.ToDouble(D1.NumericValue) < 100)
                 segments = 36;
             value.Add("glPushMatrix()");
             value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString() + "," + Math.Round(base.TransformationMatrix[4], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString() + "," + Math.Round(base.TransformationMatrix[12], 4).ToString())) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString() + "," + Math.Round(base.TransformationMatrix[5], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString() + "," + Math.Round(base.TransformationMatrix[13], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString() + "," + Math.Round(base.TransformationMatrix[6], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString() + "," + Math.Round(base.TransformationMatrix[14], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString() + "," + Math.Round(base.TransformationMatrix[7], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString() + "," + Math.Round(base.TransformationMatrix[15], 4).ToString()) + "})");

@@ -27,26 +27,24 @@ namespace BellaFen.Geometry.Solids
             // Each brace group takes elements i, i+4, i+8 and i+12 of TransformationMatrix, for i
             // = 0 to 3.
             s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
-            s.Add("glColor4d(" + ((Color.r / 255)).ToString() + "," + ((Color.g / 255)).ToString() + "," + ((Color.b / 255)).ToString() + "," + ((Color.a / 255)).ToString() + ")");
-            // The checks run in order and each later one overrides the earlier ones. Any D1 below
-            // 100 ends at 36 segments; only D1 of 100 or more keeps 72.
+            s.Add("glColor4d(" + ((Color.r / 255.0)).ToString() + "," + ((Color.g / 255.0)).ToString() + "," + ((Color.b / 255.0)).ToString() + "," + ((Color.a / 255.0)).ToString() + ")");
+            // 8 segments below a D1 of 0.1, 18 below 10, 36 below 100, else 72.
             int nl = 72;
             if (Helper.ToDouble(D1.NumericValue) < 0.1)
             {
                 nl = 8;
             }
-            if (Helper.ToDouble(D1.NumericValue) < 10)
+            else if (Helper.ToDouble(D1.NumericValue) < 10)
             {
                 nl = 18;
             }
-            if (Helper.ToDouble(D1.NumericValue) < 100)
+            else if (Helper.ToDouble(D1.NumericValue) < 100)
             {
                 nl = 36;
             }
             int ntheta = nl;
-            // nl / 36 is integer division: 36 gives 1 and 72 gives 2. The band count is then
-            // 180/10 × 1 = 18 or 180/10 × 2 = 36.
-            int nphi = Convert.ToInt32(Helper.ToDeg(phimin - phimax) / 10 * (nl / 36));
+            // The band count scales with nl / 36: 180/10 × 1 = 18 for 36 segments, 36 for 72.
+            int nphi = Convert.ToInt32(Helper.ToDeg(phimin - phimax) / 10 * (nl / 36.0));
             if (ntheta < 0)
             {
                 ntheta = -ntheta;

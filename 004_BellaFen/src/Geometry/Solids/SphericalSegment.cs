@@ -25,27 +25,26 @@ namespace BellaFen.Geometry.Solids
             umax = -(umax + Helper.ToRad(90));
             s.Add("glPushMatrix()");
             s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
-            s.Add("glColor4d(" + ((Color.r / 255)).ToString() + "," + ((Color.g / 255)).ToString() + "," + ((Color.b / 255)).ToString() + "," + ((Color.a / 255)).ToString() + ")");
-            // The later checks override the earlier ones, so D1 below 100 gives 36 segments and
-            // 100 or more gives 72.
+            s.Add("glColor4d(" + ((Color.r / 255.0)).ToString() + "," + ((Color.g / 255.0)).ToString() + "," + ((Color.b / 255.0)).ToString() + "," + ((Color.a / 255.0)).ToString() + ")");
+            // 8 segments below a D1 of 0.1, 18 below 10, 36 below 100, else 72.
             int nl = 72;
             if (Helper.ToDouble(D1.NumericValue) < 0.1)
             {
                 nl = 8;
             }
-            if (Helper.ToDouble(D1.NumericValue) < 10)
+            else if (Helper.ToDouble(D1.NumericValue) < 10)
             {
                 nl = 18;
             }
-            if (Helper.ToDouble(D1.NumericValue) < 100)
+            else if (Helper.ToDouble(D1.NumericValue) < 100)
             {
                 nl = 36;
             }
             int ntheta = nl;
-            // The band count is one per 10° of latitude span, times 1 or 2. Example: a 90° span
+            // The band count is one per 10° of latitude span, times nl / 36. Example: a 90° span
             // with nl 36 gives 9 bands. A span under 5° rounds to 0 bands, and nothing is drawn
             // between push and pop.
-            int nphi = Convert.ToInt32(Helper.ToDeg(Math.Abs(phimax - phimin)) / 10 * (nl / 36));
+            int nphi = Convert.ToInt32(Helper.ToDeg(Math.Abs(phimax - phimin)) / 10 * (nl / 36.0));
             if (ntheta < 0)
             {
                 ntheta = -ntheta;

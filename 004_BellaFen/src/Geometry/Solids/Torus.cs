@@ -15,18 +15,17 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> s1 = new List<string>();
-            // The later checks override the earlier ones, so D1 below 100 gives 36 sections and
-            // 100 or more gives 72.
+            // 8 sections below a D1 of 0.1, 18 below 10, 36 below 100, else 72.
             int num = 72;
             if (ToDouble(D1.NumericValue) < 0.1)
             {
                 num = 8;
             }
-            if (ToDouble(D1.NumericValue) < 10)
+            else if (ToDouble(D1.NumericValue) < 10)
             {
                 num = 18;
             }
-            if (ToDouble(D1.NumericValue) < 100)
+            else if (ToDouble(D1.NumericValue) < 100)
             {
                 num = 36;
             }
@@ -56,10 +55,10 @@ namespace BellaFen.Geometry.Solids
                 + "," + Math.Round(TransformationMatrix[7], 4).ToString()
                 + "," + Math.Round(TransformationMatrix[11], 4).ToString()
                 + "," + Math.Round(TransformationMatrix[15], 4).ToString() + "})");
-            s1.Add("glColor4d(" + ((Color.r / 255)).ToString()
-                + "," + ((Color.g / 255)).ToString()
-                + "," + ((Color.b / 255)).ToString()
-                + "," + ((Color.a / 255)).ToString() + ")");
+            s1.Add("glColor4d(" + ((Color.r / 255.0)).ToString()
+                + "," + ((Color.g / 255.0)).ToString()
+                + "," + ((Color.b / 255.0)).ToString()
+                + "," + ((Color.a / 255.0)).ToString() + ")");
             double p = ToDouble(D1.NumericValue) / 2;
             double r = ToDouble(R1.NumericValue);
             NC = NT = num;

@@ -13,81 +13,81 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> s = new List<string>();
+            // The centred element has no tilt and no circle offset, as PlaceTransitionElement builds it.
+            double d1Value = Helper.ToDouble(D1.NumericValue), l1Value = Helper.ToDouble(L1.NumericValue), l2Value = Helper.ToDouble(L2.NumericValue),
+                l3Value = Helper.ToDouble(L3.NumericValue), a1Value = 0, a2Value = 0, ak = 0, bk = 0;
             s.Add("glPushMatrix()");
             // The same four-group layout as Sphere: elements i, i+4, i+8, i+12.
             s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
-            s.Add("glColor4d(" + ((Color.r / 255)).ToString() + "," + ((Color.g / 255)).ToString() + "," + ((Color.b / 255)).ToString() + "," + ((Color.a / 255)).ToString() + ")");
+            s.Add("glColor4d(" + ((Color.r / 255.0)).ToString() + "," + ((Color.g / 255.0)).ToString() + "," + ((Color.b / 255.0)).ToString() + "," + ((Color.a / 255.0)).ToString() + ")");
             s.Add("glBegin(6)");
-            // From here on, coordinates are written as expression text over l1Value, l2Value,
-            // l3Value, d1Value, a1Value, a2Value, ak and bk, not as numbers; each string is
-            // emitted verbatim.
-            s.Add("glVertex3f(l3Value, ak, bk)");
+            s.Add("glVertex3f(" + (l3Value).ToString() + "," + (ak).ToString() + "," + (bk).ToString() + ")");
             // Step π/18 is 10°. j = 0 to 36 gives 37 points, so the last point repeats the first
             // and the circle closes.
             for (int j = 0; j <= 36; j++)
             {
-                s.Add("glVertex3f(System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value, -System.Math.Sin(j * System.Math.PI / 18) * (d1Value / 2) + ak, System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk)");
+                s.Add("glVertex3f(" + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString() + "," + (-System.Math.Sin(j * System.Math.PI / 18) * (d1Value / 2) + ak).ToString() + "," + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString() + ")");
             }
             s.Add("glEnd()");
             s.Add("glBegin(6)");
             // Four fans each join one rectangle corner to a 90° quarter of the circle (j 0–9,
             // 9–18, 18–27, 27–36). Neighbouring quarters share their boundary point.
-            s.Add("glVertex3f(l2Value / 2 * System.Math.Sin(a1Value), -l1Value / 2, l2Value / 2 * System.Math.Cos(a1Value))");
+            s.Add("glVertex3f(" + (l2Value / 2 * System.Math.Sin(a1Value)).ToString() + "," + (-l1Value / 2).ToString() + "," + (l2Value / 2 * System.Math.Cos(a1Value)).ToString() + ")");
             for (int j = 0; j <= 9; j++)
             {
-                s.Add("glVertex3f(System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value, -System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak, System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk)");
+                s.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString() + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString() + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString() + ")");
             }
             s.Add("glEnd()");
             s.Add("glBegin(6)");
-            s.Add("glVertex3f(l2Value / 2 * System.Math.Sin(a1Value), l1Value / 2, l2Value / 2 * System.Math.Cos(a1Value))");
+            s.Add("glVertex3f(" + (l2Value / 2 * System.Math.Sin(a1Value)).ToString() + "," + (l1Value / 2).ToString() + "," + (l2Value / 2 * System.Math.Cos(a1Value)).ToString() + ")");
             for (int j = 9; j <= 18; j++)
             {
-                s.Add("glVertex3f(System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value, -System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak, System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk)");
+                s.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString() + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString() + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString() + ")");
             }
             s.Add("glEnd()");
             s.Add("glBegin(6)");
-            s.Add("glVertex3f(-l2Value / 2 * System.Math.Sin(a1Value), l1Value / 2, -l2Value / 2 * System.Math.Cos(a1Value))");
+            s.Add("glVertex3f(" + (-l2Value / 2 * System.Math.Sin(a1Value)).ToString() + "," + (l1Value / 2).ToString() + "," + (-l2Value / 2 * System.Math.Cos(a1Value)).ToString() + ")");
             for (int j = 18; j <= 27; j++)
             {
-                s.Add("glNormal3(0, -System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2), System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2))");
-                s.Add("glVertex3f(System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value, -System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak, System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk)");
+                s.Add("glNormal3(" + (0).ToString() + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2)).ToString() + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2)).ToString() + ")");
+                s.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString() + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString() + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString() + ")");
             }
             s.Add("glEnd()");
             s.Add("glBegin(6)");
-            s.Add("glVertex3f(-l2Value / 2 * System.Math.Sin(a1Value), -l1Value / 2, -l2Value / 2 * System.Math.Cos(a1Value))");
+            s.Add("glVertex3f(" + (-l2Value / 2 * System.Math.Sin(a1Value)).ToString() + "," + (-l1Value / 2).ToString() + "," + (-l2Value / 2 * System.Math.Cos(a1Value)).ToString() + ")");
             for (int j = 27; j <= 36; j++)
             {
-                s.Add("glVertex3f(System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value, -System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak, System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk)");
+                s.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString() + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString() + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString() + ")");
             }
             s.Add("glEnd()");
             // Four triangles join each rectangle edge midpoint region to the circle point between
             // two quarter fans, closing the side gaps.
             s.Add("glBegin(5)");
-            s.Add("glVertex3f(l3Value, -(d1Value / 2) + ak, bk)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
+            s.Add("glVertex3f(" + (l3Value).ToString() + "," + (-(d1Value / 2) + ak).ToString() + "," + (bk).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
             s.Add("glEnd()");
             s.Add("glBegin(5)");
-            s.Add("glVertex3f(l3Value, (d1Value / 2) + ak, bk)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
+            s.Add("glVertex3f(" + (l3Value).ToString() + "," + ((d1Value / 2) + ak).ToString() + "," + (bk).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
             s.Add("glEnd()");
             s.Add("glBegin(5)");
-            s.Add("glVertex3f(System.Math.Sin(a2Value) * -(d1Value / 2) + l3Value, ak, System.Math.Cos(a2Value) * -(d1Value / 2) + bk)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
+            s.Add("glVertex3f(" + (System.Math.Sin(a2Value) * -(d1Value / 2) + l3Value).ToString() + "," + (ak).ToString() + "," + (System.Math.Cos(a2Value) * -(d1Value / 2) + bk).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
             s.Add("glEnd()");
             s.Add("glBegin(5)");
-            s.Add("glVertex3f(System.Math.Sin(a2Value) * (d1Value / 2) + l3Value, ak, System.Math.Cos(a2Value) * (d1Value / 2) + bk)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
+            s.Add("glVertex3f(" + (System.Math.Sin(a2Value) * (d1Value / 2) + l3Value).ToString() + "," + (ak).ToString() + "," + (System.Math.Cos(a2Value) * (d1Value / 2) + bk).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
             s.Add("glEnd()");
             // The final four-vertex strip covers the rectangle itself as two triangles.
             s.Add("glBegin(5)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * -l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * -l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
-            s.Add("glVertex3f(System.Math.Sin(a1Value) * l2Value / 2, -l1Value / 2, System.Math.Cos(a1Value) * l2Value / 2)");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
+            s.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString() + "," + (-l1Value / 2).ToString() + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString() + ")");
             s.Add("glEnd()");
             s.Add("glPopMatrix()");
             return string.Join("\n", s.ToArray());

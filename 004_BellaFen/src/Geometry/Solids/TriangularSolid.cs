@@ -31,10 +31,8 @@ namespace BellaFen.Geometry.Solids
                        TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] +
                        "," + TransformationMatrix[11] + "," +
                        TransformationMatrix[15] + "} )");
-            // If Color components are integral types, this division truncates, and anything below
-            // 255 becomes 0.
-            retval.Add("glColor4d(" + (Color.r / 255) + "," + (Color.g / 255) + "," + (Color.b / 255) + "," +
-                       (Color.a / 255) + ")");
+            retval.Add("glColor4d(" + (Color.r / 255.0) + "," + (Color.g / 255.0) + "," + (Color.b / 255.0) + "," +
+                       (Color.a / 255.0) + ")");
 
             var width = Helper.ToDouble(L1.NumericValue);
             var height = Helper.ToDouble(L2.NumericValue);

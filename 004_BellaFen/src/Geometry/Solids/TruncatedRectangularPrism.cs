@@ -31,10 +31,8 @@ namespace BellaFen.Geometry.Solids
                        TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] +
                        "," + TransformationMatrix[11] + "," +
                        TransformationMatrix[15] + "} )");
-            // Component division by 255 maps 0 to 255 channels to 0 to 1, but only if Color holds
-            // floating values.
-            retval.Add("glColor4d(" + (Color.r / 255) + "," + (Color.g / 255) + "," + (Color.b / 255) + "," +
-                       (Color.a / 255) + ")");
+            retval.Add("glColor4d(" + (Color.r / 255.0) + "," + (Color.g / 255.0) + "," + (Color.b / 255.0) + "," +
+                       (Color.a / 255.0) + ")");
 
 
             retval.Add("glBegin(5)");

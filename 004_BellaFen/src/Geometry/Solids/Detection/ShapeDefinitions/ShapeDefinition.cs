@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Mesh;
@@ -153,6 +154,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         public virtual BoundsD GetBounds(int quality, bool swapYWithZ)
         {
             if (!SupportsBounds) throw new NotSupportedException();
+            // Flat shapes without a mesh take the bounds of their outline.
+            if (!SupportsMeshGeneration) return new PseudoMesh(GetPath(quality).Select(p => (Vector3D)p).ToList(), new List<int>()).GetBounds(swapYWithZ);
             return GetMesh(quality).GetBounds(swapYWithZ);
         }
         #endregion

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BellaFen.Algebra;
+using BellaFen.Geometry;
+using BellaFen.Geometry.Mesh;
+using BellaFen.Geometry.Solids;
+using BellaFen.Geometry.Solids.Detection;
+using BellaFen.Geometry.Solids.Detection.ShapeDefinitions;
+using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD;
+using Xunit;
+using static BellaFen.Solids.Tests.SolidsJobTests;
+
+namespace BellaFen.Solids.Tests
+{
+    /// <summary>The rules the solids jobs rest on.</summary>
+    public class SolidsRuleTests
+    {
+        [Theory]
+        [InlineData(DetectionMode.Ply, 0.1, "1 SetDiffuseColor 0 0 0 1|1 PlacePly")]
+        [InlineData(DetectionMode.PlyAndGreen, 0.1, "1 SetDiffuseColor 0 0 0 1|1 PlacePly")]
+        [InlineData(DetectionMode.PrimitivesAndGreen, 0.1, "1 SetDiffuseColor 0 0 0 1|1 SetDiffuseColor 0 1 0 1|1 PlaceCylinder 2 5 0 0 180 5 0 0")]
+        // The detected cylinder, meshed with 9 segments, is narrower than the 16-sided source:
+        // with no deviation allowed the bounds check keeps the raw mesh.
+        [InlineData(DetectionMode.Primitives, 0.0, "1 SetDiffuseColor 0 0 0 1|1 PlacePly")]
+        public void DetectionModesAndBoundsCheck(DetectionMode mode, double deviation, string expected)
+        {
+            var lines = new SolidGeometryImprover().GetPrimitives(new List<PseudoMesh> { WeldedCylinder() }, mode, deviation);
+            Assert.Equal(expected, string.Join("|", lines.Take(expected.Split('|').Length)));
+        }
+
+        [Theory]
+        [InlineData("1 SetDiffuseColor 1 0 0 1")]
+        [InlineData("1 SetTexture tex/steel.png")]
+        [InlineData("1 SetTexture tex/steel.png PlaneAligned 0 0 90 1 1 1")]
+        [InlineData("1 ClearTexture")]
+        [InlineData("1 PlaceBox 2 1 0.5 0 0 90 10 20 0")]
+        [InlineData("1 PlaceCone 1 0.5 3 0 -90 0 0 0 0")]
+        [InlineData("1 PlaceCylinder 0.2 5 0 0 0 0 0 0")]
+        [InlineData("1 PlaceEccentricCircularCone 0 0 1 0.5 1 1 2 0.1 0.1 0 0 0 0 0 0")]
+        [InlineData("1 PlaceEccentricRectangularPrism 0 0 1 1 0.5 0.5 0 0 2 0 0 0 0 0 0")]
+        [InlineData("1 PlaceEccentricTransitionElement 0 0 1 2 2 3 0 0 0 0 0 0 0 0")]
+        [InlineData("1 PlaceExtrudedSolid 0 2 0 0 0 0 0 0 0 0 1 0 1 1 0 1")]
+        [InlineData("1 PlaceLine 0 0 0 0 0 0 0 0 0 1 0 0 1 1 0")]
+        [InlineData("1 PlaceDetectionCircles 0.05 0 90 1 2 3")]
+        [InlineData("1 PlaceHexagonalSolid 1 0.5 0 0 0 0 0 0")]
+        [InlineData("1 PlaceOctagonalSolid 1 0.5 0 0 0 0 0 0")]
+        [InlineData("1 PlaceRectangularTorus 90 0.2 0.1 1 0 0 0 0 0 0")]
+        [InlineData("1 PlaceRotationalSolid 360 0 0 0 0 0 0 0 0 0.5 -2 0.5")]
+        [InlineData("1 PlaceSphere 1 0 0 0 0 0 0")]
+        [InlineData("1 PlaceSphericalSegment 0 90 360 1 0.5 0 0 0 0 0 0")]
+        [InlineData("1 PlaceTorus 90 0.1 0.5 0 0 0 0 0 0")]
+        [InlineData("1 PlaceTransitionElement 0.5 1 1 2 0 0 0 0 0 0")]
+        [InlineData("1 PlaceTriangularSolid 1 1 2 0 0 0 0 0 0")]
+        [InlineData("1 PlaceTruncatedRectangularPrism 1 1 0.5 0.5 2 0 0 0 0 0 0")]
+        [InlineData("1 PlaceExtrudedText 0.01 0.2 0 0 0 1 2 3\nHELLO")]
+        [InlineData("1 PlacePolygonObject 0 0 0 1 0 0 0 1 0 0.1 0.1 0 0.2 0.1 0 0.1 0.2 0")]
+        [InlineData("1 PlaceUnion 0 0 90 1 2 3\n1 PlaceBox 1 1 1 0 0 0 0 0 0\n1 EndUnion")]
+        public void EachShapeKindIsReadAndWrittenBackUnchanged(string text)
+        {
+            Assert.Equal(text, string.Join("\n", PrimitivesReader.ReadDefinitions(text).Select(Lines)));
+        }
+
+        [Fact]
+        public void PlyBlockIsReadWithItsAspectRulesAndWrittenBackStable()
+        {
+            var text = "1 PlacePly\nply\nformat ascii 1.0\nelement vertex 3\nproperty float x\nproperty float y\nproperty float z\n" +
+                       "element face 1\nproperty list uchar int vertex_indices\nelement edge 0\nend_header\n0 0 0\n1 0 0\n0 1 0\n3 0 1 2\n1 PlaceSphere 1 0 0 0 0 0 0";
+            var shapes = PrimitivesReader.ReadDefinitions(text).ToList();
+            Assert.Equal(new[] { ShapeType.Ply, ShapeType.Sphere }, shapes.Select(s => s.ShapeType).ToArray());
+            Assert.Equal(1, shapes[0].GetMesh(0).Triangles.Count / 3);
+            var written = Lines(shapes[0]);
+            Assert.Equal(written, string.Join("\n", PrimitivesReader.ReadDefinitions(written).Select(Lines)));
+        }
+
+        [Theory]
+        [InlineData("1 PlaceBox 2 x 0.5 0 0 90 10 20 0")]   // a number that does not parse
+        [InlineData("1 PlaceBox 2  1 0.5 0 0 90 10 20 0")]  // two spaces shift every token
+        [InlineData("1 PlaceBox 2 1")]                      // too few tokens
+        [InlineData("1 PlaceSomething 1 2 3")]
+        [InlineData("PlaceBox")]
+        public void BadLinesAreSkipped(string line)
+        {
+            Assert.Equal(new[] { ShapeType.Sphere }, PrimitivesReader.ReadDefinitions(line + "\n1 PlaceSphere 1 0 0 0 0 0 0").Select(s => s.ShapeType).ToArray());
+        }
+
+        [Fact]
+        public void UnionChildrenAndDetectionCirclesAreRead()
+        {
+            var union = (UnionShapeDefinition)PrimitivesReader.ReadDefinitions("2 PlaceUnion 0 0 0 1 2 3\n1 PlaceBox 1 1 1 0 0 0 0 0 0\n1 PlaceSphere 1 0 0 0 0 0 0\n1 EndUnion").Single();
+            Assert.Equal("1 2 3", V(union.Translation));
+            Assert.Equal(new[] { ShapeType.Box, ShapeType.Sphere }, union.Shapes.Select(s => s.ShapeType).ToArray());
+            var circles = (DetectionCirclesShapeDefinition)PrimitivesReader.ReadDefinitions("1 PlaceDetectionCircles 0.05 0 90 1 2 3 0.1 0 0 4 5 6").Single();
+            Assert.Equal(new[] { "1 2 3", "4 5 6" }, circles.GetCircles().Select(c => V(c.Translation)));
+        }
+
+        [Theory]
+        [InlineData("0.05", 8)]
+        [InlineData("1", 18)]
+        [InlineData("50", 36)]
+        [InlineData("200", 72)]
+        public void OpenGlSegmentCountFollowsTheDiameter(string diameter, int segments)
+        {
+            var body = new Cylinder { L1 = new TreeCell("2"), D1 = new TreeCell(diameter), TransformationMatrix = new Matrix4D() };
+            // Two fans of segments + 2 and one strip of 2 × (segments + 1) vertices.
+            Assert.Equal(4 * segments + 6, body.ToString().Split('\n').Count(l => l.StartsWith("glVertex3f(")));
+        }
+
+        [Fact]
+        public void OpenGlTextWritesNumbersAndColourFractions()
+        {
+            var sphere = new Sphere { D1 = new TreeCell("1"), TransformationMatrix = new Matrix4D() };
+            sphere.SetColor(255, 51, 0, 255);
+            Assert.Contains("glColor4d(1,0.2,0,1)", sphere.ToString().Split('\n'));
+            var transition = new EccentricTransitionElement
+            {
+                D1 = new TreeCell("1"), L1 = new TreeCell("1"), L2 = new TreeCell("2"), L3 = new TreeCell("3"), L4 = new TreeCell("0.5"),
+                L5 = new TreeCell("0"), A1 = new TreeCell("0"), A2 = new TreeCell("0"), TransformationMatrix = new Matrix4D()
+            };
+            var lines = transition.ToString().Split('\n');
+            Assert.Equal("glVertex3f(3,0.5,0)", lines[4]);
+            Assert.All(lines, l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f)\([-0-9.,E{} ]*\)$", l));
+        }
+
+        [Theory]
+        [InlineData(0, 0, 0, true)]       // start of the sweep
+        [InlineData(1, 1, 0.05, true)]    // end of a quarter sweep, inside the tube
+        [InlineData(0.3, 0.3, 0, false)]   // inside the bend, off the tube
+        [InlineData(-1, 1, 0, false)]     // beyond the sweep
+        public void TorusColliderFollowsTheSweep(double x, double y, double z, bool inside)
+        {
+            var torus = new TorusShapeDefinition(1, Math.PI / 2, 0.2, 1, new Vector3D(), new Vector3D());
+            Assert.Equal(inside, torus.GetCollider().Contains(new Vector3D(x, y, z), 0));
+        }
+
+        [Fact]
+        public void SnapMembersThatTheShapesClaim()
+        {
+            var line = new LineShapeDefinition(1, new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(2, 0, 0), new Vector3D(2, 2, 0) }, new Vector3D(), new Vector3D(1, 0, 0));
+            Assert.Equal(new[] { "2 0 0", "3 1 0" }, line.GetMidPoints().Select(V));
+            var polygon = new PolygonObject2DShapeDefinition(1, new List<Vector2D> { new Vector2D(0, 0), new Vector2D(2, 0), new Vector2D(2, 2) }, 0, new Vector3D());
+            Assert.Equal(new[] { "1 0 0", "2 1 0", "1 1 0" }, polygon.GetMidPoints().Select(V));
+            var arc = new ArcShapeDefinition(1, Math.PI / 2, 2, new Vector3D(), new Vector3D());
+            Assert.Single(arc.GetAngularHandles());
+            Assert.Single(arc.GetLinearHandles());
+            var bounds = new Arc2DShapeDefinition(1, Math.PI / 2, 1, 0, new Vector2D(0, 0)).GetBounds(10, false);
+            Assert.Equal("0 0 -0.001", V(bounds.Min));
+            Assert.Equal("1 1 0.001", V(bounds.Max));
+            Assert.Throws<NotSupportedException>(() => new ColorShapeDefinition(1, new UnityEngine.Color(1, 0, 0, 1)).GetBounds(10, false));
+        }
+
+        [Fact]
+        public void TreeCellRules()
+        {
+            Assert.Equal("False", new TreeCell("0") { Quantity = "logical value" }.FormattedValue());
+            Assert.Equal("True", new TreeCell("2.5") { Quantity = "logical value" }.FormattedValue());
+            var error = new TreeCell("Error: division by zero");
+            Assert.Equal("Error: division by zero", error.FormattedValue());
+            Assert.Equal("!", error.Status);
+            var empty = new TreeCell("") { Quantity = "Distance", Symbol = "m" };
+            Assert.Equal("Formula not solvable", empty.FormattedValue());
+            Assert.Equal(ShapeType.Unknown, new TreeCell { NodeType = "Formula" }.ShapeType);
+
+            var a = new TreeCell("1") { Evaluated = true };
+            var b = new TreeCell("2") { Evaluated = true };
+            a.Dependents.Add(b);
+            b.Precedents.Add(a);
+            a.SetDependentNodesEvaluatedFalse();
+            Assert.False(b.Evaluated);
+            b.CleanPrecedentsAndDependentsList();
+            Assert.Empty(a.Dependents);
+        }
+    }
+}

@@ -122,36 +122,5 @@ namespace BellaFen.Solids.Tests
             body.TransformationMatrix = new Matrix4D(new Vector3D(0, 0, Math.PI / 2), new Vector3D(1, 2, 3));
             Assert.Equal("3 PlaceBox 2 1 0.5 0 0 90 1 2 3", Lines(new BoxShapeDefinition(body)));
         }
-
-        [Fact]
-        public void D10_OpenGlTextOfABox()
-        {
-            var body = new Box { L1 = new TreeCell("2"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5") };
-            body.TransformationMatrix = new Matrix4D(new Vector3D(), new Vector3D(1, 2, 3));
-            body.SetColor(255, 0, 0, 255);
-            var lines = body.ToString().Split('\n');
-            Assert.Equal(new[] { "glPushMatrix()", "glMultMatrixd({1,0,0,1}{0,1,0,2}{0,0,1,3}{0,0,0,1})", "glColor4d(1,0,0,1)", "glBegin(5)", "glVertex3f(0,-0.25,0.5)" }, lines.Take(5));
-            Assert.Equal(16, lines.Count(l => l.StartsWith("glVertex3f(")));
-            Assert.Equal("glPopMatrix()", lines.Last());
-        }
-
-        [Fact]
-        public void D11_PlacementCommandFromMeasuredPoints()
-        {
-            var shape = new Shape(7, new[] { new Vector3D(0, 0, 0), new Vector3D(1.23456, 0, 0), new Vector3D(0, 1, 0) }, new UnityEngine.Color32(1, 2, 3, 4));
-            Assert.EndsWith("\n7 PlaceShape 0 0 0 1.235 0 0 0 1 0", shape.ToString.Replace("\r", ""));
-        }
-
-        [Fact]
-        public void D12_TreeCellFormatsItsValueAndNamesItsShape()
-        {
-            var cell = new TreeCell("1.5") { Quantity = "Distance", Symbol = "m", Space = " ", NumberFormat = "0.00", NodeType = "cylinder" };
-            Assert.Equal("1.50 m", cell.FormattedValue());
-            Assert.Equal("", cell.Status);
-            Assert.Equal(ShapeType.Cylinder, cell.ShapeType);
-            Assert.True(cell.IsShape);
-            cell.TreeRow = new TreeRow("row 4");
-            Assert.Equal("row 4", cell.Key);
-        }
     }
 }

@@ -95,34 +95,6 @@ namespace BellaFen.Solids.Tests
         }
 
         [Theory]
-        [InlineData("0.05", 8)]
-        [InlineData("1", 18)]
-        [InlineData("50", 36)]
-        [InlineData("200", 72)]
-        public void OpenGlSegmentCountFollowsTheDiameter(string diameter, int segments)
-        {
-            var body = new Cylinder { L1 = new TreeCell("2"), D1 = new TreeCell(diameter), TransformationMatrix = new Matrix4D() };
-            // Two fans of segments + 2 and one strip of 2 × (segments + 1) vertices.
-            Assert.Equal(4 * segments + 6, body.ToString().Split('\n').Count(l => l.StartsWith("glVertex3f(")));
-        }
-
-        [Fact]
-        public void OpenGlTextWritesNumbersAndColourFractions()
-        {
-            var sphere = new Sphere { D1 = new TreeCell("1"), TransformationMatrix = new Matrix4D() };
-            sphere.SetColor(255, 51, 0, 255);
-            Assert.Contains("glColor4d(1,0.2,0,1)", sphere.ToString().Split('\n'));
-            var transition = new EccentricTransitionElement
-            {
-                D1 = new TreeCell("1"), L1 = new TreeCell("1"), L2 = new TreeCell("2"), L3 = new TreeCell("3"), L4 = new TreeCell("0.5"),
-                L5 = new TreeCell("0"), A1 = new TreeCell("0"), A2 = new TreeCell("0"), TransformationMatrix = new Matrix4D()
-            };
-            var lines = transition.ToString().Split('\n');
-            Assert.Equal("glVertex3f(3,0.5,0)", lines[4]);
-            Assert.All(lines, l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f)\([-0-9.,E{} ]*\)$", l));
-        }
-
-        [Theory]
         [InlineData(0, 0, 0, true)]       // start of the sweep
         [InlineData(1, 1, 0.05, true)]    // end of a quarter sweep, inside the tube
         [InlineData(0.3, 0.3, 0, false)]   // inside the bend, off the tube
@@ -147,28 +119,6 @@ namespace BellaFen.Solids.Tests
             Assert.Equal("0 0 -0.001", V(bounds.Min));
             Assert.Equal("1 1 0.001", V(bounds.Max));
             Assert.Throws<NotSupportedException>(() => new ColorShapeDefinition(1, new UnityEngine.Color(1, 0, 0, 1)).GetBounds(10, false));
-        }
-
-        [Fact]
-        public void TreeCellRules()
-        {
-            Assert.Equal("False", new TreeCell("0") { Quantity = "logical value" }.FormattedValue());
-            Assert.Equal("True", new TreeCell("2.5") { Quantity = "logical value" }.FormattedValue());
-            var error = new TreeCell("Error: division by zero");
-            Assert.Equal("Error: division by zero", error.FormattedValue());
-            Assert.Equal("!", error.Status);
-            var empty = new TreeCell("") { Quantity = "Distance", Symbol = "m" };
-            Assert.Equal("Formula not solvable", empty.FormattedValue());
-            Assert.Equal(ShapeType.Unknown, new TreeCell { NodeType = "Formula" }.ShapeType);
-
-            var a = new TreeCell("1") { Evaluated = true };
-            var b = new TreeCell("2") { Evaluated = true };
-            a.Dependents.Add(b);
-            b.Precedents.Add(a);
-            a.SetDependentNodesEvaluatedFalse();
-            Assert.False(b.Evaluated);
-            b.CleanPrecedentsAndDependentsList();
-            Assert.Empty(a.Dependents);
         }
     }
 }

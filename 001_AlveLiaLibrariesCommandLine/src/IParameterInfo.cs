@@ -14,7 +14,12 @@ namespace AlveLia.Libraries.CommandLine
         /// </summary>
         AtLeastOnce,
         AtMostOnce,
-        Arbitrary
+        Arbitrary,
+        /// <summary>
+        /// May be given or left out: no count check, shown in brackets, sorted last, and ".lst"
+        /// values are kept as given.
+        /// </summary>
+        Optional
     }
     /// <summary>
     /// Provides information about each parameter in the command line.

@@ -131,6 +131,9 @@ namespace UpvWebLauncher
             // Form1
             // 
             AcceptButton = buttonOk;
+            // The later .NET default font that the 7x15 scale was measured with; net48's smaller
+            // one shrinks the buttons until Mono draws no text on them.
+            Font = new System.Drawing.Font("Segoe UI", 9F);
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             CancelButton = buttonCancel;

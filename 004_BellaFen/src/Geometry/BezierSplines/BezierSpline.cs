@@ -74,7 +74,7 @@ namespace BellaFen.Geometry.BezierSplines
 
         public List<Vector2D> Points { get; } = new List<Vector2D>();
 
-        public BezierSpline(int degree, List<Vector2D> points, bool @switch)
+        public BezierSpline(int degree, List<Vector2D> points, bool @switch = false)
         {
             if (degree > 1)
 

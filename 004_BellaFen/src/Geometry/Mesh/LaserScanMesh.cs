@@ -97,13 +97,12 @@ namespace BellaFen.Geometry.Mesh
 
             // Every search starts from vertex 0 and walks across neighbours, so the walk can be
             // long for points far from that vertex.
+            UpdateNeighbors();
             var start = 0;
 
             for (var index = 0; index < vertices.Count; index++) AddRealVector3D(start, vertices[index], colors[index]);
 
-            // checkAngle is handed through to IsAngleLegit, which compares it with AngleTo; if
-            // AngleTo returns radians, the default of 80 exceeds any possible angle and no
-            // triangle fails the angle check.
+            // checkAngle, in degrees, is handed through to IsAngleLegit.
             var isTrianglesValid = GetTrianglesValidityForIcosahedron(Triangles, checkAngle);
 
             var isVericesValid = GetVerticesValidityFromTriangles(Triangles, Vertices, isTrianglesValid);
@@ -426,7 +425,7 @@ namespace BellaFen.Geometry.Mesh
 
         private void AddNeighbors(Triangles.TriangleData triangle)
         {
-            var a = triangle.A, b = triangle.B, c = triangle.C;
+            int a = triangle.A, b = triangle.B, c = triangle.C;
 
             AddNeighbor(a, b);
             AddNeighbor(a, c);
@@ -693,9 +692,9 @@ namespace BellaFen.Geometry.Mesh
             var cross = (point2 - point1) * (point3 - point1);
             var normalVector = cross.Normalized;
 
-            // checkAngle is compared directly with AngleTo, so both must use the same unit. The
-            // mean of the unit directions is not normalised, which AngleTo is insensitive to.
-            if (((point1.Normalized + point2.Normalized + point3.Normalized) / 3).AngleTo(normalVector) > checkAngle)
+            // checkAngle is in degrees and AngleTo in radians. The mean of the unit directions is
+            // not normalised, which AngleTo is insensitive to.
+            if (((point1.Normalized + point2.Normalized + point3.Normalized) / 3).AngleTo(normalVector) > Helper.ToRad(checkAngle))
                 return false;
 
             return true;
@@ -967,7 +966,7 @@ namespace BellaFen.Geometry.Mesh
 
         public int GetEdgesNeighboringTriangleCount(int first, int second)
         {
-            var triangles = Vertices[first].AttachedTriangles;
+            var triangles = Vertices[first].GetNeighborTriangles(Triangles);
             int c = 0;
             foreach (var t in triangles)
                 if (t.A == second || t.B == second || t.C == second)
@@ -992,7 +991,7 @@ namespace BellaFen.Geometry.Mesh
 
         public Triangles.TriangleData GetEdgeNeighbor(int first, int second, Triangles.TriangleData triangle)
         {
-            foreach (var tri in Vertices[first].AttachedTriangles)
+            foreach (var tri in Vertices[first].GetNeighborTriangles(Triangles))
                 if (!tri.Equals(triangle))
                 {
                     if (tri.A == second) return tri;

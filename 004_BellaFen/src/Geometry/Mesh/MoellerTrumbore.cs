@@ -60,8 +60,8 @@ namespace BellaFen.Geometry.Mesh
         }
 
         /// <summary>
-        /// The ray runs from the mesh origin along checkPoint taken as a direction, and the loop
-        /// stops at the first triangle hit, not the nearest one.
+        /// The ray runs from the mesh origin towards checkPoint, and the loop stops at the first
+        /// triangle hit, not the nearest one.
         /// </summary>
         public static bool ScannerSeesPoint(PseudoMesh mesh, System.Collections.Generic.IList<Vector3D> vertices, Vector3D checkPoint)
         {
@@ -72,7 +72,7 @@ namespace BellaFen.Geometry.Mesh
                 var v0 = vertices[mesh.Triangles[i]];
                 var v1 = vertices[mesh.Triangles[i + 1]];
                 var v2 = vertices[mesh.Triangles[i + 2]];
-                intersectionPoint = RayIntersectsTriangle(mesh.Origin, checkPoint, v0, v1, v2);
+                intersectionPoint = RayIntersectsTriangle(mesh.Origin, checkPoint - mesh.Origin, v0, v1, v2);
                 if (!intersectionPoint.Equals(Vector3D.Zero))
                     break;
             }

@@ -102,7 +102,7 @@ namespace BellaFen.Geometry.Mesh
         }
 
         /// <returns>Vertices with engineering coordinates</returns>
-        public System.Collections.Generic.IList<Vector3D> GetVertices(bool swapYWithZ)
+        public System.Collections.Generic.IList<Vector3D> GetVertices(bool swapYWithZ = false)
         {
             // The returned list is a live view over the stored list, not a copy, so writing
             // through its indexer changes this mesh.
@@ -114,7 +114,7 @@ namespace BellaFen.Geometry.Mesh
             return new VertexWrapper<Vector3D, UnityEngine.Vector3>(_vertices, swapYWithZ, ConvertAndSwap, ConvertAndSwap);
         }
         /// <returns>Normals with engineering coordinates</returns>
-        public System.Collections.Generic.IList<Vector3D> GetNormals(bool swapYWithZ)
+        public System.Collections.Generic.IList<Vector3D> GetNormals(bool swapYWithZ = false)
         {
             return new VertexWrapper<Vector3D, Vector3D>(_normals, swapYWithZ, Swap, Swap);
         }

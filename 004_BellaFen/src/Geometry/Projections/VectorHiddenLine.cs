@@ -149,7 +149,7 @@ namespace BellaFen.Geometry.Projections
                             Vector3D a2 = ver[0];
                             Vector3D b2 = ver[1];
                             Vector3D c2 = ver[2];
-                            triangleList.Add(new VhlTriangle(ref VertexList, startIndex, ref edgeList, a2, b2, c2, meshNames[0]));
+                            triangleList.Add(new VhlTriangle(ref VertexList, startIndex, ref edgeList, a2, b2, c2, meshNames[t]));
                         }
                     }
                 

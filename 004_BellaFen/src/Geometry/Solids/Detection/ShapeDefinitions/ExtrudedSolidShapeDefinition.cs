@@ -8,6 +8,7 @@ using BellaFen.Geometry.Solids;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Colliders;
 using UnityEngine;
 using static BellaFen.Geometry.Polygons.Tesselator;
+using Polygon = BellaFen.Geometry.Polygons.Tesselator.Polygon;
 
 namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 {

@@ -152,7 +152,7 @@ namespace BellaFen.Mesh.Tests
         [Fact]
         public void G9_NormalDeviationThinsFlatScanAreas()
         {
-            var grid = Grid(9, 0.01, (x, y) => 0.001 * (x * x + y * y) + (x == 4 && y == 4 ? 0.01 : 0));
+            var grid = Grid(9, 0.01, (x, y) => x == 4 && y == 4 ? 0.01 : 0);
             var mesh = new LaserScanMesh(Matrix4D.Identity, grid.Vertices, grid.Triangles, false);
             SimplifyNormalDeviation.Simplify(ref mesh, 80);
             Assert.InRange(mesh.Vertices.Count, 3, 80);

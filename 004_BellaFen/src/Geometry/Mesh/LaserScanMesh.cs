@@ -387,11 +387,11 @@ namespace BellaFen.Geometry.Mesh
         private void Resort(int vi)
         {
             var votes = new SortedList<double, int>();
-            var firstTangent = (Vertices[Vertices[vi].Neighbors[0]].Normal - Vertices[vi].Normal).Normalized;
+            var firstTangent = (Vertices[Vertices[vi].Neighbors[0]].Position - Vertices[vi].Position).Normalized;
 
             foreach (var t in Vertices[vi].Neighbors)
             {
-                var nextTangent = (Vertices[t].Normal - Vertices[vi].Normal).Normalized;
+                var nextTangent = (Vertices[t].Position - Vertices[vi].Position).Normalized;
                 double angle = nextTangent.AngleTo(firstTangent);
                 // The sign of the cross product relative to the normal tells which side the
                 // neighbour is on, so angles cover the full range 0 to 2π instead of just 0 to π.

@@ -65,7 +65,12 @@ namespace BellaFen.Solids.Tests
             };
             var lines = transition.ToString().Split('\n');
             Assert.Equal("glVertex3f(3,0,0)", lines[4]);
-            Assert.All(lines, l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
+            var hexagonal = new HexagonalSolid { L1 = new TreeCell("2"), L4 = new TreeCell("10"), TransformationMatrix = new Matrix4D() };
+            Assert.Contains("glVertex3f(2,0,-10)", hexagonal.ToString().Split('\n'));
+            var octagonal = new OctagonalSolid { L1 = new TreeCell("2"), L4 = new TreeCell("10"), TransformationMatrix = new Matrix4D() };
+            var triangular = new TriangularSolid { L1 = new TreeCell("1"), L2 = new TreeCell("2"), L3 = new TreeCell("3"), TransformationMatrix = new Matrix4D() };
+            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular })
+                Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
         }
 
         [Fact]

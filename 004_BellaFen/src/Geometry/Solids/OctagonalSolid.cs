@@ -82,10 +82,10 @@ namespace BellaFen.Geometry.Solids
                 // Each side face is one four-vertex strip that pairs the near edge with the far
                 // edge.
                 data.Add("glBegin(5)");
-                data.Add("glVertex3f(0, points2D(i).X, points2D(i).Y)");
-                data.Add("glVertex3f(0, points2D(i + 1).X, points2D(i + 1).Y)");
-                data.Add("glVertex3f(points2(i).X, points2(i).Y, points2(i).Z)");
-                data.Add("glVertex3f(points2(i + 1).X, points2(i + 1).Y, points2(i + 1).Z)");
+                data.Add("glVertex3f(0," + points2D[i].X.ToString() + "," + points2D[i].Y.ToString() + ")");
+                data.Add("glVertex3f(0," + points2D[i + 1].X.ToString() + "," + points2D[i + 1].Y.ToString() + ")");
+                data.Add("glVertex3f(" + points3[i].X.ToString() + "," + points3[i].Y.ToString() + "," + points3[i].Z.ToString() + ")");
+                data.Add("glVertex3f(" + points3[i + 1].X.ToString() + "," + points3[i + 1].Y.ToString() + "," + points3[i + 1].Z.ToString() + ")");
                 data.Add("glEnd()");
             }
 
@@ -100,30 +100,30 @@ namespace BellaFen.Geometry.Solids
             // This fan draws the far end at x = L1 with its hub at the profile centre. The last
             // vertex repeats the first rim vertex so the eight-sided rim closes.
             data.Add("glBegin(6)");
-            data.Add("glVertex3f(l1Value, 0, 0)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(2).Point1.X, triangles.Triangles.Item(2).Point1.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(3).Point1.X, triangles.Triangles.Item(3).Point1.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(5).Point1.X, triangles.Triangles.Item(5).Point1.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(6).Point1.X, triangles.Triangles.Item(6).Point1.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(6).Point2.X, triangles.Triangles.Item(6).Point2.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(5).Point2.X, triangles.Triangles.Item(5).Point2.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(2).Point2.X, triangles.Triangles.Item(2).Point2.Y)");
-            data.Add("glVertex3f(l1Value, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
+            data.Add("glVertex3f(" + L1value.ToString() + ", 0, 0)");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[1].Point1.X.ToString() + "," + triangles.Triangles[1].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[3].Point1.X.ToString() + "," + triangles.Triangles[3].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[5].Point1.X.ToString() + "," + triangles.Triangles[5].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[6].Point1.X.ToString() + "," + triangles.Triangles[6].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[6].Point2.X.ToString() + "," + triangles.Triangles[6].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[5].Point2.X.ToString() + "," + triangles.Triangles[5].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[2].Point2.X.ToString() + "," + triangles.Triangles[2].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[1].Point1.X.ToString() + "," + triangles.Triangles[1].Point1.Y.ToString() + ")");
             data.Add("glEnd()");
 
             // This is the same fan at x = 0, closing the near end.
             data.Add("glBegin(6)");
             data.Add("glVertex3f(0, 0, 0)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(2).Point1.X, triangles.Triangles.Item(2).Point1.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(3).Point1.X, triangles.Triangles.Item(3).Point1.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(5).Point1.X, triangles.Triangles.Item(5).Point1.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(6).Point1.X, triangles.Triangles.Item(6).Point1.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(6).Point2.X, triangles.Triangles.Item(6).Point2.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(5).Point2.X, triangles.Triangles.Item(5).Point2.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(2).Point2.X, triangles.Triangles.Item(2).Point2.Y)");
-            data.Add("glVertex3f(0, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
+            data.Add("glVertex3f(0," + triangles.Triangles[1].Point1.X.ToString() + "," + triangles.Triangles[1].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[3].Point1.X.ToString() + "," + triangles.Triangles[3].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[5].Point1.X.ToString() + "," + triangles.Triangles[5].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[6].Point1.X.ToString() + "," + triangles.Triangles[6].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[6].Point2.X.ToString() + "," + triangles.Triangles[6].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[5].Point2.X.ToString() + "," + triangles.Triangles[5].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[2].Point2.X.ToString() + "," + triangles.Triangles[2].Point2.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[1].Point1.X.ToString() + "," + triangles.Triangles[1].Point1.Y.ToString() + ")");
             data.Add("glEnd()");
             //данные подготовлены для визуализации выпуклого восьмиугольника с задней гранью без отверстия
 

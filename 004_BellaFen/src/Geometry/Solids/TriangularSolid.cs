@@ -81,12 +81,10 @@ namespace BellaFen.Geometry.Solids
                 q = point2 - q;
                 (p * q).Normalize();
                 retval.Add("glBegin(5)");
-                // These vertex lines are literal text. The loop values are not inserted, so every
-                // side quad is written the same way.
-                retval.Add("glVertex3f(0, points2D(i).X, points2D(i).Y)");
-                retval.Add("glVertex3f(0, points2D(i + 1).X, points2D(i + 1).Y)");
-                retval.Add("glVertex3f(points2(i).X, points2(i).Y, points2(i).Z)");
-                retval.Add("glVertex3f(points2(i + 1).X, points2(i + 1).Y, points2(i + 1).Z)");
+                retval.Add("glVertex3f(0," + points2d[i].X + "," + points2d[i].Y + ")");
+                retval.Add("glVertex3f(0," + points2d[i + 1].X + "," + points2d[i + 1].Y + ")");
+                retval.Add("glVertex3f(" + points2[i].X + "," + points2[i].Y + "," + points2[i].Z + ")");
+                retval.Add("glVertex3f(" + points2[i + 1].X + "," + points2[i + 1].Y + "," + points2[i + 1].Z + ")");
                 retval.Add("glEnd()");
             }
 
@@ -97,15 +95,15 @@ namespace BellaFen.Geometry.Solids
             triangles.LoadFromPolygon(points2d);
 
             retval.Add("glBegin(6)");
-            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
-            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point2.X, triangles.Triangles.Item(1).Point2.Y)");
-            retval.Add("glVertex3f(l3Value, triangles.Triangles.Item(1).Point3.X, triangles.Triangles.Item(1).Point3.Y)");
+            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point1.X + "," + triangles.Triangles[1].Point1.Y + ")");
+            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point2.X + "," + triangles.Triangles[1].Point2.Y + ")");
+            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point3.X + "," + triangles.Triangles[1].Point3.Y + ")");
             retval.Add("glEnd()");
 
             retval.Add("glBegin(6)");
-            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point1.X, triangles.Triangles.Item(1).Point1.Y)");
-            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point2.X, triangles.Triangles.Item(1).Point2.Y)");
-            retval.Add("glVertex3f(0, triangles.Triangles.Item(1).Point3.X, triangles.Triangles.Item(1).Point3.Y)");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point1.X + "," + triangles.Triangles[1].Point1.Y + ")");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point2.X + "," + triangles.Triangles[1].Point2.Y + ")");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point3.X + "," + triangles.Triangles[1].Point3.Y + ")");
             retval.Add("glEnd()");
 
             retval.Add("glPopMatrix()");

@@ -70,7 +70,7 @@ namespace AlveLia.Libraries.CommandLine
 
             // Throws if two switches declare the same alias, because Dictionary.Add rejects
             // duplicates.
-            var aliases = new Dictionary<string, string>();
+            var aliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (var element in _modelElements)
                 foreach (var alias in element.Value.Aliases)
                     aliases.Add(alias, element.Key);

@@ -123,7 +123,8 @@ namespace BellaFen.Core.Tests
         [Fact]
         public void B8_LensAndPictureAngles()
         {
-            Assert.Equal(0.673, Projection.AngleFromFocalLength35Mm(50), 3);
+            Assert.Equal(0.691, Projection.AngleFromFocalLength35Mm(50), 3);
+            Assert.Equal(45, Helper.ToDeg(Projection.AnglesFromPictureCoordinates(new Vector2D(0.5, 0), new Vector2D(3000, 4000), 24).Y), 9);
             var size = new Vector2D(4000, 3000);
             var angles = Projection.AnglesFromPictureCoordinates(new Vector2D(0.75, 0.4), size, 50);
             Assert.True(angles.X < 0 && angles.Y > 0);
@@ -200,6 +201,7 @@ namespace BellaFen.Core.Tests
             Assert.Equal(2, circle.Radius, 6);
             Assert.True(circle.Translation.DistanceTo(new Vector3D(3, 0, 4)) < 1e-6);
             Assert.True(Math.Abs(Math.Abs(circle.Normal.Z) - 1) < 1e-3);
+            Assert.Equal(1, circle.Equals(circle, 0.1, 0.1, 0.1), 9);
 
             var bounds = new Bounds2D(new Vector2D(0, 0), new Vector2D(2, 2));
             bounds.Encapsulate(new Vector2D(3, -2));

@@ -28,6 +28,7 @@ namespace BellaFen.Core.Tests
         [InlineData("Max(1,7) + Min(4,2)", "9")]
         [InlineData("Sqrt(-16) + Abs(-1)", "5")]
         [InlineData("IIf(0, 1, 2)", "2")]
+        [InlineData("Int(-2.5) + Fix(-2.5)", "-5")]
         [InlineData("a mm", "0.002")]
         [InlineData("Cos(pi) + 5 mm * 1000", "4")]
         [InlineData("'text + 1", "text + 1")]

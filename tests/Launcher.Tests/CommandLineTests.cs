@@ -26,8 +26,8 @@ namespace Launcher.Tests
         [Fact]
         public void ParsesValidatesResolvesAliasesAndRemovesDuplicates()
         {
-            var parameters = Parse("-req:r", "-i:a.txt", "/in=b.txt", "-max", "B", "-opt", "-IN:A.TXT");
-            Assert.Equal(new[] { "a.txt", "b.txt" }, parameters.GetValues("in"));
+            var parameters = Parse("-req:r", "-i:a.txt", "/in=b.txt", "-max", "B", "-opt", "-IN:A.TXT", "-I:c.txt");
+            Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, parameters.GetValues("in"));
             Assert.Equal("B", parameters["max"]);
             Assert.True(parameters.ContainsKey("opt"));
             Assert.Null(parameters["absent"]);

@@ -136,7 +136,7 @@ namespace Launcher.Tests
         {
             var web = Path.Combine(_home, "web/signaling");
             var commands = Convert.ToBase64String(Encoding.UTF8.GetBytes("Name = 'P-100'"));
-            var browser = Path.Combine(web, "upvapi/open?modelPath=Plant%20A&commands=" + commands);
+            var browser = Path.Combine(web, "upvapi/open?modelPath=Plant%20A&commands=" + Uri.EscapeDataString(commands));
             var opened = Path.Combine(_home, "opened");
             Directory.CreateDirectory(Path.GetDirectoryName(browser));
             File.WriteAllText(browser, "#!/bin/sh\ntouch '" + opened + "'\n");

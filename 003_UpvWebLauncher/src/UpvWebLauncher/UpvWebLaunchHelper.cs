@@ -287,9 +287,9 @@ namespace UpvWebLauncher
                 var url = $"{upvWebUrl}/upvapi/open?modelPath={modelUri}";
 
 
-                // Base64 can contain '+', '/' and '='; these go into the query without escaping. A
+                // Base64 can contain '+', '/' and '=', so it is escaped as a query value. A
                 // null command throws inside the try block.
-                url = $"{url}&commands={Convert.ToBase64String(Encoding.UTF8.GetBytes(command))}";
+                url = $"{url}&commands={Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(command)))}";
 
                 p.StartInfo.FileName = url;
                 _logger.Debug($"Launching model {modelUri} on {upvWebUrl}");

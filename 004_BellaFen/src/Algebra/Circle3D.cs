@@ -90,9 +90,8 @@ namespace BellaFen.Algebra
                 angularDistance = Helper.ToRad(180) - angularDistance;
             }
 
-            // This is Radius / other.Radius, so equal radii add 1 × radiusRatioFactor rather than
-            // 0.
-            double radiusRatio = 1 / (otherCircle3D.Radius / Radius);
+            // Distance of Radius / other.Radius from 1, so equal radii add 0.
+            double radiusRatio = Math.Abs(1 - 1 / (otherCircle3D.Radius / Radius));
 
 
             double d = 1 - (distance * distanceFactor + angularDistance * angularDistanceFactor +

@@ -524,7 +524,7 @@ public class Equation
                             break;
 
                         case "int":
-                            vstack.Push(vstack.PopInt());
+                            vstack.Push(Math.Floor(vstack.PopDouble()));
                             break;
 
                         case "ln":

@@ -15,8 +15,8 @@ namespace BellaFen.Photogrammetry
         public static double AngleFromFocalLength35Mm(double focalLength35Mm)
         {
             // Full-frame width in millimetres, giving the horizontal angle of view. Example: 50 mm
-            // gives 2·atan(17.5/50) ≈ 0.673 rad ≈ 38.6°.
-            var sensorWidth = 35.0;
+            // gives 2·atan(18/50) ≈ 0.691 rad ≈ 39.6°.
+            var sensorWidth = 36.0;
             return 2 * Math.Atan(sensorWidth/2/focalLength35Mm); 
         }
 
@@ -27,7 +27,7 @@ namespace BellaFen.Photogrammetry
             var angleOfView = AngleFromFocalLength35Mm(focalLength35Mm);
             var result = new Vector2D();
             // Distance to the picture plane, measured in picture widths, which equals focal length
-            // / 35. Example: 50 mm gives about 1.43.
+            // / 36. Example: 50 mm gives about 1.39.
             var tmp = 0.5 / Math.Tan(angleOfView / 2);
             var centered = new Vector2D(input);
             centered.X -= 0.5;
@@ -35,8 +35,8 @@ namespace BellaFen.Photogrammetry
             result.X = -Math.Atan(centered.X / tmp);
             var h2 = (centered.X * centered.X) + (tmp * tmp);
             // The vertical offset is rescaled from heights to widths by ar, then divided by the
-            // slant distance to that column. Asin gives NaN if the ratio exceeds 1 in magnitude.
-            result.Y = -Math.Asin(centered.Y * ar / Math.Sqrt(h2));
+            // distance to that column on the picture plane.
+            result.Y = -Math.Atan(centered.Y * ar / Math.Sqrt(h2));
             return result;
         }
 
@@ -55,9 +55,9 @@ namespace BellaFen.Photogrammetry
             var tmp = 0.5 / Math.Tan(angleOfView/2);
             result.X = Math.Tan(-input.X) * tmp;
             var h2 = (result.X * result.X) + (tmp * tmp);
-            // Reverses the vertical step of AnglesFromPictureCoordinates: the sine times the slant
+            // Reverses the vertical step of AnglesFromPictureCoordinates: the tangent times the
             // distance, converted from widths back to heights by dividing by ar.
-            result.Y = Math.Sin(-input.Y) * Math.Sqrt(h2) / ar;
+            result.Y = Math.Tan(-input.Y) * Math.Sqrt(h2) / ar;
             // Moves the centre back from 0 to 0.5.
             result.X = result.X + 0.5;
             result.Y = result.Y + 0.5;

@@ -1,6 +1,6 @@
 // Stand-in for the Clipper 6 polygon clipper (Angus Johnson), of which the project holds only the
 // enums (004_BellaFen/src/Geometry/Polygons/Clipper/Clipper.cs). Only the members Tesselator calls;
-// the clipping itself is handed on to the served Clipper2 package (Clipper2Lib.Clipper64).
+// the clipping itself is handed on to the Clipper2 package (Clipper2Lib.Clipper64).
 using System.Collections.Generic;
 using Clipper2Lib;
 

@@ -1,8 +1,8 @@
 // Stand-in for LibTessDotNet (the C# port of the SGI polygon tessellator, double build), of which
 // the project holds only the enums, the callback delegate and the pool interfaces
 // (004_BellaFen/src/Geometry/Polygons/LibTessDotNet). Only the members Tesselator calls. The
-// winding rule is resolved by a union in the served Clipper2 package; the triangles of the
-// resulting polygons (with holes) come from the served NetTopologySuite's PolygonTriangulator.
+// winding rule is resolved by a union in the Clipper2 package; the triangles of the
+// resulting polygons (with holes) come from NetTopologySuite's PolygonTriangulator.
 using System;
 using System.Collections.Generic;
 using Clipper2Lib;

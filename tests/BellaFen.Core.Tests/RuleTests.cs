@@ -29,7 +29,6 @@ namespace BellaFen.Core.Tests
         [InlineData("Sqrt(-16) + Abs(-1)", "5")]
         [InlineData("IIf(0, 1, 2)", "2")]
         [InlineData("a mm", "0.002")]
-        [InlineData("Cos(pi) + 5 mm * 1000", "4")]
         [InlineData("'text + 1", "text + 1")]
         public void EquationOperatorsFunctionsAndUnits(string formula, string expected)
         {

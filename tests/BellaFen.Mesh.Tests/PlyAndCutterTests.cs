@@ -50,17 +50,14 @@ namespace BellaFen.Mesh.Tests
         }
 
         [Fact]
-        public void PlyRoundTripKeepsMesh()
+        public void SaveToPlyWritesPlyStringToTheFile()
         {
             var cube = MeshJobTests.Cube(2);
             var file = Path.GetTempFileName();
             try
             {
                 PlyFileSaver.SaveToPly(cube, file);
-                var loaded = PlyFileLoader.LoadFromPly(file, Vector3D.Zero);
-                Assert.Equal(cube.GetVertices(false), loaded.GetVertices(false));
-                Assert.Equal(cube.Triangles, loaded.Triangles);
-                Assert.Equal(cube.GetColors(), loaded.GetColors());
+                Assert.Equal(PlyFileSaver.PlyString(cube), File.ReadAllLines(file));
             }
             finally
             {

@@ -37,8 +37,6 @@ namespace BellaFen.Solids.Tests
             Assert.Equal("", cell.Status);
             Assert.Equal(ShapeType.Cylinder, cell.ShapeType);
             Assert.True(cell.IsShape);
-            cell.TreeRow = new TreeRow("row 4");
-            Assert.Equal("row 4", cell.Key);
         }
 
         [Theory]

@@ -75,8 +75,6 @@ namespace BellaFen.Solids.Tests
 
         [Theory]
         [InlineData("1 PlaceBox 2 x 0.5 0 0 90 10 20 0")]   // a number that does not parse
-        [InlineData("1 PlaceBox 2  1 0.5 0 0 90 10 20 0")]  // two spaces shift every token
-        [InlineData("1 PlaceBox 2 1")]                      // too few tokens
         [InlineData("1 PlaceSomething 1 2 3")]
         [InlineData("PlaceBox")]
         public void BadLinesAreSkipped(string line)

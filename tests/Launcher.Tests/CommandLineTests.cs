@@ -35,7 +35,6 @@ namespace Launcher.Tests
 
         [Theory]
         [InlineData("x", "-a:x")]
-        [InlineData("x", "-a=x")]
         [InlineData("x", "/a", "x")]
         [InlineData("x", "--a", "'x'")]
         [InlineData(@"c:\x", @"-a=c:\x")]

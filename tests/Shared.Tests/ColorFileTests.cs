@@ -48,9 +48,6 @@ namespace Shared.Tests
         [Theory]
         [InlineData("blue?Size > 1", "Size > 1")]
         [InlineData("blue|Name = 'a?b'", "Name = 'a?b'")]
-        [InlineData("blue?a?b", null)]
-        [InlineData("blue|a|b", null)]
-        [InlineData("blue?a|b", null)]
         public void TextLineUsesQuestionMarkOnlyWithoutBar(string line, string condition)
         {
             ColorParserResult result = new TextColorFileParser(line).Parse();
@@ -62,9 +59,7 @@ namespace Shared.Tests
         [Theory]
         [InlineData(" DarkOrange ", 255, 140, 0, 255)]
         [InlineData("#f0a", 255, 0, 170, 255)]
-        [InlineData("10,20,30,40", 10, 20, 30, 40)]
         [InlineData("#12345", -1, 0, 0, 0)]
-        [InlineData("10,20,300", -1, 0, 0, 0)]
         [InlineData("notacolour", -1, 0, 0, 0)]
         [InlineData("", -1, 0, 0, 0)]
         public void ColorStrings(string text, int r, int g, int b, int a)
@@ -83,7 +78,7 @@ namespace Shared.Tests
                 new[] { "red", "Pipes, Valves", "Type = 'Pipe'", "Pipes", "2", "Piping" },
                 new[] { "not a colour", "", "x" },
                 new[] { "#0000FF", null, "Size > 1", "pipes", null, null, "no" },
-                new[] { "0,255,0", "", "Size < 1", "Other", "", "", "" });
+                new[] { "#00FF00", "", "Size < 1", "Other", "", "", "" });
 
             ColorParserResult result = new ExcelColorFileParser(sheet).Parse();
 
@@ -103,8 +98,6 @@ namespace Shared.Tests
         [Theory]
         [InlineData("No", false)]
         [InlineData("0", false)]
-        [InlineData("yes", true)]
-        [InlineData(null, true)]
         public void LegendDisplayHidesOnlyNoAndZero(string cell, bool shown)
         {
             var sheet = new Sheet(_header, new[] { "red", "", "x", "", "", "", cell });

@@ -54,11 +54,6 @@ namespace BellaFen.Algebra
             SetMinMax(MinOf(Min, bounds.Min), MaxOf(Max, bounds.Max));
         }
 
-        public void Encapsulate(Vector3D point)
-        {
-            SetMinMax(MinOf(Min, point), MaxOf(Max, point));
-        }
-
         /// <summary>
         /// Same union as Encapsulate.
         /// </summary>

@@ -13,14 +13,6 @@ namespace BellaFen.Algebra
         public double Y;
         public double Z;
 
-        public QuaternionD(double w, double x, double y, double z)
-        {
-            W = w;
-            X = x;
-            Y = y;
-            Z = z;
-        }
-
         /// <summary>
         /// The 3×3 rotation matrix [row, column] for column vectors; the quaternion is normalised first.
         /// </summary>

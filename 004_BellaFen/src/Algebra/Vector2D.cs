@@ -58,8 +58,6 @@ namespace BellaFen.Algebra
 
         public static Vector2D operator -(Vector2D a, Vector2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
 
-        public static Vector2D operator -(Vector2D a) => new Vector2D(-a.X, -a.Y);
-
         public static Vector2D operator *(Vector2D a, double d) => new Vector2D(a.X * d, a.Y * d);
 
         public static Vector2D operator *(double d, Vector2D a) => a * d;

@@ -16,9 +16,5 @@ namespace BellaFen.Photogrammetry
     /// </summary>
     public enum OrthogonalMappingAxisPinning
     {
-        None,
-        X,
-        Y,
-        Z
     }
 }

@@ -8,8 +8,7 @@ namespace UniversalPlantViewerShared.Utils
 {
     /// <summary>
     /// Reads the colour of a colour file entry. Accepted, without case and surrounding blanks:
-    /// a colour name ("red", "DarkOrange"), hex "#RGB", "#RRGGBB" or "#RRGGBBAA", and
-    /// "r,g,b" or "r,g,b,a" with channels from 0 to 255.
+    /// a colour name ("red", "DarkOrange") and hex "#RGB", "#RRGGBB" or "#RRGGBBAA".
     /// </summary>
     public class ColorParser
     {
@@ -48,10 +47,6 @@ namespace UniversalPlantViewerShared.Utils
             {
                 channels = ParseHex(text.Substring(1));
             }
-            else if (text.IndexOf(',') >= 0)
-            {
-                channels = ParseList(text.Split(','));
-            }
             else
             {
                 System.Drawing.Color named = System.Drawing.Color.FromName(text);
@@ -77,23 +72,6 @@ namespace UniversalPlantViewerShared.Utils
                 return null;
             }
             return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
-        }
-
-        private static byte[] ParseList(string[] parts)
-        {
-            if (parts.Length != 3 && parts.Length != 4)
-            {
-                return null;
-            }
-            var channels = new byte[parts.Length];
-            for (int i = 0; i < parts.Length; i++)
-            {
-                if (!byte.TryParse(parts[i].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out channels[i]))
-                {
-                    return null;
-                }
-            }
-            return channels;
         }
     }
 }

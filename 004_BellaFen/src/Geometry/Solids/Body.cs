@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
+using BellaFen.Utils;
 using BellaFen.Algebra;
 using BellaFen.Geometry;
 

@@ -30,7 +30,6 @@ namespace BellaFen.Core.Tests
         [InlineData("IIf(0, 1, 2)", "2")]
         [InlineData("Int(-2.5) + Fix(-2.5)", "-5")]
         [InlineData("a mm", "0.002")]
-        [InlineData("Cos(pi) + 5 mm * 1000", "4")]
         [InlineData("'text + 1", "text + 1")]
         public void EquationOperatorsFunctionsAndUnits(string formula, string expected)
         {

@@ -149,10 +149,12 @@ namespace BellaFen.Mesh.Tests
             Assert.InRange(mesh.Vertices.Count, 3, 15);
         }
 
-        [Fact]
-        public void G9_NormalDeviationThinsFlatScanAreas()
+        [Theory]
+        [InlineData(0.01)]
+        [InlineData(0)]
+        public void G9_NormalDeviationThinsFlatScanAreas(double bump)
         {
-            var grid = Grid(9, 0.01, (x, y) => x == 4 && y == 4 ? 0.01 : 0);
+            var grid = Grid(9, 0.01, (x, y) => x == 4 && y == 4 ? bump : 0);
             var mesh = new LaserScanMesh(Matrix4D.Identity, grid.Vertices, grid.Triangles, false);
             SimplifyNormalDeviation.Simplify(ref mesh, 80);
             Assert.InRange(mesh.Vertices.Count, 3, 80);
@@ -171,12 +173,13 @@ namespace BellaFen.Mesh.Tests
         [Fact]
         public void G10_MeshesScanPointsAndPlacesThemInTheWorld()
         {
-            var placement = new Matrix4D(Vector3D.Zero, new Vector3D(100, 0, 0));
+            var placement = new Matrix4D(new Vector3D(0, 0, Math.PI / 2), new Vector3D(100, 0, 0));
             var delaunay = new LaserScanMesh(placement, SpherePatch(5, 6, 0.002), 80, 80, 80, false);
             Assert.Equal(50, delaunay.Triangles.Count);
             var pseudo = delaunay.GetPseudoMesh(true);
             Assert.Equal(new Vector3D(100, 0, 0), pseudo.Origin);
-            Assert.InRange(pseudo.GetVertices(false)[0].X, 104.9, 105.1);
+            Assert.InRange(pseudo.GetVertices(false)[0].Y, 4.9, 5.1);
+            Assert.InRange(pseudo.GetNormals(false)[0].Y, -1, -0.9);
 
             // Upper half at 3, lower half at 100: the faces that bridge the step are seen edge-on
             // (beyond the 80° check angle) and dropped.
@@ -203,12 +206,22 @@ namespace BellaFen.Mesh.Tests
             Assert.InRange(a.Triangles.Count, 3, wall.Triangles.Count - 3);
             Assert.All(a.Triangles, i => Assert.True(va[i].X <= 6));
             Assert.All(b.Triangles, i => Assert.True(vb[i].X >= 4));
+
+            // Scans added as LaserScanMesh, wound away from their scanners, merge the same way
+            // (on average, as the Delaunay scan keeps a few flat slivers on its rim).
+            var comparer = new MeshComparer();
+            foreach (var x in new[] { 0, 10 })
+                comparer.Add(new LaserScanMesh(new Matrix4D(Vector3D.Zero, new Vector3D(x, 0, 0)), wall.Vertices.Select(v => new Vector3D(v.X - x, 5, v.Y - 5)).ToList(), 80, 80, 80, false, 0.6));
+            comparer.Compare();
+            var merged = comparer.Meshes[0];
+            Assert.InRange(merged.Triangles.Average(i => merged.GetVertices(false)[i].X), 1, 4);
         }
 
         [Fact]
         public void G12_ScannerLineOfSight()
         {
-            var wall = new PseudoMesh(new List<Vector3D> { new Vector3D(5, -1, -1), new Vector3D(5, 1, -1), new Vector3D(5, 0, 2) }, new List<int> { 0, 1, 2 }) { Origin = new Vector3D(10, 0, 0) };
+            // The triangle beyond the point, at x = -5, comes first and must not hide the wall at x = 5.
+            var wall = new PseudoMesh(new List<Vector3D> { new Vector3D(5, -1, -1), new Vector3D(5, 1, -1), new Vector3D(5, 0, 2), new Vector3D(-5, -1, -1), new Vector3D(-5, 1, -1), new Vector3D(-5, 0, 2) }, new List<int> { 3, 4, 5, 0, 1, 2 }) { Origin = new Vector3D(10, 0, 0) };
             Assert.False(MoellerTrumbore.ScannerSeesPoint(wall, wall.GetVertices(false), new Vector3D(0, 0, 0)));
             Assert.True(MoellerTrumbore.ScannerSeesPoint(wall, wall.GetVertices(false), new Vector3D(7, 0, 0)));
         }
@@ -283,6 +296,8 @@ namespace BellaFen.Mesh.Tests
             Assert.Equal(0, spline.Points.First().X, 4);
             Assert.Equal(4, spline.Points.Last().X, 4);
             Assert.Same(points, new BezierSpline(1, points).Points);
+            var loop = new BezierSpline(3, points).Points;
+            Assert.Equal(0, (loop.First() - loop.Last()).Magnitude, 4);
         }
 
         [Fact]

@@ -39,8 +39,9 @@ namespace BellaFen.Mesh.Tests
         [InlineData("", 3, 0, 0)]
         [InlineData(" 0 0 1 0.5 0.5", 3, 0, 3)]
         [InlineData(" 0 0 1 255 0 0 255", 3, 3, 0)]
-        [InlineData(" 255 0 0 255", 0, 0, 0)]
+        [InlineData(" 255 0 0 255", 3, 3, 0)]
         [InlineData(" 1", 0, 0, 0)]
+        [InlineData(" 0 0 1 0.5 0.5 255 0 0 255", 3, 3, 3)]
         public void PlyLinesAreReadByTokenCount(string suffix, int vertices, int colours, int uvs)
         {
             var mesh = Load("0 0 0" + suffix, "1 0 0" + suffix, "0 1 0" + suffix);

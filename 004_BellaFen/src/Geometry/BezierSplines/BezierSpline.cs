@@ -103,8 +103,8 @@ namespace BellaFen.Geometry.BezierSplines
                 const int maxint = 20;
                 var c = new PointF[maxint + 1];
                 // Degree 2 adds one copy of the first point in front and degree 3 adds two, so the
-                // curve reaches the end point; with @switch false the copy comes from the last
-                // point instead.
+                // curve reaches the end point; with @switch false one copy of the last point goes
+                // in front instead, for either degree, so the closed curve wraps around.
                 switch (degree)
                 {
                     case 2:
@@ -133,7 +133,8 @@ namespace BellaFen.Geometry.BezierSplines
                             c[i1].Y = (float)a[a.GetUpperBound(0)];
 
                         }
-                        i1 = i1 + 1;
+                        if (@switch)
+                            i1 = i1 + 1;
                         if (@switch)
                         {
                             c[i1].X = (float)a[0];

@@ -513,8 +513,8 @@ namespace BellaFen.Geometry.Mesh
                 }
 
                 pVertices[i] = v;
-                // Normals are negated here.
-                pNormals[i] = -Vertices[i].Normal;
+                // Normals are negated here, and turned by the same matrix as the positions.
+                pNormals[i] = -(applyMatrixToCoordinates ? (Vector3D)(Matrix * (Vector4D)Vertices[i].Normal) : Vertices[i].Normal);
                 var color = Vertices[i].Color;
                 // Alpha is copied from System.Drawing.Color, so a default Color gives a fully
                 // transparent vertex.

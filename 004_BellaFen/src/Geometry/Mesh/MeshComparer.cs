@@ -19,7 +19,12 @@ namespace BellaFen.Geometry.Mesh
 
         public void Add(LaserScanMesh mesh)
         {
-            Meshes.Add(mesh.GetPseudoMesh(CutoffAngle, MaximumTriangleArea, true));
+            var pseudoMesh = mesh.GetPseudoMesh(CutoffAngle, MaximumTriangleArea, true);
+            // LaserScanMesh winds its faces away from its scanner; the facing test in
+            // GetValidTriangles expects them wound towards it, so each triangle is reversed here.
+            for (var i = 0; i < pseudoMesh.Triangles.Count; i += 3)
+                pseudoMesh.Triangles.Reverse(i, 3);
+            Meshes.Add(pseudoMesh);
         }
 
         /// <summary>

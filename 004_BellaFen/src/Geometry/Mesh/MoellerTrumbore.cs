@@ -61,7 +61,7 @@ namespace BellaFen.Geometry.Mesh
 
         /// <summary>
         /// The ray runs from the mesh origin towards checkPoint, and the loop stops at the first
-        /// triangle hit, not the nearest one.
+        /// triangle hit that lies more than 0.1 nearer than checkPoint.
         /// </summary>
         public static bool ScannerSeesPoint(PseudoMesh mesh, System.Collections.Generic.IList<Vector3D> vertices, Vector3D checkPoint)
         {
@@ -73,7 +73,7 @@ namespace BellaFen.Geometry.Mesh
                 var v1 = vertices[mesh.Triangles[i + 1]];
                 var v2 = vertices[mesh.Triangles[i + 2]];
                 intersectionPoint = RayIntersectsTriangle(mesh.Origin, checkPoint - mesh.Origin, v0, v1, v2);
-                if (!intersectionPoint.Equals(Vector3D.Zero))
+                if (!intersectionPoint.Equals(Vector3D.Zero) && checkPoint.DistanceTo(mesh.Origin) > intersectionPoint.DistanceTo(mesh.Origin) + 0.1)
                     break;
             }
             if (intersectionPoint.Equals(Vector3D.Zero))

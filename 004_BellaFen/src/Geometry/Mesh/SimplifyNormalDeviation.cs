@@ -19,7 +19,7 @@ namespace BellaFen.Geometry.Mesh
         /// Merges randomly picked flat, inner vertices into a neighbour until the valid count
         /// reaches the goal, 5000 loop checks pass with no change in that count, or a batch of
         /// random picks finds nothing. The flat test is normal deviation times simplificationGrade
-        /// below the mean, and the neighbour chosen is the one whose new triangles score lowest
+        /// not above the mean, and the neighbour chosen is the one whose new triangles score lowest
         /// while the edge angle sum stays within 0.010.
         /// </summary>
         public static void Simplify(ref LaserScanMesh mesh, int simplificationPercent, double simplificationGrade = 2) {
@@ -447,9 +447,9 @@ namespace BellaFen.Geometry.Mesh
         private static bool IsSimplifyConditionSatisfied(List<TriangleData> triangles, List<LaserScanVertex> vertices,
             LaserScanVertex thisVertex, double thisDeviation, double mean, bool[] isVertexAbleToSimplify, double simplificationGrade) 
         {
-            // Written as a negated less-than so that a NaN deviation also fails. With a grade of 2
-            // and a mean of 0.4, the deviation must be below 0.2.
-            if (!(thisDeviation * simplificationGrade < mean))
+            // Written as a negated comparison so that a NaN deviation also fails. With a grade of 2
+            // and a mean of 0.4, the deviation must be at most 0.2; on a flat area both are 0.
+            if (!(thisDeviation * simplificationGrade <= mean))
             {
                 isVertexAbleToSimplify[thisVertex.Index] = false;
                 return false;

@@ -216,6 +216,16 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                 {
                     if (header)
                     {
+                        //vertex = verticesCount * 12
+                        if (tokens.Length == 12)
+                        {
+                            // Twelve tokens: position, normal, uv, then an RGBA colour, as PlyFileSaver
+                            // writes them.
+                            mesh.VerticesAdd(new Vector3D(Helper.ToDouble(tokens[0]), Helper.ToDouble(tokens[1]), Helper.ToDouble(tokens[2])),
+                            new Vector3D(Helper.ToDouble(tokens[3]), Helper.ToDouble(tokens[4]), Helper.ToDouble(tokens[5])),
+                            new Vector2D(Helper.ToDouble(tokens[6]), Helper.ToDouble(tokens[7])), alignment);
+                            mesh.AddColor(new Color(Helper.ToFloat(tokens[8]) / 255, Helper.ToFloat(tokens[9]) / 255, Helper.ToFloat(tokens[10]) / 255, Helper.ToFloat(tokens[11]) / 255));
+                        }
                         //vertex = verticesCount * 10
                         if (tokens.Length == 10)
                         {
@@ -241,6 +251,13 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                             mesh.VerticesAdd(new Vector3D(Helper.ToDouble(tokens[0]), Helper.ToDouble(tokens[1]), Helper.ToDouble(tokens[2])),
                             new Vector3D(Helper.ToDouble(tokens[3]), Helper.ToDouble(tokens[4]), Helper.ToDouble(tokens[5])),
                             new Vector2D(Helper.ToDouble(tokens[6]), Helper.ToDouble(tokens[7])), alignment);
+                        }
+                        //vertex = verticesCount * 7
+                        if (tokens.Length == 7)
+                        {
+                            // Seven tokens: position and an RGBA colour, stored with a zero normal.
+                            mesh.VerticesAdd(new Vector3D(Helper.ToDouble(tokens[0]), Helper.ToDouble(tokens[1]), Helper.ToDouble(tokens[2])), new Vector3D(),
+                            new Color(Helper.ToFloat(tokens[3]) / 255, Helper.ToFloat(tokens[4]) / 255, Helper.ToFloat(tokens[5]) / 255, Helper.ToFloat(tokens[6]) / 255), alignment);
                         }
                         //vertex = verticesCount * 6
                         if (tokens.Length == 6)

@@ -19,12 +19,10 @@ namespace BellaFen.Geometry.Mesh
 
         public void Add(LaserScanMesh mesh)
         {
-            var pseudoMesh = mesh.GetPseudoMesh(CutoffAngle, MaximumTriangleArea, true);
             // LaserScanMesh winds its faces away from its scanner; the facing test in
-            // GetValidTriangles expects them wound towards it, so each triangle is reversed here.
-            for (var i = 0; i < pseudoMesh.Triangles.Count; i += 3)
-                pseudoMesh.Triangles.Reverse(i, 3);
-            Meshes.Add(pseudoMesh);
+            // GetValidTriangles expects the winding that FixTriangleIndicesToFaceCenterPoint gives.
+            mesh.FixTriangleIndicesToFaceCenterPoint();
+            Meshes.Add(mesh.GetPseudoMesh(CutoffAngle, MaximumTriangleArea, true));
         }
 
         /// <summary>

@@ -19,6 +19,9 @@ namespace BellaFen.Geometry.Mesh
 
         public void Add(LaserScanMesh mesh)
         {
+            // LaserScanMesh winds its faces away from its scanner; the facing test in
+            // GetValidTriangles expects the winding that FixTriangleIndicesToFaceCenterPoint gives.
+            mesh.FixTriangleIndicesToFaceCenterPoint();
             Meshes.Add(mesh.GetPseudoMesh(CutoffAngle, MaximumTriangleArea, true));
         }
 

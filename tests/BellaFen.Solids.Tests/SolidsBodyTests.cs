@@ -27,6 +27,10 @@ namespace BellaFen.Solids.Tests
         {
             var shape = new Shape(7, new[] { new Vector3D(0, 0, 0), new Vector3D(1.23456, 0, 0), new Vector3D(0, 1, 0) }, new UnityEngine.Color32(1, 2, 3, 4));
             Assert.EndsWith("\n7 PlaceShape 0 0 0 1.235 0 0 0 1 0", shape.ToString.Replace("\r", ""));
+            // An axis along X towards (2, -0.1, 0): the cone's far end lands there.
+            var q = Math.Sqrt(0.5);
+            var cone = EccentricCircularCone.SuperSymbolCommand(1, 0.5, 0.25, new QuaternionD(q, 0, q, 0), new Vector3D(), new Vector3D(2, -0.1, 0));
+            Assert.Equal("2 -0.1 0", SolidsJobTests.V(BellaFen.Geometry.PrimitivesReader.ReadDefinitions(cone).Single().GetCornerPoints().Last()));
         }
 
         [Fact]
@@ -69,6 +73,14 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("glVertex3f(2,0,-10)", hexagonal.ToString().Split('\n'));
             var octagonal = new OctagonalSolid { L1 = new TreeCell("2"), L4 = new TreeCell("10"), TransformationMatrix = new Matrix4D() };
             var triangular = new TriangularSolid { L1 = new TreeCell("1"), L2 = new TreeCell("2"), L3 = new TreeCell("3"), TransformationMatrix = new Matrix4D() };
+            var torus = new Torus { A1 = new TreeCell("1.5707963"), D1 = new TreeCell("0.2"), R1 = new TreeCell("1"), TransformationMatrix = new Matrix4D() };
+            Assert.Contains("glVertex3f(0,-0.1,0)", torus.ToString().Split('\n'));
+            var rectangular = new RectangularTorus { A1 = new TreeCell("1.5707963"), L1 = new TreeCell("0.2"), L2 = new TreeCell("0.1"), R1 = new TreeCell("1"), TransformationMatrix = new Matrix4D() };
+            Assert.Contains(rectangular.ToString().Split('\n'), l => l.EndsWith(",-0.1,-0.05)"));
+            var polygon = new PolygonObject { TransformationMatrix = new Matrix4D(), TransformationMatrix2 = new Matrix4D(new Vector3D(), new Vector3D(0, 0, 2)), TransformationMatrix3 = new Matrix4D() };
+            polygon.Vertices.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
+            polygon.Vertices2.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
+            Assert.Contains("glVertex3f(1,0,2)", polygon.ToString().Split('\n'));
             foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular })
                 Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
         }

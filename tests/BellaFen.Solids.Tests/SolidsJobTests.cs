@@ -20,9 +20,9 @@ namespace BellaFen.Solids.Tests
         internal static string Lines(ShapeDefinition shape) => string.Join("\n", shape.CommandString());
 
         /// <summary>The mesh of PlaceCylinder with coinciding vertices joined, as a scanned mesh comes.</summary>
-        internal static PseudoMesh WeldedCylinder()
+        internal static PseudoMesh WeldedCylinder(int segments = 16)
         {
-            var source = CylinderShapeDefinition.PlaceCylinder(2, 5, 0, 0, 0, 0, 0, 0, 16, true, null);
+            var source = CylinderShapeDefinition.PlaceCylinder(2, 5, 0, 0, 0, 0, 0, 0, segments, true, null);
             var vertices = new List<Vector3D>();
             var triangles = new List<int>();
             foreach (var index in source.Triangles)
@@ -41,6 +41,9 @@ namespace BellaFen.Solids.Tests
             var lines = new SolidGeometryImprover().GetPrimitives(new List<PseudoMesh> { WeldedCylinder() }, DetectionMode.Primitives, 0.1);
             // The same cylinder, placed from its other end.
             Assert.Equal(new[] { "1 SetDiffuseColor 0 0 0 1", "1 PlaceCylinder 2 5 0 0 180 5 0 0" }, lines);
+            // In a circles mode the raw mesh is followed by the circles found on it, here the two cap rims.
+            lines = new SolidGeometryImprover().GetPrimitives(new List<PseudoMesh> { WeldedCylinder(600) }, DetectionMode.PlyAndCircles, 0.1);
+            Assert.Equal("1 PlaceDetectionCircles 1 0 180 0 0 0 1 0 0 5 0 0", lines.Last());
         }
 
         [Fact]
@@ -68,6 +71,12 @@ namespace BellaFen.Solids.Tests
             Assert.Equal("12 20.25 0.5", V(bounds.Max));
             Assert.Equal(12, box.GetMesh(10).Triangles.Count / 3);
             Assert.Equal(12, box.TriangleCount(10));
+            // Outward faces give the signed volume of a 1 × 1 profile extruded 2; a polygon object is its wall strip.
+            var square = new List<Vector2D> { new Vector2D(0, 0), new Vector2D(1, 0), new Vector2D(1, 1), new Vector2D(0, 1) };
+            var mesh = new ExtrudedSolidShapeDefinition(1, 0, 2, square, new Vector3D(), new Vector3D()).GetMesh(10);
+            var v = mesh.GetVertices();
+            Assert.Equal(2, Enumerable.Range(0, mesh.Triangles.Count / 3).Sum(i => Vector3D.Dot(v[mesh.Triangles[3 * i]], v[mesh.Triangles[3 * i + 1]] * v[mesh.Triangles[3 * i + 2]])) / 6, 6);
+            Assert.Equal(6, PolygonObjectShapeDefinition.PlacePolygonObject(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1, 1, 0, 1, 0, 1, 1 }, 10).Triangles.Count / 3);
         }
 
         [Fact]
@@ -79,6 +88,7 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("11 19.75 -0.5", box.GetMidPoints().Select(V));
             Assert.Equal("11 20 0", V(box.GetCenter()));
             Assert.Equal(3, box.GetLinearHandles().Count());
+            Assert.Contains("1.5 -0.375 0", new ConeShapeDefinition(1, 1, 0.5, 3, new Vector3D(), new Vector3D()).GetMidPoints().Select(V));
             var circles = new CylinderShapeDefinition(1, 0.2, 5, new Vector3D(), new Vector3D()).GetCircles().ToList();
             Assert.Equal(new[] { "0 0 0", "5 0 0" }, circles.Select(c => V(c.Translation)));
             Assert.All(circles, c => Assert.Equal(0.1, c.Radius, 6));
@@ -104,13 +114,24 @@ namespace BellaFen.Solids.Tests
             Assert.Equal("1 PlaceBox 2 1 0.5 0 0 0 11 20 0", Lines(box));
             Assert.Equal(new UnityEngine.Color32(255, 0, 0, 255), copy.Color.Value);
             Assert.Null(box.Color);
+            // A box and the PLY of its mesh, turned and moved alike, end up alike.
+            var ply = new PlyShapeDefinition(1, copy.GetMesh(10));
+            copy.Transform(new Vector3D(0, 0, Math.PI / 2), new Vector3D(1, 0, 0));
+            ply.Transform(new Vector3D(0, 0, Math.PI / 2), new Vector3D(1, 0, 0));
+            Assert.Equal(V(copy.GetBounds(10, false).Min), V(ply.GetBounds(10, false).Min));
+            Assert.Equal(copy.GetMesh(10).GetNormals().Select(V), ply.GetMesh(10).GetNormals().Select(V));
+            Assert.Equal(copy.GetMesh(10).GetColors(), ply.GetMesh(10).GetColors());
         }
 
         [Fact]
         public void D8_OutlinesOfFlatShapes()
         {
             var arc = new Arc2DShapeDefinition(1, Math.PI / 2, 1, Math.PI / 2, new Vector2D(1, 0)).GetPath(10).ToList();
-            Assert.Equal(new[] { "1 1 0", "0 0 0" }, arc.Select(p => V(p)));
+            Assert.Equal(new[] { "1 1 0", "0.617 0.924 0", "0.293 0.707 0", "0.076 0.383 0", "0 0 0" }, arc.Select(p => V(p)));
+            var handle = new AngularHandle2DShapeDefinition(1, 0, 0, Math.PI / 2, "A", 0, new Vector2D()).GetPath(5);
+            Assert.Equal(new[] { "1 0 0", "0.707 0.707 0", "0 1 0" }, handle.Select(p => V(p)));
+            var ellipse = new EllipticalArc2DShapeDefinition(1, 0, Math.PI, 2, 2, 0, new Vector2D()).GetPath(3);
+            Assert.Equal(new[] { "2 0 0", "0 1 0", "-2 0 0" }, ellipse.Select(p => V(p)));
             var box = new Box2DShapeDefinition(1, 4, 2, 0, new Vector2D(1, 1)).GetPath(10).Select(p => V(p));
             Assert.Equal(new[] { "1 2 0", "1 0 0", "5 0 0", "5 2 0", "1 2 0" }, box);
         }

@@ -41,6 +41,7 @@ namespace BellaFen.Solids.Tests
         [InlineData("1 PlaceEccentricRectangularPrism 0 0 1 1 0.5 0.5 0 0 2 0 0 0 0 0 0")]
         [InlineData("1 PlaceEccentricTransitionElement 0 0 1 2 2 3 0 0 0 0 0 0 0 0")]
         [InlineData("1 PlaceExtrudedSolid 0 2 0 0 0 0 0 0 0 0 1 0 1 1 0 1")]
+        [InlineData("1 PlaceExtrudedSolid 2 2 0 0 0 0 0 0 0 0 1 0 1 1 0 1")]
         [InlineData("1 PlaceLine 0 0 0 0 0 0 0 0 0 1 0 0 1 1 0")]
         [InlineData("1 PlaceDetectionCircles 0.05 0 90 1 2 3")]
         [InlineData("1 PlaceHexagonalSolid 1 0.5 0 0 0 0 0 0")]
@@ -64,11 +65,12 @@ namespace BellaFen.Solids.Tests
         [Fact]
         public void PlyBlockIsReadWithItsAspectRulesAndWrittenBackStable()
         {
-            var text = "1 PlacePly\nply\nformat ascii 1.0\nelement vertex 3\nproperty float x\nproperty float y\nproperty float z\n" +
+            var text = "4 PlacePly\nply\nformat ascii 1.0\nelement vertex 3\nproperty float x\nproperty float y\nproperty float z\n" +
                        "element face 1\nproperty list uchar int vertex_indices\nelement edge 0\nend_header\n0 0 0\n1 0 0\n0 1 0\n3 0 1 2\n1 PlaceSphere 1 0 0 0 0 0 0";
             var shapes = PrimitivesReader.ReadDefinitions(text).ToList();
             Assert.Equal(new[] { ShapeType.Ply, ShapeType.Sphere }, shapes.Select(s => s.ShapeType).ToArray());
             Assert.Equal(1, shapes[0].GetMesh(0).Triangles.Count / 3);
+            Assert.Equal(4, shapes[0].Aspect);
             var written = Lines(shapes[0]);
             Assert.Equal(written, string.Join("\n", PrimitivesReader.ReadDefinitions(written).Select(Lines)));
         }

@@ -333,7 +333,8 @@ namespace BellaFen.Geometry
                                 case "PlacePly":
                                     int vertices = 0,
                                         faces = 0,
-                                        edges = 0;
+                                        edges = 0,
+                                        aspect = Helper.ToInt(parts[0]);
                                     bool found = false;
                                     int startIndex = 0;
                                     // A PLY block reads the following lines directly from the
@@ -372,7 +373,7 @@ namespace BellaFen.Geometry
                                             // end_header.
                                             if (startIndex == vertices + faces + edges + 1)
                                             {
-                                                shape = new PlyShapeDefinition(1, PlyShapeDefinition.PlacePly(ply));
+                                                shape = new PlyShapeDefinition(aspect, PlyShapeDefinition.PlacePly(ply));
                                                 ply.Clear();
                                                 break;
                                             }

@@ -909,7 +909,7 @@ namespace BellaFen.Geometry.Mesh
                 }
             }
         }
-        private List<Circle3D> _circles;
+        internal List<Circle3D> _circles;
         /// <summary>
         /// Looks for circular features and stores them in _circles, replacing any earlier result.
         /// Meshes above 1000 vertices only get the cheaper fan test around each vertex. Smaller

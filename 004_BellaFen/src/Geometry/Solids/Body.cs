@@ -845,13 +845,10 @@ namespace BellaFen.Geometry.Solids
                     Vector3D down = new Vector3D(0.0, 0.0, -1.0);
                     Vector3D reference = axis * down;
                     Vector3D normal = axis * direction;
+                    parameters[7] = Helper.ToDeg(reference.AngleTo(normal));
                     if (axis.AngleTo(reference * normal) >= 0.01)
                     {
                         parameters[7] = -parameters[7];
-                    }
-                    else
-                    {
-                        parameters[7] = Helper.ToDeg(reference.AngleTo(normal));
                     }
                 }
                 // Pitch is the elevation of -z over the horizontal length of the axis. Heading is

@@ -41,8 +41,10 @@ namespace BellaFen.Geometry.Solids
                 {
                     var vertice1 = vertices1[i];
                     vertice1.TransformBy(transformationMatrix1);
+                    vertices1[i] = vertice1;
                     var vertice2 = vertices2[i];
                     vertice2.TransformBy(transformationMatrix);
+                    vertices2[i] = vertice2;
                     openGlBuffer.Add("glVertex3f(" + vertices1[i].X.ToString() + "," + vertices1[i].Y.ToString() + "," + vertices1[i].Z.ToString() + ")");
                     openGlBuffer.Add("glVertex3f(" + vertices2[i].X.ToString() + "," + vertices2[i].Y.ToString() + "," + vertices2[i].Z.ToString() + ")");
                 }

@@ -59,23 +59,23 @@ namespace BellaFen.Geometry.Solids
 
                     if (cc == 0) // outer wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
                     }
                     else if (cc == 1) // inner wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
                     }
                     else if (cc == 2) // top
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
                     }
                     else if (cc == 3) // bottom
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
                     }
 
                     // The new station becomes the previous one, so each step computes cos and sin
@@ -105,19 +105,19 @@ namespace BellaFen.Geometry.Solids
                 if (ii == 1) // seal last slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
                     openGlBuffer.Add("glEnd()");
                 }
                 else if (ii == segments) // seal first slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2)).ToString() + innerRadius.ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
                     openGlBuffer.Add("glEnd()");
                 }
 

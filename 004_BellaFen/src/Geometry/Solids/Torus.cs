@@ -84,8 +84,8 @@ namespace BellaFen.Geometry.Solids
                     z = Math.Cos(u);
                     y = Math.Sin(u);
                     x = r + p * z;
-                    s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x).ToString() + r.ToString() + "," + (-p * y).ToString() + ")");
-                    s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x).ToString() + r.ToString() + "," + (-p * y).ToString() + ")");
+                    s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x + r).ToString() + "," + (-p * y).ToString() + ")");
+                    s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x + r).ToString() + "," + (-p * y).ToString() + ")");
                     u -= Tperiod;
                 }
                 s1.Add("glEnd()");
@@ -94,14 +94,14 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = 0;
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (ct * r).ToString() + "," + (-st * r).ToString() + r.ToString() + "," + "0)");
+                    s1.Add("glVertex3f(" + (ct * r).ToString() + "," + (-st * r + r).ToString() + "," + "0)");
                     for (j = NT; j >= 0; j += -1)
                     {
                         u -= Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x).ToString() + r.ToString() + "," + (-p * -y).ToString() + ")");
+                        s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x + r).ToString() + "," + (-p * -y).ToString() + ")");
                     }
                     s1.Add("glEnd()");
                 }
@@ -111,14 +111,14 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = ToRad(360);
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (jk * r).ToString() + "," + (-ik * r).ToString() + r.ToString() + "," + "0)");
+                    s1.Add("glVertex3f(" + (jk * r).ToString() + "," + (-ik * r + r).ToString() + "," + "0)");
                     for (j = 0; j <= NT; j++)
                     {
                         u += Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x).ToString() + r.ToString() + "," + (p * y).ToString() + ")");
+                        s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x + r).ToString() + "," + (p * y).ToString() + ")");
                     }
                     s1.Add("glEnd()");
                 }

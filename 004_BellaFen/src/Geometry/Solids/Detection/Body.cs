@@ -170,9 +170,13 @@ namespace BellaFen.Geometry.Solids.Detection
 
                     if (circles)
                     {
-                        // This runs only for meshes kept raw, after they have been added to the
-                        // list.
+                        // This runs only for meshes kept raw; the circles found are added after the
+                        // raw mesh, as one detection-circles shape.
                         mesh.Circles();
+                        if (mesh._circles.Count > 0)
+                        {
+                            export.Add(new DetectionCirclesShapeDefinition(1, mesh._circles));
+                        }
                     }
                 }
             }

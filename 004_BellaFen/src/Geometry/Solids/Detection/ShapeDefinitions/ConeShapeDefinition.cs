@@ -165,7 +165,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
         public override IEnumerable<Vector3D> GetMidPoints()
         {
-            throw new NotImplementedException();
+            // The middles of the edges, the centre line included.
+            foreach (Polygon3D edge in GetEdges())
+                yield return (edge.Vertices[0] + edge.Vertices[1]) / 2;
         }
         
         public override PseudoMesh GetMesh(int quality)

@@ -285,17 +285,17 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 						Vector3D v0w1 = new Vector3D(0, v0.X, v0.Y);
 						Vector3D v1w1 = new Vector3D(0, v1.X, v1.Y);
 						Vector3D v1w0 = new Vector3D(l1, v1.X, v1.Y);
-						// The cross product of the extrusion direction and the edge direction
+						// The cross product of the edge direction and the extrusion direction
 						// gives the outward side normal for the quad.
-						Vector3D normal = (v0w0 - v0w1).Normalized * (v1w1 - v0w1).Normalized;
+						Vector3D normal = (v1w1 - v0w1).Normalized * (v0w0 - v0w1).Normalized;
 						mesh.VerticesAdd(v0w1, normal, matrix);
 						mesh.VerticesAdd(v0w0, normal, matrix);
 						mesh.VerticesAdd(v1w1, normal, matrix);
 						mesh.VerticesAdd(v1w0, normal, matrix);
 						// Four vertices per profile edge, so edge i starts at count + 4i; the two
 						// triangles split that quad.
-						mesh.TrianglesAdd(count + i * 4, count + i * 4 + 1, count + i * 4 + 2, true, false, true);
-						mesh.TrianglesAdd(count + i * 4 + 1, count + i * 4 + 3, count + i * 4 + 2, false, true, true);
+						mesh.TrianglesAdd(count + i * 4, count + i * 4 + 2, count + i * 4 + 1, true, false, true);
+						mesh.TrianglesAdd(count + i * 4 + 3, count + i * 4 + 1, count + i * 4 + 2, false, true, true);
 					}
 				}
 
@@ -328,10 +328,10 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
 		public override IEnumerable<string> CommandString()
 		{
-			// Eight fixed values (material, length, three rotations in degrees, three
+			// Eight fixed values (B-spline degree, length, three rotations in degrees, three
 			// translations) followed by X,Y per vertex. Three vertices give 14 values.
 			double[] args = new double[7 + Vertices.Count * 2 + 1];
-			args[0] = 0;//Title Material Name
+			args[0] = BSplineDegree;
 			args[1] = Length;
 			args[2] = Helper.ToDeg(Rotation.X);
 			args[3] = Helper.ToDeg(Rotation.Y);

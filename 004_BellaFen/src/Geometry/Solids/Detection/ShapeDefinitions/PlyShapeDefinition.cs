@@ -184,10 +184,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
                 outVertices.Add(matrix.Transform(vec) + translation);
             }
-            // Triangle indices are reused unchanged because outVertices keeps the order of the
-            // source vertices. Normals are taken from the current mesh as they are, not passed
-            // through the matrix.
-            TriangleMesh = new PseudoMesh(outVertices, TriangleMesh.Triangles, TriangleMesh.GetNormals(false).ToList(), null, null);
+            // Triangle indices and colours are reused unchanged because outVertices keeps the
+            // order of the source vertices. Normals are turned by the rotation only.
+            TriangleMesh = new PseudoMesh(outVertices, TriangleMesh.Triangles, TriangleMesh.GetNormals(false).Select(matrix.Rotate).ToList(), TriangleMesh.GetColors().ToList(), null);
         }
 
         public static PseudoMesh PlacePly(string ply)

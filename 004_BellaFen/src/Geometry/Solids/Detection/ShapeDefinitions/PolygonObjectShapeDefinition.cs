@@ -209,14 +209,30 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         }
 
         /// <summary>
-        /// Places a polygon object by given points and edges number; the returned mesh is empty.
+        /// Places a polygon object by given points: both rings and the wall strip between them,
+        /// closed around as PolygonObject draws it. Two points or fewer give no triangles.
         /// </summary>
         /// <param name="vertices">The points of polygon object.</param>
         /// <param name="edges">Number of edges in the polygon-objects.</param>
         public static PseudoMesh PlacePolygonObject(double[] vertices, int edges)
         {
-            // Both arguments are ignored; every call yields a new empty mesh.
-            return new PseudoMesh();
+            // The first half holds the outer ring and the second half the inner ring, so point i
+            // of one ring faces point i of the other. The edges argument is not used.
+            int count = vertices.Length / 6;
+            List<Vector3D> points = new List<Vector3D>();
+            List<int> triangles = new List<int>();
+            for (int i = 0; i < count * 2; i++)
+            {
+                points.Add(new Vector3D(vertices[i * 3], vertices[i * 3 + 1], vertices[i * 3 + 2]));
+            }
+            for (int i = 0; count > 2 && i < count; i++)
+            {
+                int j = (i + 1) % count;
+                triangles.AddRange(new[] { i, count + i, j, j, count + i, count + j });
+            }
+            PseudoMesh mesh = new PseudoMesh(points, triangles);
+            mesh.CalculateNormals();
+            return mesh;
         }
 
         public override IEnumerable<String> CommandString()

@@ -190,11 +190,11 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         {
             var transform = new Matrix4D(rotation, translation);
             var current = new Matrix4D(Rotation, Translation);
-            // The new transform is applied after the current one. Translation is added directly
-            // and is not rotated by the new rotation.
+            // The new transform is applied after the current one, so the shape turns about the
+            // world origin and is then moved, as PlyShapeDefinition moves its vertices.
             var final = transform * current;
             Rotation = final.Angles();
-            Translation += translation;
+            Translation = final.Translation();
         }
     }
 }

@@ -81,13 +81,13 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
 
         public override IEnumerable<Vector2D> GetPath(int quality) {
             var matrix = new Matrix4D(Rotation, Translation);
-            // The point count grows with the angle and the quality, with at least one point. For
-            // example, quality 24 and an angle of pi gives round(24 * 0.5 * 1.5) = 18 points.
+            // The step count grows with the angle and the quality, with at least one step. For
+            // example, quality 24 and an angle of pi gives round(24 * 0.5 * 1.5) = 18 steps.
             var steps = (int) Math.Max(Math.Round(quality * _angle / (2 * Math.PI) * 1.5), 1);
-            for (var i = 0; i < steps; i++) {
-                // Each point lies on the unit circle at i times the angle, so the points are
-                // spaced by the full angle and not by a fraction of it.
-                var point = matrix.Transform(new Vector3D(Math.Cos(i * _angle), Math.Sin(i * _angle)));
+            for (var i = 0; i <= steps; i++) {
+                // Each point lies on the unit circle, one step further along the angle, so the
+                // last point lies at the whole angle.
+                var point = matrix.Transform(new Vector3D(Math.Cos(i * _angle / steps), Math.Sin(i * _angle / steps)));
 
                 yield return new Vector2D(point.X, point.Y);
             }

@@ -80,16 +80,17 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
             yield break;
         }
         /// <summary>
-        /// Only the two endpoints are returned, whatever the quality, so the arc's curve is never
-        /// sampled.
+        /// The arc is sampled from its start to its end, with more steps for a larger angle and a
+        /// higher quality, as AngularHandle2D samples its arc.
         /// </summary>
         public override IEnumerable<Vector2D> GetPath(int quality) {
             var matrix = new Matrix4D(Rotation, Translation);
-            var start = matrix.Transform(new Vector3D(Radius, 0));
-            var end = matrix.Transform(new Vector3D(Math.Cos(Angle) * Radius, Math.Sin(Angle) * Radius));
+            var steps = (int) Math.Max(Math.Round(quality * Angle / (2 * Math.PI) * 1.5), 1);
+            for (var i = 0; i <= steps; i++) {
+                var point = matrix.Transform(new Vector3D(Math.Cos(i * Angle / steps) * Radius, Math.Sin(i * Angle / steps) * Radius));
 
-            yield return new Vector2D(start.X, start.Y);
-            yield return new Vector2D(end.X, end.Y);
+                yield return new Vector2D(point.X, point.Y);
+            }
         }
         /// <summary>
         /// The arc has no mesh, so it reports zero triangles at any quality.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using BellaFen.Algebra;
@@ -83,12 +84,18 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.TwoD {
             yield return CommandString(Aspect, "PlaceEllipticalArc2D", Helper.ToDeg(Angle1), Helper.ToDeg(Angle2), Diameter, Radius, Helper.ToDeg(Rotation.X), Helper.ToDeg(Rotation.Y), Helper.ToDeg(Rotation.Z), Translation.X, Translation.Y, Translation.Z);
         }
         /// <summary>
-        /// The path is always empty; the matrix built here is never used.
+        /// The ellipse, Radius along local X and Diameter / 2 along local Y, is sampled from Angle1
+        /// to Angle2 as Arc2D samples its arc.
         /// </summary>
         public override IEnumerable<Vector2D> GetPath(int quality) {
-            new Matrix4D(Rotation, Translation);
+            var matrix = new Matrix4D(Rotation, Translation);
+            var steps = (int) Math.Max(Math.Round(quality * (Angle2 - Angle1) / (2 * Math.PI) * 1.5), 1);
+            for (var i = 0; i <= steps; i++) {
+                var angle = Angle1 + i * (Angle2 - Angle1) / steps;
+                var point = matrix.Transform(new Vector3D(Math.Cos(angle) * Radius, Math.Sin(angle) * Diameter / 2));
 
-            yield break;
+                yield return new Vector2D(point.X, point.Y);
+            }
         }
         public override Colliders.Collider GetCollider() { return new EllipticalArc2DCollider(this); }
     }

@@ -29,7 +29,7 @@ namespace BellaFen.Solids.Tests
             Assert.EndsWith("\n7 PlaceShape 0 0 0 1.235 0 0 0 1 0", shape.ToString.Replace("\r", ""));
             // An axis along X towards (2, -0.1, 0): the cone's far end lands there.
             var q = Math.Sqrt(0.5);
-            var cone = EccentricCircularCone.SuperSymbolCommand(1, 0.5, 0.25, new QuaternionD(q, 0, q, 0), new Vector3D(), new Vector3D(2, -0.1, 0));
+            var cone = EccentricCircularCone.SuperSymbolCommand(1, 0.5, 0.25, new QuaternionD { W = q, Y = q }, new Vector3D(), new Vector3D(2, -0.1, 0));
             Assert.Equal("2 -0.1 0", SolidsJobTests.V(BellaFen.Geometry.PrimitivesReader.ReadDefinitions(cone).Single().GetCornerPoints().Last()));
         }
 

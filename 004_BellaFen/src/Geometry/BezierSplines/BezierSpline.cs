@@ -134,9 +134,8 @@ namespace BellaFen.Geometry.BezierSplines
 
                         }
                         if (@switch)
-                            i1 = i1 + 1;
-                        if (@switch)
                         {
+                            i1 = i1 + 1;
                             c[i1].X = (float)a[0];
                             c[i1].Y = (float)a[2];
                         }

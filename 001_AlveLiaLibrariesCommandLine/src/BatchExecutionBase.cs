@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -59,13 +60,19 @@ namespace AlveLia.Libraries.CommandLine
         {
             try
             {
-                // With no arguments _parameters stays null, so a model that requires switches is
-                // never validated in that case.
                 if (args != null && args.Length != 0)
                 {
                     _parameters = new CommandLineParameters(args, new CommandLineParameterParser(), _model);
                     if (_parameters.ContainsKey("log"))
                         LogFile = _parameters["log"];
+                }
+                else
+                {
+                    // With no arguments _parameters stays null, but a model that requires switches
+                    // is still validated.
+                    var validationErrors = new List<string>();
+                    if (!_model.Validate(new List<KeyValuePair<string, string>>(), validationErrors))
+                        throw new Exception(string.Join(Environment.NewLine, validationErrors));
                 }
             }
             catch (Exception ex)

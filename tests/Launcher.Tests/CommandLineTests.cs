@@ -121,6 +121,7 @@ namespace Launcher.Tests
             var error = Assert.Throws<CommandLineException>(() => new Tool("-in:a", "-zzz"));
             Assert.Contains("Parameter 'zzz' is unknown", error.Message);
             Assert.Contains(" -in:file [-log]", error.Message);
+            Assert.Contains("Parameter 'in' must be defined exactly once!", Assert.Throws<CommandLineException>(() => new Tool()).Message);
             var help = Assert.Throws<CommandLineHelpRequestException>(() => new Tool("-?"));
             Assert.Contains("-log (Occurence: Arbitrary; Help Text: Log file path.", help.Message);
         }

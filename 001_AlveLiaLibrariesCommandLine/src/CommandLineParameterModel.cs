@@ -14,7 +14,7 @@ namespace AlveLia.Libraries.CommandLine
 
         public void AddParameter(string parameter, ParameterOccurrence parameterOccurence)
         {
-            AddParameter(parameter, parameterOccurence, "", "", null, null);
+            AddParameter(parameter, parameterOccurence, "", parameter, null, null);
         }
 
         public void AddParameter(string parameter, ParameterOccurrence parameterOccurence, string exampleValue, string helpText)

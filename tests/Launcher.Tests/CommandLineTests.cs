@@ -90,6 +90,9 @@ namespace Launcher.Tests
         public void UsageTextAndHelpDetection()
         {
             var usage = Model().GetDescription();
+            var withFlag = Model();
+            withFlag.AddParameter("flag", ParameterOccurrence.Optional);
+            Assert.Contains(" [-flag]", withFlag.GetDescription());
             Assert.StartsWith(" -req:example -in [-max] [-opt]", usage);
             Assert.Contains("-opt (Occurence: Optional; Help Text: Flag.)", usage);
             Assert.Contains("-max (Occurence: AtMostOnce; Valid Values: a, b, Help Text: Mode.)", usage);

@@ -48,6 +48,8 @@ namespace BellaFen.Core.Tests
             Assert.Equal(48, Helper.ToDeg(back.Latitude), 9);
             Assert.Equal(11, Helper.ToDeg(back.Longitude), 9);
             Assert.Equal(500, back.Height, 5);
+            // 100 m above the north pole, on the polar axis: the semi-minor axis plus 100.
+            Assert.Equal(100, new Wgs84Coordinates(new Vector3D(0, 0, 6356852.314245)).Height, 5);
             // A point 100 m up lies 100 m up in the local frame.
             var above = new Wgs84Coordinates { Latitude = place.Latitude, Longitude = place.Longitude, Height = 600 };
             Assert.Equal(100, place.GeodeticToEnu(above).Z, 6);

@@ -77,7 +77,7 @@ namespace BellaFen.Astronomy
             // The value lies in (-π, π], with east positive.
             Longitude = Math.Atan2(ecEf.Y, ecEf.X);
             // Rounded to 6 decimals, which is a micrometre.
-            Height = Math.Round(p / Math.Cos(Latitude) - _a / Math.Sqrt(1 - _eSq * Math.Sin(Latitude) * Math.Sin(Latitude)), 6);
+            Height = Math.Round(p * Math.Cos(Latitude) + ecEf.Z * Math.Sin(Latitude) - _a * Math.Sqrt(1 - _eSq * Math.Sin(Latitude) * Math.Sin(Latitude)), 6);
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace BellaFen.Core.Tests
         [InlineData("Sqrt(-16) + Abs(-1)", "5")]
         [InlineData("IIf(0, 1, 2)", "2")]
         [InlineData("Int(-2.5) + Fix(-2.5)", "-5")]
+        [InlineData("1 Or 2 * 3", "7")]
         [InlineData("a mm", "0.002")]
         [InlineData("'text + 1", "text + 1")]
         public void EquationOperatorsFunctionsAndUnits(string formula, string expected)
@@ -49,6 +50,13 @@ namespace BellaFen.Core.Tests
         {
             // Unformatted text goes to the resolver as one token.
             Assert.StartsWith("Error", new Equation("(1+2)*3", (t, r) => "Error: " + t, new Dictionary<string, string>()).Evaluate());
+        }
+
+        [Fact]
+        public void EquationTakesArcFunctionsWithoutFormula()
+        {
+            // Formula turns ArcCos into Acos; text given straight to Equation keeps its name.
+            Assert.Equal("1", new Equation("1 + arccos(1) * 2", (t, r) => "Error: " + t, new Dictionary<string, string>()).Evaluate());
         }
 
         [Theory]

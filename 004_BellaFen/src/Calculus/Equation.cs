@@ -207,6 +207,8 @@ public class Equation
                         case "sin":
                         case "asin":
                         case "acos":
+                        case "arcsin":
+                        case "arccos":
                         case "sqrt":
                         case "tan":
                             _infixStack.Push(xy2);
@@ -252,7 +254,7 @@ public class Equation
                                     // Stacked operators are re-ranked here. Function names fall to
                                     // the default rank 8, and "\" ranks 8 on the stack but 7 when
                                     // incoming.
-                                    switch (s)
+                                    switch (s.ToLowerInvariant())
                                     {
                                         case "=":
                                         case "<>":

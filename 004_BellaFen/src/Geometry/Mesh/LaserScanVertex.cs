@@ -18,7 +18,7 @@ namespace BellaFen.Geometry.Mesh
         public Vector3D Position;
         public Vector3D Normal;
         public Color Color;
-        public double CurrentClosestDot;
+        public double CurrentClosestDot = double.PositiveInfinity;
         public List<TriangleData> AttachedTriangles;
 
         private List<int> _neighborTriangleIndices;
@@ -121,8 +121,8 @@ namespace BellaFen.Geometry.Mesh
         }
 
         /// <summary>
-        /// Builds a fan of triangles from consecutive neighbour pairs and closes it with the last
-        /// and first neighbour, so Neighbors must be in ring order.
+        /// Builds a fan of triangles from consecutive neighbour pairs and, with more than two
+        /// neighbours, closes it with the last and first neighbour, so Neighbors must be in ring order.
         /// </summary>
         public void CreateAttachedTriangles()
         {
@@ -141,7 +141,7 @@ namespace BellaFen.Geometry.Mesh
                 }
                 int b2 = Neighbors[Neighbors.Count - 1];
                 int c2 = Neighbors[0];
-                if (b2 >= Index && c2 >= Index)
+                if (Neighbors.Count > 2 && b2 >= Index && c2 >= Index)
                     list.Add(LaserScanMesh.GetPermutatedTriangle(new TriangleData(Index, b2, c2)));
             }
             AttachedTriangles = list;

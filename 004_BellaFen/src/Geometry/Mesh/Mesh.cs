@@ -87,9 +87,9 @@ namespace BellaFen.Geometry.Mesh
                 _collapseMap[_vertices.Count - 1] = vertex.CollapseCandidate == null ? -1 : vertex.CollapseCandidate.Id;
                 Collapse(vertex, vertex.CollapseCandidate);
             }
-            // The last slot is left out of the remap; it belongs to the final vertex, which is
-            // removed with no target.
-            for (int i = 0; i <= _collapseMap.GetUpperBound(0) - 1; i++)
+            // Every slot is remapped, including the last one, which belongs to the first vertex
+            // removed.
+            for (int i = 0; i <= _collapseMap.GetUpperBound(0); i++)
             {
                 int vertexNumberToMap = _collapseMap[i];
                 // Converts target ids to their new order numbers. Example: if target id 7 got

@@ -332,6 +332,7 @@ namespace BellaFen.Geometry.Mesh
                     child._items.Clear();
                 }
                 containsContent = false;
+                updated = true;
             }
 
             // A true result tells the parent that this subtree still holds child items or was

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using BellaFen.OpenGl;
 
 namespace BellaFen.Geometry.Mesh
@@ -18,17 +19,17 @@ namespace BellaFen.Geometry.Mesh
         }
 
         /// <summary>
-        /// Rounds to four decimals with the current culture, so the decimal separator depends on
-        /// locale. The colour is always written as white.
+        /// Rounds to four decimals with the invariant culture, so the decimal separator is always
+        /// a period. The colour is always written as white.
         /// </summary>
         public string GetVertex(GlVertex vertex) 
         {
-            return Math.Round(vertex.Position.X, 4).ToString() + " " 
-                   + Math.Round(vertex.Position.Y, 4).ToString() + " "
-                   + Math.Round(vertex.Position.Z, 4).ToString() + " "
-                   + Math.Round(vertex.Normal.X, 4).ToString() + " "
-                   + Math.Round(vertex.Normal.Y, 4).ToString() + " "
-                   + Math.Round(vertex.Normal.Z, 4).ToString() + " 255 255 255";
+            return Math.Round(vertex.Position.X, 4).ToString(CultureInfo.InvariantCulture) + " " 
+                   + Math.Round(vertex.Position.Y, 4).ToString(CultureInfo.InvariantCulture) + " "
+                   + Math.Round(vertex.Position.Z, 4).ToString(CultureInfo.InvariantCulture) + " "
+                   + Math.Round(vertex.Normal.X, 4).ToString(CultureInfo.InvariantCulture) + " "
+                   + Math.Round(vertex.Normal.Y, 4).ToString(CultureInfo.InvariantCulture) + " "
+                   + Math.Round(vertex.Normal.Z, 4).ToString(CultureInfo.InvariantCulture) + " 255 255 255";
         }
 
         public string GetTriangle(GlTriangle triangle)

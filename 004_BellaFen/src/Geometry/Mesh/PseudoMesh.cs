@@ -906,6 +906,7 @@ namespace BellaFen.Geometry.Mesh
                     // as the path is long.
                     ariadne.Add(-1);
                     CheckFurtherVertices(nextPoint, ref ariadne, normal, angle);
+                    ariadne.RemoveAt(ariadne.Count - 1);
                 }
             }
         }
@@ -918,7 +919,7 @@ namespace BellaFen.Geometry.Mesh
         public void Circles()
         {
             const double maximumLengthDeviationPart = .1;
-            var normalDeviationThreshold = Helper.ToDeg(0.1);
+            var normalDeviationThreshold = 0.1;
             const double minimalConnect = 5;
             const double minimalMagnitude = 0.02;
             const double maximumCentralityDeviationPart = 0.005;
@@ -1073,7 +1074,12 @@ namespace BellaFen.Geometry.Mesh
                         {
                             ariadne.Add(-1);
                             CheckFurtherVertices(nextLengthPoint, ref ariadne, normal, angle);
+                            ariadne.RemoveAt(ariadne.Count - 1);
                         }
+                    }
+                    if (nextPoint.Value.Count > 0)
+                    {
+                        ariadne.RemoveAt(ariadne.Count - 1);
                     }
                 }
             }

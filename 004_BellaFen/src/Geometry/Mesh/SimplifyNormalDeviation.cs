@@ -491,8 +491,9 @@ namespace BellaFen.Geometry.Mesh
                     normalDeviationOverNeighbourSum += thisNormalDeviation;
                 }
 
-                // A vertex with no neighbours gives 0/0 = NaN, and that NaN carries into the mean.
-                normalDeviationOverNeighbourSum /= v1.Neighbors.Count;
+                // A vertex with no neighbours keeps a deviation of 0.
+                if (v1.Neighbors.Count > 0)
+                    normalDeviationOverNeighbourSum /= v1.Neighbors.Count;
                 normalDeviation[i] = normalDeviationOverNeighbourSum;
 
                 normalDeviationSum += normalDeviationOverNeighbourSum;

@@ -119,8 +119,9 @@ namespace BellaFen.Geometry.Mesh
 // to determine our curvature term
             foreach (var f in Faces)
             {
+                if (f is null) continue;
                 // With no side faces this stays 1, so an edge that lies on no face gets curvature
-                // 1 whenever Faces is non-empty.
+                // 1 whenever Faces has a non-null entry.
                 var mincurv = 1.0d;
 
                 for (var j = 0; j < sides.Count; ++j)

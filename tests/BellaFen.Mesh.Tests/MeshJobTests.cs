@@ -260,6 +260,9 @@ namespace BellaFen.Mesh.Tests
             }
             Assert.Equal(-2 * 60, area, 6);
             Assert.Equal(new[] { 4, 6 }, contours.Select(c => c.Vertices.Count).OrderBy(n => n));
+            // Pieces shorter than 1.5 add up to the triangle they split, also where its two longest edges tie.
+            var pieces = Tesselator.CreateSubTriangles(new List<Tesselator.Triangle2D> { new Tesselator.Triangle2D(new Vector2D(0, 0), new Vector2D(2, 0), new Vector2D(1, 3)) }, 1.5);
+            Assert.Equal(3, pieces.Sum(t => Math.Abs((t.B.X - t.A.X) * (t.C.Y - t.A.Y) - (t.B.Y - t.A.Y) * (t.C.X - t.A.X)) / 2), 6);
         }
 
         [Theory]

@@ -137,19 +137,16 @@ namespace BellaFen.Geometry.Polygons
                 }
 
                 // The longest edge is split, which keeps the pieces from becoming slivers. When
-                // edges tie, more than one branch runs, so the same triangle is enqueued split in
-                // several ways and the overlapping pieces all reach the result.
+                // edges tie, only the first matching branch runs, so each triangle is split once.
                 if (lBC >= lAB && lBC >= lAC)
                 {
                     AddSubTriangles(q, c, a, b);
                 }
-
-                if (lAC >= lBC && lAC >= lAB)
+                else if (lAC >= lBC && lAC >= lAB)
                 {
                     AddSubTriangles(q, b, c, a);
                 }
-
-                if (lAB >= lAC && lAB >= lBC)
+                else if (lAB >= lAC && lAB >= lBC)
                 {
                     AddSubTriangles(q, a, b, c);
                 }

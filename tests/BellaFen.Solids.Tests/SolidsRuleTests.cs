@@ -29,6 +29,36 @@ namespace BellaFen.Solids.Tests
             Assert.Equal(expected, string.Join("|", lines.Take(expected.Split('|').Length)));
         }
 
+        /// <summary>The colour and placement lines that the detection writes for the meshes.</summary>
+        private static IEnumerable<string> Commands(List<PseudoMesh> meshes, DetectionMode mode, string name, double deviation) =>
+            new SolidGeometryImprover().GetPrimitives(meshes, mode, new Guid(), name, new BoundsD(), deviation)
+                .Where(l => l.StartsWith("1 Set") || l.StartsWith("1 Place"));
+
+        private static PseudoMesh Elbow(double x = 0, int edges = 16) => TorusShapeDefinition.PlaceTorus(Math.PI / 2, 0.1, 0.3, 0, 0, 0, x, 0, 0, edges, null);
+
+        [Fact]
+        public void PipeNameSkipsTheBoundsCheckForEveryMesh()
+        {
+            // The elbow found by shape is checked; the cylinder after it is a pipe again.
+            var lines = Commands(new List<PseudoMesh> { Elbow(), WeldedCylinder() }, DetectionMode.Primitives, "pipe", 0.0);
+            Assert.Equal("1 PlaceCylinder 2 5 0 0 180 5 0 0", lines.Last());
+        }
+
+        [Fact]
+        public void RejectedRevitDetectionsLeaveOnlyTheRawMesh()
+        {
+            var raw = new[] { "1 SetDiffuseColor 0 0 0 1", "1 PlacePly" };
+            Assert.Equal(raw, Commands(new List<PseudoMesh> { WeldedCylinder(6) }, DetectionMode.Primitives, "revitpipe", 0.0));
+            Assert.Equal(raw, Commands(new List<PseudoMesh> { Elbow(0, 8) }, DetectionMode.Primitives, "revittorus", 0.0));
+        }
+
+        [Fact]
+        public void EveryRevitElbowIsCheckedOnItsOwn()
+        {
+            Assert.Equal(new[] { "1 SetDiffuseColor 0 0 0 1", "1 PlaceTorus 90 0.1 0.3 0 0 0 0 0 0", "1 PlaceTorus 90 0.1 0.3 0 0 0 5 0 0" },
+                Commands(new List<PseudoMesh> { Elbow(), Elbow(5) }, DetectionMode.Primitives, "revittorus", 0.1));
+        }
+
         [Theory]
         [InlineData("1 SetDiffuseColor 1 0 0 1")]
         [InlineData("1 SetTexture tex/steel.png")]

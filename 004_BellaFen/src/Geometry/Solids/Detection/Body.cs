@@ -78,6 +78,7 @@ namespace BellaFen.Geometry.Solids.Detection
                 }
 
                 bool success = false;
+                pipe = name.ToLowerInvariant().StartsWith("pipe");
 
                 if (usePly)
                 {
@@ -197,6 +198,7 @@ namespace BellaFen.Geometry.Solids.Detection
             }
 
             bool success = false;
+            int startCount = export.Count;
 
             try
             {
@@ -218,8 +220,9 @@ namespace BellaFen.Geometry.Solids.Detection
                                 Math.Abs(comparisonMeshBounds.Max.Y - resultMeshBounds.Max.Y) > yc ||
                                 Math.Abs(comparisonMeshBounds.Max.Z - resultMeshBounds.Max.Z) > zc)
                             {
-                                // A failed check here leaves the detected shape in the list, even
-                                // though false is returned.
+                                // A failed check here removes the detected shape, and its green
+                                // colour, from the list before false is returned.
+                                export.RemoveRange(startCount, export.Count - startCount);
                                 success = false;
                             }
                         }
@@ -240,9 +243,9 @@ namespace BellaFen.Geometry.Solids.Detection
                             double jy = Math.Abs(comparisonMeshBounds.Size.Y) * allowedRelativeDeviation;
                             double jz = Math.Abs(comparisonMeshBounds.Size.Z) * allowedRelativeDeviation;
                             BoundsD resultMeshBounds = export[export.Count - 1].GetMesh(9).GetBounds(false);
-                            // The elbow check grows the bounds to cover every earlier non-colour
-                            // entry, so the combined result is compared, not just the last shape.
-                            for (int i = 0; i < export.Count - 1; i++)
+                            // The elbow check grows the bounds to cover every non-colour entry
+                            // added for this mesh, so the combined result is compared, not just the last shape.
+                            for (int i = startCount; i < export.Count - 1; i++)
                             {
                                 if (!(export[i] is ColorShapeDefinition))
                                 {
@@ -258,6 +261,7 @@ namespace BellaFen.Geometry.Solids.Detection
                                 Math.Abs(comparisonMeshBounds.Max.Y - resultMeshBounds.Max.Y) > jy ||
                                 Math.Abs(comparisonMeshBounds.Max.Z - resultMeshBounds.Max.Z) > jz)
                             {
+                                export.RemoveRange(startCount, export.Count - startCount);
                                 success = false;
                             }
                         }

@@ -88,6 +88,8 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("11 19.75 -0.5", box.GetMidPoints().Select(V));
             Assert.Equal("11 20 0", V(box.GetCenter()));
             Assert.Equal(3, box.GetLinearHandles().Count());
+            var torusHandle = new TorusShapeDefinition(1, Math.PI / 2, 0.5, 2, new Vector3D(), new Vector3D()).GetAngularHandles().First().GetMesh(12).GetVertices(false);
+            Assert.Equal(0.1, torusHandle.Max(v => v.Z) - torusHandle.Min(v => v.Z), 3);
             Assert.Contains("1.5 -0.375 0", new ConeShapeDefinition(1, 1, 0.5, 3, new Vector3D(), new Vector3D()).GetMidPoints().Select(V));
             var circles = new CylinderShapeDefinition(1, 0.2, 5, new Vector3D(), new Vector3D()).GetCircles().ToList();
             Assert.Equal(new[] { "0 0 0", "5 0 0" }, circles.Select(c => V(c.Translation)));

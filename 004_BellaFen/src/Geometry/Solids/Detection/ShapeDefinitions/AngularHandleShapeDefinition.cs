@@ -48,6 +48,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             string usesParameter, Vector3D rotation, Vector3D translation)
         {
             Aspect = aspect;
+            GlobalScale = 1;
             Angle1Maximum = angle1Maximum;
             Angle1Minimum = angle1Minimum;
             UsesParameter = usesParameter;

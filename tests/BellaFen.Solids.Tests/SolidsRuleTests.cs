@@ -136,6 +136,14 @@ namespace BellaFen.Solids.Tests
         }
 
         [Fact]
+        public void ArcColliderFollowsSweepsBeyondHalfATurn()
+        {
+            var collider = new ArcShapeDefinition(1, 1.5 * Math.PI, 1, new Vector3D(), new Vector3D()).GetCollider();
+            Assert.True(collider.Contains(new Vector3D(-Math.Sqrt(0.5), 1 + Math.Sqrt(0.5), 0), 0));   // 225°, on the arc
+            Assert.False(collider.Contains(new Vector3D(-Math.Sqrt(0.5), 1 - Math.Sqrt(0.5), 0), 0));  // 315°, past its end
+        }
+
+        [Fact]
         public void SnapMembersThatTheShapesClaim()
         {
             var line = new LineShapeDefinition(1, new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(2, 0, 0), new Vector3D(2, 2, 0) }, new Vector3D(), new Vector3D(1, 0, 0));

@@ -47,12 +47,11 @@ public class ArcCollider : Collider
 		// The angle is measured from the local -Y direction around the arc centre. Only points
 		// from 0 up to Angle radians pass.
 		var testAngle = Math.Atan2(radial.X, -radial.Y);
-		if (testAngle > _arcShapeDefinition.Angle)
-		{
-			return false;
-		}
-
 		if (testAngle < 0)
+		{
+			testAngle += 2 * Math.PI;
+		}
+		if (testAngle > _arcShapeDefinition.Angle)
 		{
 			return false;
 		}

@@ -624,6 +624,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
 
                 export.Add(new ExtrudedSolidShapeDefinition(
                     1, 1, mainDirection.Magnitude, points, angles, pivot));
+
+                return true;
             }
 
             return false;

@@ -36,6 +36,67 @@ namespace BellaFen.Solids.Tests
 
         private static PseudoMesh Elbow(double x = 0, int edges = 16) => TorusShapeDefinition.PlaceTorus(Math.PI / 2, 0.1, 0.3, 0, 0, 0, x, 0, 0, edges, null);
 
+        /// <summary>A socket elbow reduced to its six thin flat rings: per leg two equal inner rings and one end ring.</summary>
+        private static PseudoMesh RingElbow(double bendDeg = 90, double x = 0, bool oddFarRing = false)
+        {
+            var vertices = new List<Vector3D>();
+            var triangles = new List<int>();
+            var legA = new Vector3D(-1, 0, 0);
+            var legB = new Vector3D(-Math.Cos(bendDeg * Math.PI / 180), Math.Sin(bendDeg * Math.PI / 180), 0);
+            void Ring(Vector3D c, Vector3D axis, double r, bool flip, bool extra = false)
+            {
+                var u = new Vector3D(0, 0, 1);
+                var v = axis * u;
+                int s = vertices.Count;
+                for (int i = 0; i < 16; i++)
+                {
+                    var dir = u * Math.Cos(Math.PI * i / 8) + v * Math.Sin(Math.PI * i / 8);
+                    vertices.Add(new Vector3D(x, 0, 0) + c + dir * r);
+                    vertices.Add(new Vector3D(x, 0, 0) + c + dir * (r + 0.005));
+                }
+                for (int i = 0; i < 16; i++)
+                {
+                    int i0 = s + 2 * i, o0 = i0 + 1, i1 = s + 2 * ((i + 1) % 16), o1 = i1 + 1;
+                    triangles.AddRange(flip ? new[] { i1, i0, o0, i1, o0, o1 } : new[] { i0, i1, o1, i0, o1, o0 });
+                }
+                if (extra) triangles.AddRange(new[] { s + 2, s + 3, s + 1 });
+            }
+            Ring(legA * 0.5, legA, 0.1, false, oddFarRing);
+            Ring(legA * 0.3, legA, 0.05, false);
+            Ring(legA * 0.2, legA, 0.05, true);
+            Ring(legB * 0.5, legB, 0.1, false);
+            Ring(legB * 0.3, legB, 0.05, false);
+            Ring(legB * 0.2, legB, 0.05, true);
+            return new PseudoMesh(vertices, triangles);
+        }
+
+        [Fact]
+        public void SocketElbowsAreSplitOrLeftWhole()
+        {
+            var lines = Commands(new List<PseudoMesh> { RingElbow(), RingElbow(90, 5) }, DetectionMode.Primitives, "revittorus", 0.1).ToList();
+            Assert.Equal(2, lines.Count(l => l.StartsWith("1 PlaceTorus 90 ")));
+            Assert.Equal(11, lines.Count);
+            // A cap group with an odd face count still gives both of its rings.
+            Assert.Equal(6, Commands(new List<PseudoMesh> { RingElbow(90, 0, true) }, DetectionMode.Primitives, "revittorus", 0.1).Count());
+            // An 80° bend is no 90° elbow: its socket cylinders are taken back.
+            Assert.Equal(new[] { "1 SetDiffuseColor 0 0 0 1", "1 PlacePly" }, Commands(new List<PseudoMesh> { RingElbow(80) }, DetectionMode.Primitives, "revittorus", 1.0));
+            // The green colour follows the first mesh's colour.
+            Assert.Equal(new[] { "1 SetDiffuseColor 0 0 0 1", "1 SetDiffuseColor 0 1 0 1" }, Commands(new List<PseudoMesh> { RingElbow() }, DetectionMode.PrimitivesAndGreen, "revittorus", 0.1).Take(2));
+        }
+
+        [Fact]
+        public void ElbowWithUnevenCapsIsDetected()
+        {
+            // 16 faces on the start cap and, fanned from a rim vertex, 14 on the end cap.
+            var t = Elbow().Triangles;
+            int n = t.Count;
+            var triangles = t.Take(n - 96).ToList();
+            for (int i = n - 96; i < n - 48; i += 3) triangles.AddRange(new[] { t[i + 1], t[i + 2], t[i] });
+            for (int j = 1; j < 15; j++) triangles.AddRange(new[] { t[n - 48], t[n - 48 + 3 * j], t[n - 45 + 3 * j] });
+            var elbow = new PseudoMesh(Elbow().GetVertices(false).ToList(), triangles);
+            Assert.StartsWith("1 PlaceTorus 90 0.1 0.3 ", Commands(new List<PseudoMesh> { elbow }, DetectionMode.Primitives, "", 0.1).Last());
+        }
+
         [Fact]
         public void PipeNameSkipsTheBoundsCheckForEveryMesh()
         {

@@ -469,15 +469,22 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             int outerRIndex = -1;
             int innerRIndex = -1;
             int high = 0;
-            // Scans the dictionary in enumeration order. Ties count as new highs, so innerRIndex
-            // holds the previous high, which is not necessarily the second largest group.
+            int secondHigh = 0;
+            // Scans the dictionary in enumeration order. outerRIndex holds the largest group and
+            // innerRIndex the second largest.
             for (int j = 0; j < normalAngles.Count; j++)
             {
                 if (normalAngles.Values.ElementAt(j) >= high)
                 {
+                    secondHigh = high;
                     high = normalAngles.Values.ElementAt(j);
                     innerRIndex = outerRIndex;
                     outerRIndex = j;
+                }
+                else if (normalAngles.Values.ElementAt(j) >= secondHigh)
+                {
+                    secondHigh = normalAngles.Values.ElementAt(j);
+                    innerRIndex = j;
                 }
             }
 
@@ -588,8 +595,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             {
                 return false;
             }
-            // The export list is changed here even if a later check fails. A false result can
-            // leave partial entries behind.
+            // The export list is changed here. Entries added by this method are removed again
+            // if a later check fails.
+            int startCount = export.Count;
             export.AddRange(cyls);
             //Find start and end circles extended by diameter
             Circle3D circle1 = orderedCircles[4];
@@ -605,10 +613,12 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             var cyl2 = CylinderDetector.CreateCylinderFromCaps(circle2, extendedCircle2, true);
             if (cyl1 == null)
             {
+                export.RemoveRange(startCount, export.Count - startCount);
                 return false;
             }
             if (cyl2 == null)
             {
+                export.RemoveRange(startCount, export.Count - startCount);
                 return false;
             }
             export.Add(cyl1);
@@ -620,17 +630,19 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                 export.Add(torus);
             }
 
-            // Success requires exactly six entries in total. This count includes anything the
-            // caller had in the list beforehand.
-            if (export.Count != 6)
+            // Success requires exactly five entries added by this method. Anything the caller
+            // had in the list beforehand is not counted.
+            if (export.Count - startCount != 5)
             {
+                export.RemoveRange(startCount, export.Count - startCount);
                 return false;
             }
 
             if (makeGreen)
             {
-                // The colour is inserted at the front, so it precedes every added shape.
-                export.Insert(0, new ColorShapeDefinition(1, Green));
+                // The colour is inserted before the entries added here, so it precedes every
+                // added shape and follows the caller's earlier entries.
+                export.Insert(startCount, new ColorShapeDefinition(1, Green));
             }
 
             return true;
@@ -804,8 +816,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                         ).ToList();
 
                         // Removes the upper half by count. For an odd count, the middle element is
-                        // kept.
-                        farthestPoints.RemoveRange(farthestPoints.Count / 2, farthestPoints.Count / 2);
+                        // dropped from both halves, as it belongs to one ring only.
+                        farthestPoints.RemoveRange(farthestPoints.Count / 2, farthestPoints.Count - farthestPoints.Count / 2);
                         uniquePoints = new Dictionary<string, Vector3D>();
 
                         farthestPoints.ToList().ForEach(g =>
@@ -832,7 +844,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                         }
                         ).ToList();
 
-                        farthestPoints.RemoveRange(farthestPoints.Count / 2, farthestPoints.Count / 2);
+                        farthestPoints.RemoveRange(farthestPoints.Count / 2, farthestPoints.Count - farthestPoints.Count / 2);
                         uniquePoints = new Dictionary<string, Vector3D>();
 
                         farthestPoints.ToList().ForEach(g =>

@@ -211,6 +211,8 @@ namespace BellaFen.Solids.Tests
             Assert.Equal(new[] { "2 0 0", "3 1 0" }, line.GetMidPoints().Select(V));
             var polygon = new PolygonObject2DShapeDefinition(1, new List<Vector2D> { new Vector2D(0, 0), new Vector2D(2, 0), new Vector2D(2, 2) }, 0, new Vector3D());
             Assert.Equal(new[] { "1 0 0", "2 1 0", "1 1 0" }, polygon.GetMidPoints().Select(V));
+            var cone = PrimitivesReader.ReadDefinitions("1 PlaceEccentricCircularCone 0 0 1 0.5 1 1 2 0.1 0.1 0 0 0 0 0 0").Single();
+            Assert.All(cone.GetEdges().Skip(1), e => Assert.Equal(0.25, (e.Vertices[1] - cone.GetCircles().Last().Translation).Magnitude, 6));
             var arc = new ArcShapeDefinition(1, Math.PI / 2, 2, new Vector3D(), new Vector3D());
             Assert.Single(arc.GetAngularHandles());
             Assert.Single(arc.GetLinearHandles());

@@ -108,10 +108,10 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             // The edge end points use the untilted, unstretched circle, so they ignore Angle and
             // AspectRatio and can sit off the mesh when those values are set.
             Vector3D v6 = matrix.Transform(new Vector3D(Length1, Length2 - (Diameter1 - Diameter2) / 2, Length3 - (Diameter1 - Diameter2) / 2));
-            Vector3D v7 = matrix.Transform(new Vector3D(Length1, Length2 - Diameter2 / 2, Length3));
-            Vector3D v8 = matrix.Transform(new Vector3D(Length1, Length2 + Diameter2 / 2, Length3));
-            Vector3D v9 = matrix.Transform(new Vector3D(Length1, Length2, Length3 - Diameter2 / 2));
-            Vector3D v10 = matrix.Transform(new Vector3D(Length1, Length2, Length3 + Diameter2 / 2));
+            Vector3D v7 = matrix.Transform(new Vector3D(Length1, Length2 - (Diameter1 - Diameter2) / 2 - Diameter2 / 2, Length3 - (Diameter1 - Diameter2) / 2));
+            Vector3D v8 = matrix.Transform(new Vector3D(Length1, Length2 - (Diameter1 - Diameter2) / 2 + Diameter2 / 2, Length3 - (Diameter1 - Diameter2) / 2));
+            Vector3D v9 = matrix.Transform(new Vector3D(Length1, Length2 - (Diameter1 - Diameter2) / 2, Length3 - (Diameter1 - Diameter2) / 2 - Diameter2 / 2));
+            Vector3D v10 = matrix.Transform(new Vector3D(Length1, Length2 - (Diameter1 - Diameter2) / 2, Length3 - (Diameter1 - Diameter2) / 2 + Diameter2 / 2));
 
             yield return new Polygon3D(new[] { v1, v6 }, DetectionEdgeType.CenterLine);
             yield return new Polygon3D(new[] { v2, v7 });

@@ -88,6 +88,8 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("11 19.75 -0.5", box.GetMidPoints().Select(V));
             Assert.Equal("11 20 0", V(box.GetCenter()));
             Assert.Equal(3, box.GetLinearHandles().Count());
+            var prism = new EccentricRectangularPrismShapeDefinition(1, 0, 0, 1, 1, 1, 1, 3, 0, 0, new Vector3D(), new Vector3D(10, 0, 0));
+            Assert.Equal("13 0 0", V(prism.GetAngularHandles().Last().Translation));
             var torusHandle = new TorusShapeDefinition(1, Math.PI / 2, 0.5, 2, new Vector3D(), new Vector3D()).GetAngularHandles().First().GetMesh(12).GetVertices(false);
             Assert.Equal(0.1, torusHandle.Max(v => v.Z) - torusHandle.Min(v => v.Z), 3);
             Assert.Contains("1.5 -0.375 0", new ConeShapeDefinition(1, 1, 0.5, 3, new Vector3D(), new Vector3D()).GetMidPoints().Select(V));

@@ -114,11 +114,11 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions {
                 rotationMatrix.Transform(Vector3D.Zero),
                 matrix.Transform(Vector3D.Zero));
                 
-            // The Angle2 handle sits Length4 along local X. It is shown against the same unshifted
+            // The Angle2 handle sits Length5 along local X. It is shown against the same unshifted
             // orientation as Angle1.
             yield return new AngularHandleShapeDefinition(Aspect, 0, double.PositiveInfinity, Angle2, string.Empty,
                 rotationMatrix.Transform(Vector3D.Zero),
-                matrix.Transform(new Vector3D(Length4, 0.0, 0.0))
+                matrix.Transform(new Vector3D(Length5, 0.0, 0.0))
                 );
         }
 

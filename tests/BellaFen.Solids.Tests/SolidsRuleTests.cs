@@ -213,6 +213,11 @@ namespace BellaFen.Solids.Tests
             Assert.Equal(new[] { "1 0 0", "2 1 0", "1 1 0" }, polygon.GetMidPoints().Select(V));
             var cone = PrimitivesReader.ReadDefinitions("1 PlaceEccentricCircularCone 0 0 1 0.5 1 1 2 0.1 0.1 0 0 0 0 0 0").Single();
             Assert.All(cone.GetEdges().Skip(1), e => Assert.Equal(0.25, (e.Vertices[1] - cone.GetCircles().Last().Translation).Magnitude, 6));
+            var transition = PrimitivesReader.ReadDefinitions("1 PlaceEccentricTransitionElement 0 30 1 2 2 3 0.5 0.25 0 0 0 0 0 0").Single();
+            var corners = transition.GetCornerPoints().ToList();
+            var roundEnd = transition.GetCircles().Single();
+            Assert.Equal(V((corners[4] + corners[5]) / 2), V(roundEnd.Translation));
+            Assert.Equal(0, Vector3D.Dot(roundEnd.Normal, corners[6] - corners[7]), 4);
             var arc = new ArcShapeDefinition(1, Math.PI / 2, 2, new Vector3D(), new Vector3D());
             Assert.Single(arc.GetAngularHandles());
             Assert.Single(arc.GetLinearHandles());

@@ -84,17 +84,18 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
         public override IEnumerable<Circle3D> GetCircles()
         {
-            var dir = new Vector3D(1,0,0);
+            var dir = new Vector3D(Math.Cos(Angle2), 0, -Math.Sin(Angle2));
             var rM = new Matrix4D(Rotation, new Vector3D());
+            var m = new Matrix4D(Rotation, Translation);
             dir = rM.Transform(dir);
 
             // A diameter below 0.001 gives no circle, so a degenerate round end yields no snapping
             // circle.
             if (Diameter >= 0.001)
             {
-                // The circle centre ignores Length4 and Length5 and uses only the X offset
-                // Length3, unlike the corner points and mesh.
-                yield return new Circle3D(Translation + Length3 * dir, dir, Diameter / 2);
+                // The circle centre uses Length3, Length4 and Length5 and its normal follows
+                // Angle2, like the corner points and mesh.
+                yield return new Circle3D(m.Transform(new Vector3D(Length3, Length4, Length5)), dir, Diameter / 2);
             }
         }
 
@@ -219,7 +220,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             v6 = m.Transform(new Vector3D(Length3, d + Length4, Length5));
 
             // v7/v8 are the round end's points along the Angle2-tilted direction, so the circle
-            // tilt follows Angle2 here while GetCircles keeps its normal on local X.
+            // tilt follows Angle2 here as it does in GetCircles.
             v7 = m.Transform(new Vector3D( Length3 + d * Math.Sin(Angle2), Length4, d * Math.Cos(Angle2) + Length5));
             v8 = m.Transform(new Vector3D(Length3 - d * Math.Sin(Angle2), Length4, -d * Math.Cos(Angle2) + Length5));
         }

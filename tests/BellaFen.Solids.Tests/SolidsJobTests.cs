@@ -77,6 +77,11 @@ namespace BellaFen.Solids.Tests
             var v = mesh.GetVertices();
             Assert.Equal(2, Enumerable.Range(0, mesh.Triangles.Count / 3).Sum(i => Vector3D.Dot(v[mesh.Triangles[3 * i]], v[mesh.Triangles[3 * i + 1]] * v[mesh.Triangles[3 * i + 2]])) / 6, 6);
             Assert.Equal(6, PolygonObjectShapeDefinition.PlacePolygonObject(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1, 1, 0, 1, 0, 1, 1 }, 10).Triangles.Count / 3);
+            // Every triangle of an extruded text winds as its normal points.
+            var text = PrimitivesReader.ReadDefinitions("1 PlaceExtrudedText 0.01 0.2 0 0 0 1 2 3\nHELLO").Single().GetMesh(10);
+            var tv = text.GetVertices();
+            var tn = text.GetNormals();
+            Assert.All(Enumerable.Range(0, text.Triangles.Count / 3), i => Assert.True(Vector3D.Dot((tv[text.Triangles[3 * i + 1]] - tv[text.Triangles[3 * i]]) * (tv[text.Triangles[3 * i + 2]] - tv[text.Triangles[3 * i]]), tn[text.Triangles[3 * i]]) > 0));
         }
 
         [Fact]

@@ -710,7 +710,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 							mesh.VerticesAdd(new Vector3D(0, sp.Points[j + 1].X, sp.Points[j + 1].Y), new Vector3D(m), h);
 							mesh.VerticesAdd(new Vector3D(p1[j + 0].X, p1[j + 0].Y, p1[j + 0].Z), new Vector3D(m), h);
 							mesh.VerticesAdd(new Vector3D(p1[j + 1].X, p1[j + 1].Y, p1[j + 1].Z), new Vector3D(m), h);
-							mesh.TrianglesAdd(total, total + 1, total + 2);
+							mesh.TrianglesAdd(total, total + 2, total + 1);
 							total += 3;
 						}
 
@@ -732,12 +732,12 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
 						foreach (var t in lp.Triangles)
 						{
-							// Near cap at X = 0, facing -X. The vertex order is the same as the
-							// far cap, so only the normal tells the two faces apart.
+							// Near cap at X = 0, facing -X. The vertex order is reversed from the
+							// far cap, so the two faces point away from each other.
 							mesh.VerticesAdd(new Vector3D(0, t.Point1.X, t.Point1.Y), new Vector3D(-1, 0, 0), h);
 							mesh.VerticesAdd(new Vector3D(0, t.Point2.X, t.Point2.Y), new Vector3D(-1, 0, 0), h);
 							mesh.VerticesAdd(new Vector3D(0, t.Point3.X, t.Point3.Y), new Vector3D(-1, 0, 0), h);
-							mesh.TrianglesAdd(total, total + 1, total + 2);
+							mesh.TrianglesAdd(total, total + 2, total + 1);
 							total += 3;
 						}
 					}

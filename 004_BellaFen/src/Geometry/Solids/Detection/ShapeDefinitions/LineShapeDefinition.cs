@@ -209,9 +209,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                 }
 
 
-                // Skips the two cap centres and six cap rim vertices, so triangles index only the
-                // side vertices; offset is 8 for three edges.
-                int offset = edges * 2 + 2;
+                // Skips earlier segments' vertices, then the two cap centres and six cap rim vertices,
+                // so triangles index only the side vertices; offset is 8 for three edges in the first segment.
+                int offset = index * (edges * 4 + 2) + edges * 2 + 2;
                 for (int index2 = 0; index2 <= edges - 2; index2++)
                 {
                     // These side triangles and the ones below form a strip round the tube, two

@@ -99,6 +99,8 @@ namespace BellaFen.Solids.Tests
             Assert.Equal("13 0 0", V(prism.GetAngularHandles().Last().Translation));
             var torusHandle = new TorusShapeDefinition(1, Math.PI / 2, 0.5, 2, new Vector3D(), new Vector3D()).GetAngularHandles().First().GetMesh(12).GetVertices(false);
             Assert.Equal(0.1, torusHandle.Max(v => v.Z) - torusHandle.Min(v => v.Z), 3);
+            // A handle built from its values is drawn at scale 1: its discs reach 0.05 beyond the box centre line.
+            Assert.Equal(20.05, box.GetLinearHandles().First().GetMesh(12).GetVertices(false).Max(v => v.Y), 3);
             Assert.Contains("1.5 -0.375 0", new ConeShapeDefinition(1, 1, 0.5, 3, new Vector3D(), new Vector3D()).GetMidPoints().Select(V));
             var circles = new CylinderShapeDefinition(1, 0.2, 5, new Vector3D(), new Vector3D()).GetCircles().ToList();
             Assert.Equal(new[] { "0 0 0", "5 0 0" }, circles.Select(c => V(c.Translation)));

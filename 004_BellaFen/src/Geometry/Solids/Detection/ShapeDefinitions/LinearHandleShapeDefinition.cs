@@ -58,13 +58,14 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         }
 
         /// <summary>
-        /// Builds a handle from explicit values, with no body. Name, Path, Color and GlobalScale
-        /// keep their defaults here, and GlobalScale is read as 0.0.
+        /// Builds a handle from explicit values, with no body. Name, Path and Color keep their
+        /// defaults here, and GlobalScale is set to 1.0.
         /// </summary>
         public LinearHandleShapeDefinition(int aspect, double length1Minimum, double length1Maximum, double length,
             string usesParameter, Vector3D rotation, Vector3D translation)
         {
             Aspect = aspect;
+            GlobalScale = 1.0;
             Length1Maximum = length1Maximum;
             Length1Minimum = length1Minimum;
             UsesParameter = usesParameter;

@@ -77,6 +77,10 @@ namespace BellaFen.Solids.Tests
             var v = mesh.GetVertices();
             Assert.Equal(2, Enumerable.Range(0, mesh.Triangles.Count / 3).Sum(i => Vector3D.Dot(v[mesh.Triangles[3 * i]], v[mesh.Triangles[3 * i + 1]] * v[mesh.Triangles[3 * i + 2]])) / 6, 6);
             Assert.Equal(6, PolygonObjectShapeDefinition.PlacePolygonObject(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1, 1, 0, 1, 0, 1, 1 }, 10).Triangles.Count / 3);
+            // Inner points beyond the outer ring have no partner and add no wall.
+            var outer = new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0) };
+            var inner = outer.Select(p => p + new Vector3D(0, 0, 1)).Concat(new[] { new Vector3D(5, 5, 5), new Vector3D(6, 6, 6) }).ToList();
+            Assert.Equal(6, new PolygonObjectShapeDefinition(1, outer, inner).GetMesh(10).Triangles.Count / 3);
             // Every triangle of an extruded text winds as its normal points.
             var text = PrimitivesReader.ReadDefinitions("1 PlaceExtrudedText 0.01 0.2 0 0 0 1 2 3\nHELLO").Single().GetMesh(10);
             var tv = text.GetVertices();

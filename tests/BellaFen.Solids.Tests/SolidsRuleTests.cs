@@ -147,6 +147,7 @@ namespace BellaFen.Solids.Tests
         [InlineData("1 PlaceTruncatedRectangularPrism 1 1 0.5 0.5 2 0 0 0 0 0 0")]
         [InlineData("1 PlaceExtrudedText 0.01 0.2 0 0 0 1 2 3\nHELLO")]
         [InlineData("1 PlacePolygonObject 0 0 0 1 0 0 0 1 0 0.1 0.1 0 0.2 0.1 0 0.1 0.2 0")]
+        [InlineData("1 PlacePolygonObject 0 0 0 1 0 0 0 1 0 0.1 0.1 0 0.2 0.1 0 0.1 0.2 0 9 9 9")]
         [InlineData("1 PlaceUnion 0 0 90 1 2 3\n1 PlaceBox 1 1 1 0 0 0 0 0 0\n1 EndUnion")]
         public void EachShapeKindIsReadAndWrittenBackUnchanged(string text)
         {

@@ -179,7 +179,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             }
             if (Vertices2.Count > 0)
             {
-                for (int i = 0; i <= Vertices2.Count - 1; i++)
+                // Inner point i pairs with outer point i, so inner points beyond the outer count
+                // have no partner and are left out of the mesh.
+                for (int i = 0; i < Math.Min(Vertices1.Count, Vertices2.Count); i++)
                 {
                     // Inner points are offset by Vertices1.Count * 3, right after the outer block.
                     // Any entries not filled by inner points stay 0.
@@ -237,9 +239,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
         public override IEnumerable<String> CommandString()
         {
-            // Uses the same layout as GetMesh, outer X, Y, Z triples then inner triples, so the
-            // command carries the same flat array that GetMesh builds.
-            double[] vertices = new double[Vertices1.Count * 6];
+            // Uses the layout of GetMesh, outer X, Y, Z triples then inner triples. Inner points
+            // beyond the outer count are written too, so the command keeps every point it was given.
+            double[] vertices = new double[Vertices1.Count * 3 + Math.Max(Vertices1.Count, Vertices2.Count) * 3];
             if (Vertices1.Count > 0)
             {
                 for (int i = 0; i <= Vertices1.Count - 1; i++)

@@ -88,6 +88,9 @@ namespace BellaFen.Solids.Tests
             Assert.All(Enumerable.Range(0, text.Triangles.Count / 3), i => Assert.True(Vector3D.Dot((tv[text.Triangles[3 * i + 1]] - tv[text.Triangles[3 * i]]) * (tv[text.Triangles[3 * i + 2]] - tv[text.Triangles[3 * i]]), tn[text.Triangles[3 * i]]) > 0));
             // A polyline of two segments meshes both tubes: its triangles reach the last of its 28 vertices.
             Assert.Equal(27, new LineShapeDefinition(1, new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(2, 0, 0), new Vector3D(2, 2, 0) }, new Vector3D(), new Vector3D()).GetMesh(10).Triangles.Max());
+            // The slanted side faces of a triangular solid carry their own unit normals.
+            var triangular = TriangularSolidShapeDefinition.PlaceTriangularSolid(1, 1, 2, 0, 0, 0, 0, 0, 0, 10, null).GetNormals();
+            Assert.Equal(new[] { "0 -0.5 0.866", "0 -0.5 -0.866" }, new[] { V(triangular[6]), V(triangular[10]) });
         }
 
         [Fact]

@@ -224,6 +224,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			var r = new PseudoMesh();
 			var l2l = (-2 / 3d * (Math.Sin(Helper.ToRad(90) - Math.Asin(l2 / (2 * l1))) * l1));
 			var l0l = (1 / 3d * Math.Sin(Helper.ToRad(90) - Math.Asin(l2 / (2 * l1)))) * l1;
+			var sny = -l2 / (2 * l1);
+			var snz = (l0l - l2l) / l1;
 			// Vertices 0-5 are the two triangular caps, with normals along -X and +X.
 			r.VerticesAdd(new Vector3D(0, l0l, -l2 / 2), new Vector3D(-1, 0, 0), m0);
 			r.VerticesAdd(new Vector3D(0, l0l, +l2 / 2), new Vector3D(-1, 0, 0), m0);
@@ -233,14 +235,14 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			r.VerticesAdd(new Vector3D(l3, l2l, 0), new Vector3D(1, 0, 0), m0);
 			// Vertices 6-17 are the three side faces, four vertices each. Each face is drawn as
 			// two triangles.
-			r.VerticesAdd(new Vector3D(0, l0l, l2 / 2), new Vector3D(0, 0, 1), m0);
-			r.VerticesAdd(new Vector3D(0, l2l, 0), new Vector3D(0, 0, 1), m0);
-			r.VerticesAdd(new Vector3D(l3, l0l, l2 / 2), new Vector3D(0, 0, 1), m0);
-			r.VerticesAdd(new Vector3D(l3, l2l, 0), new Vector3D(0, 0, 1), m0);
-			r.VerticesAdd(new Vector3D(0, l0l, -l2 / 2), new Vector3D(0, 0, -1), m0);
-			r.VerticesAdd(new Vector3D(0, l2l, 0), new Vector3D(0, 0, -1), m0);
-			r.VerticesAdd(new Vector3D(l3, l0l, -l2 / 2), new Vector3D(0, 0, -1), m0);
-			r.VerticesAdd(new Vector3D(l3, l2l, 0), new Vector3D(0, 0, -1), m0);
+			r.VerticesAdd(new Vector3D(0, l0l, l2 / 2), new Vector3D(0, sny, snz), m0);
+			r.VerticesAdd(new Vector3D(0, l2l, 0), new Vector3D(0, sny, snz), m0);
+			r.VerticesAdd(new Vector3D(l3, l0l, l2 / 2), new Vector3D(0, sny, snz), m0);
+			r.VerticesAdd(new Vector3D(l3, l2l, 0), new Vector3D(0, sny, snz), m0);
+			r.VerticesAdd(new Vector3D(0, l0l, -l2 / 2), new Vector3D(0, sny, -snz), m0);
+			r.VerticesAdd(new Vector3D(0, l2l, 0), new Vector3D(0, sny, -snz), m0);
+			r.VerticesAdd(new Vector3D(l3, l0l, -l2 / 2), new Vector3D(0, sny, -snz), m0);
+			r.VerticesAdd(new Vector3D(l3, l2l, 0), new Vector3D(0, sny, -snz), m0);
 			r.VerticesAdd(new Vector3D(0, l0l, -l2 / 2), new Vector3D(0, 1, 0), m0);
 			r.VerticesAdd(new Vector3D(0, l0l, +l2 / 2), new Vector3D(0, 1, 0), m0);
 			r.VerticesAdd(new Vector3D(l3, l0l, -l2 / 2), new Vector3D(0, 1, 0), m0);

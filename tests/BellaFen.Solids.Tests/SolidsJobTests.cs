@@ -104,6 +104,7 @@ namespace BellaFen.Solids.Tests
             Assert.Equal(3, box.GetLinearHandles().Count());
             var prism = new EccentricRectangularPrismShapeDefinition(1, 0, 0, 1, 1, 1, 1, 3, 0, 0, new Vector3D(), new Vector3D(10, 0, 0));
             Assert.Equal("13 0 0", V(prism.GetAngularHandles().Last().Translation));
+            Assert.Equal("1 1 0", V(new Box2DShapeDefinition(1, 4, 2, 0, new Vector2D(1, 1)).GetLinearHandles().First().Translation));
             var torusHandle = new TorusShapeDefinition(1, Math.PI / 2, 0.5, 2, new Vector3D(), new Vector3D()).GetAngularHandles().First().GetMesh(12).GetVertices(false);
             Assert.Equal(0.1, torusHandle.Max(v => v.Z) - torusHandle.Min(v => v.Z), 3);
             // A handle built from its values is drawn at scale 1: its discs reach 0.05 beyond the box centre line.

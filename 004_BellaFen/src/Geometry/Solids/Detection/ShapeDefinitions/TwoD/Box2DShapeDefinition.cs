@@ -90,7 +90,7 @@ public class Box2DShapeDefinition : ShapeDefinition
 		                                             Length1,
 		                                             string.Empty,
 		                                             Rotation,
-		                                             transformationMatrix.Transform(new Vector3D(-Length1 / 2, 0, 0)));
+		                                             transformationMatrix.Transform(new Vector3D(0, 0, 0)));
 
 		//Side 2
 		yield return new LinearHandleShapeDefinition(Aspect,

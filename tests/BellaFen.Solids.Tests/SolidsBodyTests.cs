@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Solids;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions;
@@ -81,6 +83,32 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("glVertex3f(1,0,2)", polygon.ToString().Split('\n'));
             foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular })
                 Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
+        }
+
+        [Fact]
+        public void OpenGlTextIgnoresCommaDecimalCulture()
+        {
+            var matrix = new Matrix4D(new Vector3D(), new Vector3D(0.5, 0, 0));
+            var bodies = new Body[]
+            {
+                new EccentricRectangularPrism { A1 = new TreeCell("0"), A2 = new TreeCell("0"), L1 = new TreeCell("1.5"), L2 = new TreeCell("1"), L3 = new TreeCell("1"), L4 = new TreeCell("1"), L5 = new TreeCell("2"), L6 = new TreeCell("0"), L7 = new TreeCell("0"), TransformationMatrix = matrix },
+            };
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                foreach (var body in bodies)
+                {
+                    body.SetColor(255, 51, 0, 255);
+                    Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                    var text = body.ToString();
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(text, body.ToString());
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

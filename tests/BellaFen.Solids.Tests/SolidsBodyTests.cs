@@ -81,7 +81,8 @@ namespace BellaFen.Solids.Tests
             polygon.Vertices.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
             polygon.Vertices2.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
             Assert.Contains("glVertex3f(1,0,2)", polygon.ToString().Split('\n'));
-            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular })
+            var truncated = new TruncatedRectangularPrism { L1 = new TreeCell("1"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), L4 = new TreeCell("0.5"), L5 = new TreeCell("2"), TransformationMatrix = new Matrix4D() };
+            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular, truncated })
                 Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
         }
 

@@ -44,12 +44,11 @@ namespace BellaFen.Geometry.Solids
 
 
             retval.Add("glBegin(5)");
-            // The far face writes the literal text "_l5" instead of the length value, unlike the
-            // side faces, which use length.
-            retval.Add("glVertex3f(_l5," + (-height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(_l5," + +(height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(_l5," + (-height2 / 2) + "," + (width2 / 2) + ")");
-            retval.Add("glVertex3f(_l5," + +(height2 / 2) + "," + (width2 / 2) + ")");
+            // The far face is placed at the length value, like the side faces.
+            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (-width2 / 2) + ")");
+            retval.Add("glVertex3f(" + (length) + "," + +(height2 / 2) + "," + (-width2 / 2) + ")");
+            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (width2 / 2) + ")");
+            retval.Add("glVertex3f(" + (length) + "," + +(height2 / 2) + "," + (width2 / 2) + ")");
             retval.Add("glEnd()");
 
 

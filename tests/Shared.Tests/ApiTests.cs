@@ -101,6 +101,13 @@ namespace Shared.Tests
                     second.ReceiveTimeout = 5000;
                     Assert.Equal(8, second.GetStream().Read(identifier, 0, 8));
                     Assert.Equal(UniversalPlantViewerApi.Constants.ProtocolIdentifier, identifier);
+
+                    // A reply that cannot be read, with more data still waiting, drops and reopens the link too.
+                    var unreadable = new byte[20000];
+                    unreadable[3] = 3;
+                    second.GetStream().Write(unreadable, 0, unreadable.Length);
+                    Assert.True(viewer.Server.Poll(5000000, SelectMode.SelectRead));
+                    viewer.AcceptTcpClient().Close();
                 }
                 consumer.CloseConnection();
             }

@@ -142,8 +142,9 @@ namespace UniversalPlantViewerShared.Api
 
         private void ResetConnection()
         {
-
-            CloseConnection();
+            // No read is outstanding here, so pending data would never be consumed; close directly.
+            _tcpClient?.Close();
+            _tcpClient = null;
             OpenConnection();
         }
 

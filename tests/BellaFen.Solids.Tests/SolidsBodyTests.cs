@@ -93,6 +93,10 @@ namespace BellaFen.Solids.Tests
             var bodies = new Body[]
             {
                 new EccentricRectangularPrism { A1 = new TreeCell("0"), A2 = new TreeCell("0"), L1 = new TreeCell("1.5"), L2 = new TreeCell("1"), L3 = new TreeCell("1"), L4 = new TreeCell("1"), L5 = new TreeCell("2"), L6 = new TreeCell("0"), L7 = new TreeCell("0"), TransformationMatrix = matrix },
+                new Box { L1 = new TreeCell("2.5"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), TransformationMatrix = matrix },
+                new TruncatedRectangularPrism { L1 = new TreeCell("1"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), L4 = new TreeCell("0.5"), L5 = new TreeCell("2.5"), TransformationMatrix = matrix },
+                new TriangularSolid { L1 = new TreeCell("1"), L2 = new TreeCell("1.5"), L3 = new TreeCell("3"), TransformationMatrix = matrix },
+                new Torus { A1 = new TreeCell("1.5707963"), D1 = new TreeCell("0.2"), R1 = new TreeCell("1"), TransformationMatrix = matrix },
             };
             var culture = Thread.CurrentThread.CurrentCulture;
             try

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -545,32 +546,32 @@ namespace BellaFen.Geometry.Solids
             value.Add("glPushMatrix()");
             // Indices 0, 4, 8, 12 and so on are written row by row, taken from column-major
             // storage. Each value is rounded to 4 decimals.
-            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString() + "," + Math.Round(base.TransformationMatrix[4], 4).ToString() + "," + Math.Round(base.TransformationMatrix[8], 4).ToString()) + "," + Math.Round(base.TransformationMatrix[12], 4).ToString() + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString() + "," + Math.Round(base.TransformationMatrix[5], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString() + "," + Math.Round(base.TransformationMatrix[13], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[6], 4).ToString() + "," + Math.Round(base.TransformationMatrix[10], 4).ToString()) + "," + Math.Round(base.TransformationMatrix[14], 4).ToString() + "}{" + (Math.Round(base.TransformationMatrix[3], 4).ToString() + "," + Math.Round(base.TransformationMatrix[7], 4).ToString()) + "," + Math.Round(base.TransformationMatrix[11], 4).ToString() + "," + Math.Round(base.TransformationMatrix[15], 4).ToString() + "})");
+            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[4], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[8], 4).ToString(CultureInfo.InvariantCulture)) + "," + Math.Round(base.TransformationMatrix[12], 4).ToString(CultureInfo.InvariantCulture) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[5], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[13], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[6], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[10], 4).ToString(CultureInfo.InvariantCulture)) + "," + Math.Round(base.TransformationMatrix[14], 4).ToString(CultureInfo.InvariantCulture) + "}{" + (Math.Round(base.TransformationMatrix[3], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[7], 4).ToString(CultureInfo.InvariantCulture)) + "," + Math.Round(base.TransformationMatrix[11], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[15], 4).ToString(CultureInfo.InvariantCulture) + "})");
             // Converts each byte channel to the 0..1 range, so 255 gives 1 and 128 gives about
             // 0.502.
-            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString() + "," + (this.Color.g / 255.0).ToString() + "," + (this.Color.b / 255.0).ToString() + "," + (this.Color.a / 255.0).ToString() + ")");
+            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
             // 5 is the OpenGL triangle-strip mode. This strip covers the bottom face, then the
             // face at x = length, then the top face.
             value.Add("glBegin(5)");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (-height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (-height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (-height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (-height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
             value.Add("glEnd()");
             // This second strip covers the +z side, then the face at x = 0, then the -z side.
             value.Add("glBegin(5)");
-            value.Add("glVertex3f(" + length.ToString() + "," + (-height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (-height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (height / 2.0).ToString() + "," + (width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (-height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + 0.0.ToString() + "," + (height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (-height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
-            value.Add("glVertex3f(" + length.ToString() + "," + (height / 2.0).ToString() + "," + (-width / 2.0).ToString() + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + 0.0.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (-height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + (height / 2.0).ToString(CultureInfo.InvariantCulture) + "," + (-width / 2.0).ToString(CultureInfo.InvariantCulture) + ")");
             value.Add("glEnd()");
             value.Add("glPopMatrix()");
             return string.Join("\n", value.ToArray());
@@ -597,8 +598,8 @@ namespace BellaFen.Geometry.Solids
             value.Add("glPushMatrix()");
             // Unlike the other shapes, these matrix values are written unrounded. They are in the
             // same row-by-row order.
-            value.Add("glMultMatrixd( { " + this.TransformationMatrix[0].ToString() + "," + this.TransformationMatrix[4].ToString() + "," + this.TransformationMatrix[8].ToString() + "," + this.TransformationMatrix[12].ToString() + "} {" + this.TransformationMatrix[1].ToString() + "," + this.TransformationMatrix[5].ToString() + "," + this.TransformationMatrix[9].ToString() + "," + this.TransformationMatrix[13].ToString() + "} {" + this.TransformationMatrix[2].ToString() + "," + this.TransformationMatrix[6].ToString() + "," + this.TransformationMatrix[10].ToString() + "," + this.TransformationMatrix[14].ToString() + "} {" + this.TransformationMatrix[3].ToString() + "," + this.TransformationMatrix[7].ToString() + "," + this.TransformationMatrix[11].ToString() + "," + this.TransformationMatrix[15].ToString() + "} )");
-            value.Add("glColor4d(" + ((double)this.Color.r / 255).ToString() + "," + ((double)this.Color.g / 255).ToString() + "," + ((double)this.Color.b / 255).ToString() + "," + ((double)this.Color.a / 255).ToString() + ")");
+            value.Add("glMultMatrixd( { " + this.TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            value.Add("glColor4d(" + ((double)this.Color.r / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.g / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.b / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.a / 255).ToString(CultureInfo.InvariantCulture) + ")");
             double length = (double)Helper.ToDouble(this.L1.NumericValue);
             double radius1 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
             double radius2 = (double)Helper.ToDouble(this.D2.NumericValue) / 2.0;
@@ -612,8 +613,8 @@ namespace BellaFen.Geometry.Solids
                 double x = Math.Cos(angle) * radius1;
                 double y = Math.Sin(angle) * radius1;
                 double nextX = Math.Cos(nextAngle) * radius2;
-                value.Add("glVertex3f(0," + x.ToString() + "," + y.ToString() + ")");
-                value.Add("glVertex3f(" + length.ToString() + "," + nextX.ToString() + "," + (Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString() + ")");
+                value.Add("glVertex3f(0," + x.ToString(CultureInfo.InvariantCulture) + "," + y.ToString(CultureInfo.InvariantCulture) + ")");
+                value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + nextX.ToString(CultureInfo.InvariantCulture) + "," + (Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             // 6 is the OpenGL triangle-fan mode, centred on the axis point. Negating the sine runs
@@ -623,17 +624,17 @@ namespace BellaFen.Geometry.Solids
             for (int index = 0; index <= segments; index++)
             {
                 double x = Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1;
-                value.Add("glVertex3f(0," + x.ToString() + "," + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString() + ")");
+                value.Add("glVertex3f(0," + x.ToString(CultureInfo.InvariantCulture) + "," + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             // The far cap uses the same one-step-ahead angles as the far ring of the side strip,
             // so its rim lines up with it.
             value.Add("glBegin(6)");
-            value.Add("glVertex3f(" + length.ToString() + ",0,0)");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + ",0,0)");
             for (int index = 0; index <= segments; index++)
             {
                 double nextX = Math.Cos(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2;
-                value.Add("glVertex3f(" + length.ToString() + "," + nextX.ToString() + "," + (Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString() + ")");
+                value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + nextX.ToString(CultureInfo.InvariantCulture) + "," + (Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glPopMatrix()");
@@ -661,8 +662,8 @@ namespace BellaFen.Geometry.Solids
                 segments = 36;
 
             value.Add("glPushMatrix()");
-            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString() + "," + Math.Round(base.TransformationMatrix[4], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString() + "," + Math.Round(base.TransformationMatrix[12], 4).ToString())) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString() + "," + Math.Round(base.TransformationMatrix[5], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString() + "," + Math.Round(base.TransformationMatrix[13], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString() + "," + Math.Round(base.TransformationMatrix[6], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString() + "," + Math.Round(base.TransformationMatrix[14], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString() + "," + Math.Round(base.TransformationMatrix[7], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString() + "," + Math.Round(base.TransformationMatrix[15], 4).ToString()) + "})");
-            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString() + "," + (this.Color.g / 255.0).ToString() + "," + (this.Color.b / 255.0).ToString() + "," + (this.Color.a / 255.0).ToString() + ")");
+            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[4], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[12], 4).ToString(CultureInfo.InvariantCulture))) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[5], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[13], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[6], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[14], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[7], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[15], 4).ToString(CultureInfo.InvariantCulture)) + "})");
+            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
             double length = (double)Helper.ToDouble(this.L1.NumericValue);
             double radius1 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
             double radius2 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
@@ -676,8 +677,8 @@ namespace BellaFen.Geometry.Solids
                 double nextX = Math.Cos(nextAngle) * radius2;
                 // Here the side strip uses negated sine and the near cap uses positive sine, which
                 // is the reverse of Cone's traversal directions.
-                value.Add("glVertex3f(0," + x.ToString() + "," + (-y).ToString() + ")");
-                value.Add("glVertex3f(" + length.ToString() + "," + nextX.ToString() + "," + (-Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString() + ")");
+                value.Add("glVertex3f(0," + x.ToString(CultureInfo.InvariantCulture) + "," + (-y).ToString(CultureInfo.InvariantCulture) + ")");
+                value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + nextX.ToString(CultureInfo.InvariantCulture) + "," + (-Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glBegin(6)");
@@ -685,15 +686,15 @@ namespace BellaFen.Geometry.Solids
             for (int index = 0; index <= segments; index++)
             {
                 double x = Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1;
-                value.Add("glVertex3f(0," + x.ToString() + "," + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString() + ")");
+                value.Add("glVertex3f(0," + x.ToString(CultureInfo.InvariantCulture) + "," + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glBegin(6)");
-            value.Add("glVertex3f(" + length.ToString() + ",0,0)");
+            value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + ",0,0)");
             for (int index = 0; index <= segments; index++)
             {
                 double nextX = Math.Cos(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2;
-                value.Add("glVertex3f(" + length.ToString() + "," + nextX.ToString() + "," + (-Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString() + ")");
+                value.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + nextX.ToString(CultureInfo.InvariantCulture) + "," + (-Math.Sin(((double)(index + 1) / (segments) * (2.0 * Math.PI))) * radius2).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glPopMatrix()");
@@ -725,8 +726,8 @@ namespace BellaFen.Geometry.Solids
             else if (Helper.ToDouble(D1.NumericValue) < 100)
                 segments = 36;
             value.Add("glPushMatrix()");
-            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString() + "," + Math.Round(base.TransformationMatrix[4], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString() + "," + Math.Round(base.TransformationMatrix[12], 4).ToString())) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString() + "," + Math.Round(base.TransformationMatrix[5], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString() + "," + Math.Round(base.TransformationMatrix[13], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString() + "," + Math.Round(base.TransformationMatrix[6], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString() + "," + Math.Round(base.TransformationMatrix[14], 4).ToString()) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString() + "," + Math.Round(base.TransformationMatrix[7], 4).ToString() + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString() + "," + Math.Round(base.TransformationMatrix[15], 4).ToString()) + "})");
-            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString() + "," + (this.Color.g / 255.0).ToString() + "," + (this.Color.b / 255.0).ToString() + "," + (this.Color.a / 255.0).ToString() + ")");
+            value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[4], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[12], 4).ToString(CultureInfo.InvariantCulture))) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[5], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[13], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[6], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[14], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[7], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[15], 4).ToString(CultureInfo.InvariantCulture)) + "})");
+            value.Add("glColor4d(" + (this.Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
             // The end-circle centre is shifted by the radius difference less L3 (in z) and less L2
             // (in y). For example, r1 = 50, r2 = 30 and L2 = 5 give offsetY = 15, so the far
             // centre sits at y = -15.
@@ -738,8 +739,8 @@ namespace BellaFen.Geometry.Solids
             // y-z plane.
             for (int index = segments; index >= 0; index--)
             {
-                value.Add("glVertex3f(" + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Sin(angle1)).ToString() + "," + (Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString() + "," + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Cos(angle1)).ToString() + ")");
-                value.Add("glVertex3f(" + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Sin(angle2)) + length1).ToString() + "," + ((Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius2) - offsetY).ToString() + "," + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Cos(angle2)) - offsetZ).ToString() + ")");
+                value.Add("glVertex3f(" + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Sin(angle1)).ToString(CultureInfo.InvariantCulture) + "," + (Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString(CultureInfo.InvariantCulture) + "," + (Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Cos(angle1)).ToString(CultureInfo.InvariantCulture) + ")");
+                value.Add("glVertex3f(" + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Sin(angle2)) + length1).ToString(CultureInfo.InvariantCulture) + "," + ((Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius2) - offsetY).ToString(CultureInfo.InvariantCulture) + "," + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Cos(angle2)) - offsetZ).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glBegin(6)");
@@ -748,14 +749,14 @@ namespace BellaFen.Geometry.Solids
             {
                 // The near cap negates the x and z terms, so its rim is traversed the opposite way
                 // round from the side strip.
-                value.Add("glVertex3f(" + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Sin(angle1)).ToString() + "," + (Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString() + "," + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Cos(angle1)).ToString() + ")");
+                value.Add("glVertex3f(" + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Sin(angle1)).ToString(CultureInfo.InvariantCulture) + "," + (Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius1).ToString(CultureInfo.InvariantCulture) + "," + (-Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius1 * Math.Cos(angle1)).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glBegin(6)");
-            value.Add("glVertex3f(" + length1.ToString() + "," + (-offsetY).ToString() + "," + (-offsetZ).ToString() + ")");
+            value.Add("glVertex3f(" + length1.ToString(CultureInfo.InvariantCulture) + "," + (-offsetY).ToString(CultureInfo.InvariantCulture) + "," + (-offsetZ).ToString(CultureInfo.InvariantCulture) + ")");
             for (int index = segments; index >= 0; index--)
             {
-                value.Add("glVertex3f(" + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Sin(angle2)) + length1).ToString() + "," + ((Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius2) - offsetY).ToString() + "," + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Cos(angle2)) - offsetZ).ToString() + ")");
+                value.Add("glVertex3f(" + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Sin(angle2)) + length1).ToString(CultureInfo.InvariantCulture) + "," + ((Math.Cos(((double)index / (segments) * (2.0 * Math.PI))) * radius2) - offsetY).ToString(CultureInfo.InvariantCulture) + "," + ((Math.Sin(((double)index / (segments) * (2.0 * Math.PI))) * radius2 * Math.Cos(angle2)) - offsetZ).ToString(CultureInfo.InvariantCulture) + ")");
             }
             value.Add("glEnd()");
             value.Add("glPopMatrix()");

@@ -2,6 +2,7 @@ using BellaFen.Algebra;
 using BellaFen.Geometry.BezierSplines;
 using BellaFen.Geometry.Triangles;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -20,8 +21,8 @@ namespace BellaFen.Geometry.Solids
 
             double L1value = Helper.ToDouble(L1.NumericValue);
             data.Add("glPushMatrix()");
-            data.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
-            data.Add("glColor4d(" + (Color.r / 255.0).ToString() + "," + (Color.g / 255.0).ToString() + "," + (Color.b / 255.0).ToString() + "," + (Color.a / 255.0).ToString() + ")");
+            data.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            data.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
             int nSegments = 1;
             double L4value = Helper.ToDouble(L4.NumericValue);
             // The hexagon has circumradius L4, and sin(π/3) ≈ 0.866. With L4 = 10, the vertices
@@ -69,10 +70,10 @@ namespace BellaFen.Geometry.Solids
                 // Each side face is one four-vertex strip that pairs the near edge with the far
                 // edge.
                 data.Add("glBegin(5)");
-                data.Add("glVertex3f(0," + points2D[i].X.ToString() + "," + points2D[i].Y.ToString() + ")");
-                data.Add("glVertex3f(0," + points2D[i + 1].X.ToString() + "," + points2D[i + 1].Y.ToString() + ")");
-                data.Add("glVertex3f(" + points3[i].X.ToString() + "," + points3[i].Y.ToString() + "," + points3[i].Z.ToString() + ")");
-                data.Add("glVertex3f(" + points3[i + 1].X.ToString() + "," + points3[i + 1].Y.ToString() + "," + points3[i + 1].Z.ToString() + ")");
+                data.Add("glVertex3f(0," + points2D[i].X.ToString(CultureInfo.InvariantCulture) + "," + points2D[i].Y.ToString(CultureInfo.InvariantCulture) + ")");
+                data.Add("glVertex3f(0," + points2D[i + 1].X.ToString(CultureInfo.InvariantCulture) + "," + points2D[i + 1].Y.ToString(CultureInfo.InvariantCulture) + ")");
+                data.Add("glVertex3f(" + points3[i].X.ToString(CultureInfo.InvariantCulture) + "," + points3[i].Y.ToString(CultureInfo.InvariantCulture) + "," + points3[i].Z.ToString(CultureInfo.InvariantCulture) + ")");
+                data.Add("glVertex3f(" + points3[i + 1].X.ToString(CultureInfo.InvariantCulture) + "," + points3[i + 1].Y.ToString(CultureInfo.InvariantCulture) + "," + points3[i + 1].Z.ToString(CultureInfo.InvariantCulture) + ")");
                 data.Add("glEnd()");
             }
             //*************************
@@ -85,25 +86,25 @@ namespace BellaFen.Geometry.Solids
             // This fan draws the end face at x = L1 with its hub at the profile centre. The final
             // vertex repeats the first rim vertex so the fan wraps all the way round.
             data.Add("glBegin(6)");
-            data.Add("glVertex3f(" + L1value.ToString() + ", 0, 0)");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[3].Point1.X.ToString() + "," + triangles.Triangles[3].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[4].Point1.X.ToString() + "," + triangles.Triangles[4].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[4].Point2.X.ToString() + "," + triangles.Triangles[4].Point2.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[3].Point2.X.ToString() + "," + triangles.Triangles[3].Point2.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[0].Point1.X.ToString() + "," + triangles.Triangles[0].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(" + L1value.ToString() + "," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + ", 0, 0)");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[0].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[0].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + L1value.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");
             // This is the same fan at x = 0, closing the near end.
             data.Add("glBegin(6)");
             data.Add("glVertex3f(0, 0, 0)");
-            data.Add("glVertex3f(0," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[3].Point1.X.ToString() + "," + triangles.Triangles[3].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[4].Point1.X.ToString() + "," + triangles.Triangles[4].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[4].Point2.X.ToString() + "," + triangles.Triangles[4].Point2.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[3].Point2.X.ToString() + "," + triangles.Triangles[3].Point2.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[0].Point1.X.ToString() + "," + triangles.Triangles[0].Point1.Y.ToString() + ")");
-            data.Add("glVertex3f(0," + triangles.Triangles[2].Point1.X.ToString() + "," + triangles.Triangles[2].Point1.Y.ToString() + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[2].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[3].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[4].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[4].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[4].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[3].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[3].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[0].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[0].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(0," + triangles.Triangles[2].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[2].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");
 
             data.Add("glPopMatrix()");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -32,8 +33,8 @@ namespace BellaFen.Geometry.Solids
                 var transformationMatrix = this.TransformationMatrix2;
                 var transformationMatrix1 = this.TransformationMatrix3;
                 openGlBuffer.Add("glPushMatrix()");
-                openGlBuffer.Add("glMultMatrixd( { " + TransformationMatrix[0] + "," + TransformationMatrix[4] + "," + TransformationMatrix[8] + "," + TransformationMatrix[12] + "} {" + TransformationMatrix[1] + "," + TransformationMatrix[5] + "," + TransformationMatrix[9] + "," + TransformationMatrix[13] + "} {" + TransformationMatrix[2] + "," + TransformationMatrix[6] + "," + TransformationMatrix[10] + "," + TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] + "," + TransformationMatrix[11] + "," + TransformationMatrix[15] + "} )");
-                openGlBuffer.Add("glColor4d(" + (Color.r / 255.0).ToString() + "," + (Color.g / 255.0).ToString() + "," + (Color.b / 255.0).ToString() + "," + (Color.a / 255.0).ToString() + ")");
+                openGlBuffer.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+                openGlBuffer.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
                 // 5 is GL_TRIANGLE_STRIP. Points alternate between the two rings, so each two
                 // consecutive pairs form one wall quad.
                 openGlBuffer.Add("glBegin(5)");
@@ -45,15 +46,15 @@ namespace BellaFen.Geometry.Solids
                     var vertice2 = vertices2[i];
                     vertice2.TransformBy(transformationMatrix);
                     vertices2[i] = vertice2;
-                    openGlBuffer.Add("glVertex3f(" + vertices1[i].X.ToString() + "," + vertices1[i].Y.ToString() + "," + vertices1[i].Z.ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + vertices2[i].X.ToString() + "," + vertices2[i].Y.ToString() + "," + vertices2[i].Z.ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + vertices1[i].X.ToString(CultureInfo.InvariantCulture) + "," + vertices1[i].Y.ToString(CultureInfo.InvariantCulture) + "," + vertices1[i].Z.ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + vertices2[i].X.ToString(CultureInfo.InvariantCulture) + "," + vertices2[i].Y.ToString(CultureInfo.InvariantCulture) + "," + vertices2[i].Z.ToString(CultureInfo.InvariantCulture) + ")");
                 }
                 // Repeating the first pair closes the strip around the ring. With 3 points it
                 // emits 4 pairs, 8 vertices.
                 if (vertices1.Count > 2)
                 {
-                    openGlBuffer.Add("glVertex3f(" + vertices1[0].X.ToString() + "," + vertices1[0].Y.ToString() + "," + vertices1[0].Z.ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + vertices2[0].X.ToString() + "," + vertices2[0].Y.ToString() + "," + vertices2[0].Z.ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + vertices1[0].X.ToString(CultureInfo.InvariantCulture) + "," + vertices1[0].Y.ToString(CultureInfo.InvariantCulture) + "," + vertices1[0].Z.ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + vertices2[0].X.ToString(CultureInfo.InvariantCulture) + "," + vertices2[0].Y.ToString(CultureInfo.InvariantCulture) + "," + vertices2[0].Z.ToString(CultureInfo.InvariantCulture) + ")");
                 }
                 openGlBuffer.Add("glEnd()");
                 openGlBuffer.Add("glPopMatrix()");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -26,8 +27,8 @@ namespace BellaFen.Geometry.Solids
             var innerRadius = Helper.ToDouble(R1.NumericValue);
 
             openGlBuffer.Add("glPushMatrix()");
-            openGlBuffer.Add("glMultMatrixd( { " + TransformationMatrix[0] + "," + TransformationMatrix[4] + "," + TransformationMatrix[8] + "," + TransformationMatrix[12] + "} {" + TransformationMatrix[1] + "," + TransformationMatrix[5] + "," + TransformationMatrix[9] + "," + TransformationMatrix[13] + "} {" + TransformationMatrix[2] + "," + TransformationMatrix[6] + "," + TransformationMatrix[10] + "," + TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] + "," + TransformationMatrix[11] + "," + TransformationMatrix[15] + "} )");
-            openGlBuffer.Add("glColor4d(" + (Color.r / 255.0).ToString() + "," + (Color.g / 255.0).ToString() + "," + (Color.b / 255.0).ToString() + "," + (Color.a / 255.0).ToString() + ")");
+            openGlBuffer.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            openGlBuffer.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
 
             double aaa, bbb, ccc, ddd, eee, fff;
             int ii;
@@ -59,23 +60,23 @@ namespace BellaFen.Geometry.Solids
 
                     if (cc == 0) // outer wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 1) // inner wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 2) // top
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 3) // bottom
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
 
                     // The new station becomes the previous one, so each step computes cos and sin
@@ -105,19 +106,19 @@ namespace BellaFen.Geometry.Solids
                 if (ii == 1) // seal last slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString() + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString() + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     openGlBuffer.Add("glEnd()");
                 }
                 else if (ii == segments) // seal first slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (-depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString() + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString() + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString() + "," + (depth / 2).ToString() + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     openGlBuffer.Add("glEnd()");
                 }
 

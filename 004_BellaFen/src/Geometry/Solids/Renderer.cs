@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Drawing;
 using BellaFen.Algebra;
@@ -34,11 +35,11 @@ namespace BellaFen.Geometry.Solids
 
         public void Normal3(Vector3D vector)
         {
-            OpenGlBuffer.Add("glNormal3f(" + vector.X + ", " + vector.Y + ", " + vector.Z + ")");
+            OpenGlBuffer.Add("glNormal3f(" + vector.X.ToString(CultureInfo.InvariantCulture) + ", " + vector.Y.ToString(CultureInfo.InvariantCulture) + ", " + vector.Z.ToString(CultureInfo.InvariantCulture) + ")");
         }
         public void Normal3(double x, double y, double z)
         {
-            OpenGlBuffer.Add("glNormal3f(" + x + ", " + y + ", " + z + ")");
+            OpenGlBuffer.Add("glNormal3f(" + x.ToString(CultureInfo.InvariantCulture) + ", " + y.ToString(CultureInfo.InvariantCulture) + ", " + z.ToString(CultureInfo.InvariantCulture) + ")");
         }
         public void Edge(int value)
         {
@@ -68,13 +69,13 @@ namespace BellaFen.Geometry.Solids
         {
             // Coordinates are rounded to 3 decimals, so 1.23456 becomes 1.235. Normals are written
             // unrounded.
-            OpenGlBuffer.Add("glVertex3f(" + Math.Round(vector.X, 3) + "," + Math.Round(vector.Y, 3) + "," + Math.Round(vector.Z, 3) + ")");
+            OpenGlBuffer.Add("glVertex3f(" + Math.Round(vector.X, 3).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(vector.Y, 3).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(vector.Z, 3).ToString(CultureInfo.InvariantCulture) + ")");
         }
         public void MultiplyMatrix(Double[] matrix)
         {
             // Each brace group takes every fourth element, with 0,4,8,12 first. That is one row of
             // a column-major 4x4 array.
-            OpenGlBuffer.Add("glMultMatrixd( { " + matrix[0] + ", " + matrix[4] + ", " + matrix[8] + ", " + matrix[12] + "} {" + matrix[1] + ", " + matrix[5] + ", " + matrix[9] + ", " + matrix[13] + "} {" + matrix[2] + ", " + matrix[6] + ", " + matrix[10] + ", " + matrix[14] + "} {" + matrix[3] + ", " + matrix[7] + ", " + matrix[11] + ", " + matrix[15] + "} )");
+            OpenGlBuffer.Add("glMultMatrixd( { " + matrix[0].ToString(CultureInfo.InvariantCulture) + ", " + matrix[4].ToString(CultureInfo.InvariantCulture) + ", " + matrix[8].ToString(CultureInfo.InvariantCulture) + ", " + matrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + matrix[1].ToString(CultureInfo.InvariantCulture) + ", " + matrix[5].ToString(CultureInfo.InvariantCulture) + ", " + matrix[9].ToString(CultureInfo.InvariantCulture) + ", " + matrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + matrix[2].ToString(CultureInfo.InvariantCulture) + ", " + matrix[6].ToString(CultureInfo.InvariantCulture) + ", " + matrix[10].ToString(CultureInfo.InvariantCulture) + ", " + matrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + matrix[3].ToString(CultureInfo.InvariantCulture) + ", " + matrix[7].ToString(CultureInfo.InvariantCulture) + ", " + matrix[11].ToString(CultureInfo.InvariantCulture) + ", " + matrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
         }
         public void MultiplyMatrix(Vector3D rotation, ref Vector3D translation)
         {
@@ -86,8 +87,8 @@ namespace BellaFen.Geometry.Solids
         {
             // 1032, 4608 and 4609 are GL_FRONT_AND_BACK, GL_AMBIENT and GL_DIFFUSE. Diffuse is 75%
             // of ambient, with alpha fixed at 1. R = 200 gives ambient 0.784 and diffuse 0.588.
-            OpenGlBuffer.Add(string.Format("glMaterialfv(1032,4608, {{ {0}, {1}, {2}, 1.000000 }} )", ((float)color.R) / 255, ((float)color.G) / 255, ((float)color.B) / 255));
-            OpenGlBuffer.Add(string.Format("glMaterialfv(1032,4609, {{ {0}, {1}, {2}, 1.000000 }} )", 0.75 * ((double)color.R) / 255, 0.75 * ((double)color.G) / 255, 0.75 * ((double)color.B) / 255));
+            OpenGlBuffer.Add(string.Format(CultureInfo.InvariantCulture, "glMaterialfv(1032,4608, {{ {0}, {1}, {2}, 1.000000 }} )", ((float)color.R) / 255, ((float)color.G) / 255, ((float)color.B) / 255));
+            OpenGlBuffer.Add(string.Format(CultureInfo.InvariantCulture, "glMaterialfv(1032,4609, {{ {0}, {1}, {2}, 1.000000 }} )", 0.75 * ((double)color.R) / 255, 0.75 * ((double)color.G) / 255, 0.75 * ((double)color.B) / 255));
         }
     }
 }

@@ -1,6 +1,7 @@
 using BellaFen.Algebra;
 using BellaFen.Smart3D;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 namespace BellaFen.Geometry.Solids
@@ -24,8 +25,8 @@ namespace BellaFen.Geometry.Solids
             // at -90° and runs in the negative direction.
             umax = -(umax + Helper.ToRad(90));
             s.Add("glPushMatrix()");
-            s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString() + "," + TransformationMatrix[4].ToString() + "," + TransformationMatrix[8].ToString() + "," + TransformationMatrix[12].ToString() + "} {" + TransformationMatrix[1].ToString() + "," + TransformationMatrix[5].ToString() + "," + TransformationMatrix[9].ToString() + "," + TransformationMatrix[13].ToString() + "} {" + TransformationMatrix[2].ToString() + "," + TransformationMatrix[6].ToString() + "," + TransformationMatrix[10].ToString() + "," + TransformationMatrix[14].ToString() + "} {" + TransformationMatrix[3].ToString() + "," + TransformationMatrix[7].ToString() + "," + TransformationMatrix[11].ToString() + "," + TransformationMatrix[15].ToString() + "} )");
-            s.Add("glColor4d(" + ((Color.r / 255.0)).ToString() + "," + ((Color.g / 255.0)).ToString() + "," + ((Color.b / 255.0)).ToString() + "," + ((Color.a / 255.0)).ToString() + ")");
+            s.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            s.Add("glColor4d(" + ((Color.r / 255.0)).ToString(CultureInfo.InvariantCulture) + "," + ((Color.g / 255.0)).ToString(CultureInfo.InvariantCulture) + "," + ((Color.b / 255.0)).ToString(CultureInfo.InvariantCulture) + "," + ((Color.a / 255.0)).ToString(CultureInfo.InvariantCulture) + ")");
             // 8 segments below a D1 of 0.1, 18 below 10, 36 below 100, else 72.
             int nl = 72;
             if (Helper.ToDouble(D1.NumericValue) < 0.1)
@@ -67,10 +68,10 @@ namespace BellaFen.Geometry.Solids
                     double ct = Math.Sin(theta);
                     double x1 = v4 * st;
                     double y1 = v4 * ct;
-                    s.Add("glVertex3f(" + (v3 * r).ToString() + "," + (-x1 * a).ToString() + "," + (y1 * a).ToString() + ")");
+                    s.Add("glVertex3f(" + (v3 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x1 * a).ToString(CultureInfo.InvariantCulture) + "," + (y1 * a).ToString(CultureInfo.InvariantCulture) + ")");
                     double x2 = v2 * st;
                     double y2 = v2 * ct;
-                    s.Add("glVertex3f(" + (v1 * r).ToString() + "," + (-x2 * a).ToString() + "," + (y2 * a).ToString() + ")");
+                    s.Add("glVertex3f(" + (v1 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x2 * a).ToString(CultureInfo.InvariantCulture) + "," + (y2 * a).ToString(CultureInfo.InvariantCulture) + ")");
                 }
                 s.Add("glEnd()");
             }

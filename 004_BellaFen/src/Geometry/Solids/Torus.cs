@@ -1,6 +1,7 @@
 using BellaFen.Algebra;
 using BellaFen.Smart3D;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using static BellaFen.Algebra.Helper;
 
@@ -39,26 +40,26 @@ namespace BellaFen.Geometry.Solids
             double jk = 0;
             s1.Add("glPushMatrix()");
             // The matrix entries are rounded to 4 decimals here, unlike the other solids.
-            s1.Add("glMultMatrixd({" + Math.Round(TransformationMatrix[0], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[4], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[8], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[12], 4).ToString() + "}"
-                + "{" + Math.Round(TransformationMatrix[1], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[5], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[9], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[13], 4).ToString() + "}"
-                + "{" + Math.Round(TransformationMatrix[2], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[6], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[10], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[14], 4).ToString() + "}"
-                + "{" + Math.Round(TransformationMatrix[3], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[7], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[11], 4).ToString()
-                + "," + Math.Round(TransformationMatrix[15], 4).ToString() + "})");
-            s1.Add("glColor4d(" + ((Color.r / 255.0)).ToString()
-                + "," + ((Color.g / 255.0)).ToString()
-                + "," + ((Color.b / 255.0)).ToString()
-                + "," + ((Color.a / 255.0)).ToString() + ")");
+            s1.Add("glMultMatrixd({" + Math.Round(TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[4], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[8], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[12], 4).ToString(CultureInfo.InvariantCulture) + "}"
+                + "{" + Math.Round(TransformationMatrix[1], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[5], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[9], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[13], 4).ToString(CultureInfo.InvariantCulture) + "}"
+                + "{" + Math.Round(TransformationMatrix[2], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[6], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[10], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[14], 4).ToString(CultureInfo.InvariantCulture) + "}"
+                + "{" + Math.Round(TransformationMatrix[3], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[7], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[11], 4).ToString(CultureInfo.InvariantCulture)
+                + "," + Math.Round(TransformationMatrix[15], 4).ToString(CultureInfo.InvariantCulture) + "})");
+            s1.Add("glColor4d(" + ((Color.r / 255.0)).ToString(CultureInfo.InvariantCulture)
+                + "," + ((Color.g / 255.0)).ToString(CultureInfo.InvariantCulture)
+                + "," + ((Color.b / 255.0)).ToString(CultureInfo.InvariantCulture)
+                + "," + ((Color.a / 255.0)).ToString(CultureInfo.InvariantCulture) + ")");
             double p = ToDouble(D1.NumericValue) / 2;
             double r = ToDouble(R1.NumericValue);
             NC = NT = num;
@@ -84,8 +85,8 @@ namespace BellaFen.Geometry.Solids
                     z = Math.Cos(u);
                     y = Math.Sin(u);
                     x = r + p * z;
-                    s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x + r).ToString() + "," + (-p * y).ToString() + ")");
-                    s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x + r).ToString() + "," + (-p * y).ToString() + ")");
+                    s1.Add("glVertex3f(" + (ct * x).ToString(CultureInfo.InvariantCulture) + "," + (-st * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
+                    s1.Add("glVertex3f(" + (jk * x).ToString(CultureInfo.InvariantCulture) + "," + (-ik * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
                     u -= Tperiod;
                 }
                 s1.Add("glEnd()");
@@ -94,14 +95,14 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = 0;
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (ct * r).ToString() + "," + (-st * r + r).ToString() + "," + "0)");
+                    s1.Add("glVertex3f(" + (ct * r).ToString(CultureInfo.InvariantCulture) + "," + (-st * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
                     for (j = NT; j >= 0; j += -1)
                     {
                         u -= Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (ct * x).ToString() + "," + (-st * x + r).ToString() + "," + (-p * -y).ToString() + ")");
+                        s1.Add("glVertex3f(" + (ct * x).ToString(CultureInfo.InvariantCulture) + "," + (-st * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * -y).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     s1.Add("glEnd()");
                 }
@@ -111,14 +112,14 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = ToRad(360);
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (jk * r).ToString() + "," + (-ik * r + r).ToString() + "," + "0)");
+                    s1.Add("glVertex3f(" + (jk * r).ToString(CultureInfo.InvariantCulture) + "," + (-ik * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
                     for (j = 0; j <= NT; j++)
                     {
                         u += Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (jk * x).ToString() + "," + (-ik * x + r).ToString() + "," + (p * y).ToString() + ")");
+                        s1.Add("glVertex3f(" + (jk * x).ToString(CultureInfo.InvariantCulture) + "," + (-ik * x + r).ToString(CultureInfo.InvariantCulture) + "," + (p * y).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     s1.Add("glEnd()");
                 }

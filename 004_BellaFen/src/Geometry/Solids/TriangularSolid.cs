@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using BellaFen.Algebra;
 using BellaFen.Geometry.BezierSplines;
@@ -22,17 +23,17 @@ namespace BellaFen.Geometry.Solids
 
             // The matrix is written in column groups (0,4,8,12), (1,5,9,13) and so on, so each
             // brace holds one row of a column-major matrix.
-            retval.Add("glMultMatrixd( { " + TransformationMatrix[0] + "," + TransformationMatrix[4] + "," +
-                       TransformationMatrix[8] + "," +
-                       TransformationMatrix[12] + "} {" + TransformationMatrix[1] + "," + TransformationMatrix[5] + "," +
-                       TransformationMatrix[9] + "," +
-                       TransformationMatrix[13] + "} {" + TransformationMatrix[2] + "," + TransformationMatrix[6] +
-                       "," + TransformationMatrix[10] + "," +
-                       TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] +
-                       "," + TransformationMatrix[11] + "," +
-                       TransformationMatrix[15] + "} )");
-            retval.Add("glColor4d(" + (Color.r / 255.0) + "," + (Color.g / 255.0) + "," + (Color.b / 255.0) + "," +
-                       (Color.a / 255.0) + ")");
+            retval.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) +
+                       "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) +
+                       "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            retval.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," +
+                       (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
 
             var width = Helper.ToDouble(L1.NumericValue);
             var height = Helper.ToDouble(L2.NumericValue);
@@ -81,10 +82,10 @@ namespace BellaFen.Geometry.Solids
                 q = point2 - q;
                 (p * q).Normalize();
                 retval.Add("glBegin(5)");
-                retval.Add("glVertex3f(0," + points2d[i].X + "," + points2d[i].Y + ")");
-                retval.Add("glVertex3f(0," + points2d[i + 1].X + "," + points2d[i + 1].Y + ")");
-                retval.Add("glVertex3f(" + points2[i].X + "," + points2[i].Y + "," + points2[i].Z + ")");
-                retval.Add("glVertex3f(" + points2[i + 1].X + "," + points2[i + 1].Y + "," + points2[i + 1].Z + ")");
+                retval.Add("glVertex3f(0," + points2d[i].X.ToString(CultureInfo.InvariantCulture) + "," + points2d[i].Y.ToString(CultureInfo.InvariantCulture) + ")");
+                retval.Add("glVertex3f(0," + points2d[i + 1].X.ToString(CultureInfo.InvariantCulture) + "," + points2d[i + 1].Y.ToString(CultureInfo.InvariantCulture) + ")");
+                retval.Add("glVertex3f(" + points2[i].X.ToString(CultureInfo.InvariantCulture) + "," + points2[i].Y.ToString(CultureInfo.InvariantCulture) + "," + points2[i].Z.ToString(CultureInfo.InvariantCulture) + ")");
+                retval.Add("glVertex3f(" + points2[i + 1].X.ToString(CultureInfo.InvariantCulture) + "," + points2[i + 1].Y.ToString(CultureInfo.InvariantCulture) + "," + points2[i + 1].Z.ToString(CultureInfo.InvariantCulture) + ")");
                 retval.Add("glEnd()");
             }
 
@@ -95,15 +96,15 @@ namespace BellaFen.Geometry.Solids
             triangles.LoadFromPolygon(points2d);
 
             retval.Add("glBegin(6)");
-            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point1.X + "," + triangles.Triangles[1].Point1.Y + ")");
-            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point2.X + "," + triangles.Triangles[1].Point2.Y + ")");
-            retval.Add("glVertex3f(" + length + "," + triangles.Triangles[1].Point3.X + "," + triangles.Triangles[1].Point3.Y + ")");
+            retval.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + length.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point3.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point3.Y.ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
             retval.Add("glBegin(6)");
-            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point1.X + "," + triangles.Triangles[1].Point1.Y + ")");
-            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point2.X + "," + triangles.Triangles[1].Point2.Y + ")");
-            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point3.X + "," + triangles.Triangles[1].Point3.Y + ")");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point1.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point1.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point2.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point2.Y.ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + triangles.Triangles[1].Point3.X.ToString(CultureInfo.InvariantCulture) + "," + triangles.Triangles[1].Point3.Y.ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
             retval.Add("glPopMatrix()");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Collections.Generic;
 using BellaFen.Algebra;
 
@@ -22,67 +23,67 @@ namespace BellaFen.Geometry.Solids
             retval.Add("glPushMatrix()");
 
             // Same column-major layout as TriangularSolid: each brace is one row.
-            retval.Add("glMultMatrixd( { " + TransformationMatrix[0] + "," + TransformationMatrix[4] + "," +
-                       TransformationMatrix[8] + "," +
-                       TransformationMatrix[12] + "} {" + TransformationMatrix[1] + "," + TransformationMatrix[5] + "," +
-                       TransformationMatrix[9] + "," +
-                       TransformationMatrix[13] + "} {" + TransformationMatrix[2] + "," + TransformationMatrix[6] +
-                       "," + TransformationMatrix[10] + "," +
-                       TransformationMatrix[14] + "} {" + TransformationMatrix[3] + "," + TransformationMatrix[7] +
-                       "," + TransformationMatrix[11] + "," +
-                       TransformationMatrix[15] + "} )");
-            retval.Add("glColor4d(" + (Color.r / 255.0) + "," + (Color.g / 255.0) + "," + (Color.b / 255.0) + "," +
-                       (Color.a / 255.0) + ")");
+            retval.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) +
+                       "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) +
+                       "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," +
+                       TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
+            retval.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," +
+                       (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
 
 
             retval.Add("glBegin(5)");
-            retval.Add("glVertex3f(0," + (width / 2) + "," + (-height / 2) + ")");
-            retval.Add("glVertex3f(0," + -(width / 2) + "," + (-height / 2) + ")");
-            retval.Add("glVertex3f(0," + (width / 2) + "," + (height / 2) + ")");
-            retval.Add("glVertex3f(0," + -(width / 2) + "," + (height / 2) + ")");
+            retval.Add("glVertex3f(0," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (-height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (-(width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (-(width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 
             retval.Add("glBegin(5)");
             // The far face is placed at the length value, like the side faces.
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + +(height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (width2 / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + +(height2 / 2) + "," + (width2 / 2) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 
             // Each side face joins one edge of the near rectangle to the matching edge of the far
             // one. Its vertex order follows triangle-strip zigzag order.
             retval.Add("glBegin(5)");
-            retval.Add("glVertex3f(0," + -(width / 2) + "," + -(height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(0," + -(width / 2) + "," + (height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (width2 / 2) + ")");
+            retval.Add("glVertex3f(0," + (-(width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-(height / 2)).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (-(width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 
             retval.Add("glBegin(5)");
-            retval.Add("glVertex3f(0," + (width / 2) + "," + (height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (height2 / 2) + "," + (width2 / 2) + ")");
-            retval.Add("glVertex3f(0," + (width / 2) + "," + (-height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (height2 / 2) + "," + (-width2 / 2) + ")");
+            retval.Add("glVertex3f(0," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (-height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 
             retval.Add("glBegin(5)");
-            retval.Add("glVertex3f(0," + (width / 2) + "," + (height / 2) + ")");
-            retval.Add("glVertex3f(0," + -(width / 2) + "," + (height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (height2 / 2) + "," + (width2 / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (width2 / 2) + ")");
+            retval.Add("glVertex3f(0," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(0," + (-(width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 
             retval.Add("glBegin(5)");
-            retval.Add("glVertex3f(" + 0 + "," + (-width / 2) + "," + (-height / 2) + ")");
-            retval.Add("glVertex3f(" + 0 + "," + (width / 2) + "," + (-height / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (-height2 / 2) + "," + (-width2 / 2) + ")");
-            retval.Add("glVertex3f(" + (length) + "," + (height2 / 2) + "," + (-width2 / 2) + ")");
+            retval.Add("glVertex3f(" + 0 + "," + (-width / 2).ToString(CultureInfo.InvariantCulture) + "," + (-height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + 0 + "," + (width / 2).ToString(CultureInfo.InvariantCulture) + "," + (-height / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (-height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
+            retval.Add("glVertex3f(" + (length).ToString(CultureInfo.InvariantCulture) + "," + (height2 / 2).ToString(CultureInfo.InvariantCulture) + "," + (-width2 / 2).ToString(CultureInfo.InvariantCulture) + ")");
             retval.Add("glEnd()");
 
 

@@ -198,11 +198,13 @@ namespace BellaFen.Solids.Tests
         }
 
         [Fact]
-        public void ArcColliderFollowsSweepsBeyondHalfATurn()
+        public void SweptCollidersFollowSweepsBeyondHalfATurn()
         {
             var collider = new ArcShapeDefinition(1, 1.5 * Math.PI, 1, new Vector3D(), new Vector3D()).GetCollider();
             Assert.True(collider.Contains(new Vector3D(-Math.Sqrt(0.5), 1 + Math.Sqrt(0.5), 0), 0));   // 225°, on the arc
             Assert.False(collider.Contains(new Vector3D(-Math.Sqrt(0.5), 1 - Math.Sqrt(0.5), 0), 0));  // 315°, past its end
+            var torus = new RectangularTorusShapeDefinition(1, 1.5 * Math.PI, 0.2, 0.2, 1, new Vector3D(), new Vector3D()).GetCollider();
+            Assert.True(torus.Contains(new Vector3D(-Math.Sqrt(0.5), 1 + Math.Sqrt(0.5), 0), 0));
         }
 
         [Fact]

@@ -45,12 +45,11 @@ public class RectangularTorusCollider : Collider
 		// The angle is measured from the local -Y direction around the sweep centre. Only points
 		// from 0 up to Angle radians pass, with no offset applied.
 		var testAngle = System.Math.Atan2(radial.X, -radial.Y);
-		if (testAngle > _rectangularTorusShapeDefinition.Angle)
-		{
-			return false;
-		}
-
 		if (testAngle < 0)
+		{
+			testAngle += 2 * System.Math.PI;
+		}
+		if (testAngle > _rectangularTorusShapeDefinition.Angle)
 		{
 			return false;
 		}

@@ -23,6 +23,7 @@ namespace BellaFen.Solids.Tests
         // The detected cylinder, meshed with 9 segments, is narrower than the 16-sided source:
         // with no deviation allowed the bounds check keeps the raw mesh.
         [InlineData(DetectionMode.Primitives, 0.0, "1 SetDiffuseColor 0 0 0 1|1 PlacePly")]
+        [InlineData(DetectionMode.PrimitivesAndGreen, 0.0, "1 SetDiffuseColor 0 0 0 1|1 PlacePly")]
         public void DetectionModesAndBoundsCheck(DetectionMode mode, double deviation, string expected)
         {
             var lines = new SolidGeometryImprover().GetPrimitives(new List<PseudoMesh> { WeldedCylinder() }, mode, deviation);
@@ -111,6 +112,8 @@ namespace BellaFen.Solids.Tests
             var raw = new[] { "1 SetDiffuseColor 0 0 0 1", "1 PlacePly" };
             Assert.Equal(raw, Commands(new List<PseudoMesh> { WeldedCylinder(6) }, DetectionMode.Primitives, "revitpipe", 0.0));
             Assert.Equal(raw, Commands(new List<PseudoMesh> { Elbow(0, 8) }, DetectionMode.Primitives, "revittorus", 0.0));
+            Assert.Equal(raw, Commands(new List<PseudoMesh> { WeldedCylinder() }, DetectionMode.PrimitivesAndGreen, "revitpipe", 0.0));
+            Assert.Equal(raw, Commands(new List<PseudoMesh> { RingElbow() }, DetectionMode.PrimitivesAndGreen, "revittorus", 0.0));
         }
 
         [Fact]

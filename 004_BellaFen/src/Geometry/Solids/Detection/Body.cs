@@ -79,6 +79,7 @@ namespace BellaFen.Geometry.Solids.Detection
 
                 bool success = false;
                 pipe = name.ToLowerInvariant().StartsWith("pipe");
+                int startCount = export.Count;
 
                 if (usePly)
                 {
@@ -147,9 +148,9 @@ namespace BellaFen.Geometry.Solids.Detection
                             Math.Abs(comparisonMeshBounds.Max.Z - resultMeshBounds.Max.Z) > jz)
                         {
 
-                            // This drops only the last entry, so it assumes a successful detector
-                            // appended exactly one shape.
-                            export.RemoveAt(export.Count - 1);
+                            // This drops every entry the detector appended for this mesh, the green
+                            // colour before the shape included.
+                            export.RemoveRange(startCount, export.Count - startCount);
                             success = false;
                         }
                     }

@@ -224,6 +224,9 @@ namespace BellaFen.Solids.Tests
             var roundEnd = transition.GetCircles().Single();
             Assert.Equal(V((corners[4] + corners[5]) / 2), V(roundEnd.Translation));
             Assert.Equal(0, Vector3D.Dot(roundEnd.Normal, corners[6] - corners[7]), 4);
+            // Its diameter and Angle2 handles sit on that round end too.
+            Assert.Equal(V(corners[4]), V(transition.GetLinearHandles().First().Translation));
+            Assert.Equal(V(roundEnd.Translation), V(transition.GetAngularHandles().Last().Translation));
             var arc = new ArcShapeDefinition(1, Math.PI / 2, 2, new Vector3D(), new Vector3D());
             Assert.Single(arc.GetAngularHandles());
             Assert.Single(arc.GetLinearHandles());

@@ -130,8 +130,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
         public override IEnumerable<AngularHandleShapeDefinition> GetAngularHandles()
         {
-            // Angle handles sit at the rectangle end (origin) and at the round end (Length3 on
-            // local X); both have range 0 to infinity and an empty label.
+            // Angle handles sit at the rectangle end (origin) and at the round end's centre
+            // (Length3, Length4, Length5); both have range 0 to infinity and an empty label.
             var m = new Matrix4D(Rotation, Translation);
             var rM = new Matrix4D(Rotation, Vector3D.Zero);
 
@@ -143,7 +143,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             yield return new AngularHandleShapeDefinition(
                 Aspect, 0, double.PositiveInfinity,
                Angle2, "",
-               rM.Transform(Vector3D.Zero), m.Transform(new Vector3D(Length3, 0, 0)));
+               rM.Transform(Vector3D.Zero), m.Transform(new Vector3D(Length3, Length4, Length5)));
         }
 
         public override IEnumerable<LinearHandleShapeDefinition> GetLinearHandles()
@@ -151,8 +151,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             var m = new Matrix4D(Rotation, Translation);
             var rM = new Matrix4D(Rotation, Vector3D.Zero);
 
-            // The diameter handle edits the radius and sits at Y = -d on the round end, turned 90
-            // degrees about Z.
+            // The diameter handle edits the radius and sits at Y = -d on the round end (the corner
+            // point v5), turned 90 degrees about Z.
             var d = Diameter / 2;
 
 
@@ -160,7 +160,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             yield return new LinearHandleShapeDefinition(
                 Aspect, 0, double.PositiveInfinity, d, "",
                 rM.Transform(new Vector3D(0, 0, Helper.ToRad(90))),
-                m.Transform(new Vector3D(Length3, -d, 0))
+                m.Transform(new Vector3D(Length3, -d + Length4, Length5))
                 );
             // Length3
             yield return new LinearHandleShapeDefinition(

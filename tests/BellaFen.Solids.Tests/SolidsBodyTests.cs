@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BellaFen.Algebra;
 using BellaFen.Geometry.Solids;
 using BellaFen.Geometry.Solids.Detection.ShapeDefinitions;
@@ -79,8 +81,39 @@ namespace BellaFen.Solids.Tests
             polygon.Vertices.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
             polygon.Vertices2.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
             Assert.Contains("glVertex3f(1,0,2)", polygon.ToString().Split('\n'));
-            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular })
+            var truncated = new TruncatedRectangularPrism { L1 = new TreeCell("1"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), L4 = new TreeCell("0.5"), L5 = new TreeCell("2"), TransformationMatrix = new Matrix4D() };
+            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular, truncated })
                 Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
+        }
+
+        [Fact]
+        public void OpenGlTextIgnoresCommaDecimalCulture()
+        {
+            var matrix = new Matrix4D(new Vector3D(), new Vector3D(0.5, 0, 0));
+            var bodies = new Body[]
+            {
+                new EccentricRectangularPrism { A1 = new TreeCell("0"), A2 = new TreeCell("0"), L1 = new TreeCell("1.5"), L2 = new TreeCell("1"), L3 = new TreeCell("1"), L4 = new TreeCell("1"), L5 = new TreeCell("2"), L6 = new TreeCell("0"), L7 = new TreeCell("0"), TransformationMatrix = matrix },
+                new Box { L1 = new TreeCell("2.5"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), TransformationMatrix = matrix },
+                new TruncatedRectangularPrism { L1 = new TreeCell("1"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), L4 = new TreeCell("0.5"), L5 = new TreeCell("2.5"), TransformationMatrix = matrix },
+                new TriangularSolid { L1 = new TreeCell("1"), L2 = new TreeCell("1.5"), L3 = new TreeCell("3"), TransformationMatrix = matrix },
+                new Torus { A1 = new TreeCell("1.5707963"), D1 = new TreeCell("0.2"), R1 = new TreeCell("1"), TransformationMatrix = matrix },
+            };
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                foreach (var body in bodies)
+                {
+                    body.SetColor(255, 51, 0, 255);
+                    Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                    var text = body.ToString();
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(text, body.ToString());
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

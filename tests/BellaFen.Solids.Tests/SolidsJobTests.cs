@@ -77,6 +77,20 @@ namespace BellaFen.Solids.Tests
             var v = mesh.GetVertices();
             Assert.Equal(2, Enumerable.Range(0, mesh.Triangles.Count / 3).Sum(i => Vector3D.Dot(v[mesh.Triangles[3 * i]], v[mesh.Triangles[3 * i + 1]] * v[mesh.Triangles[3 * i + 2]])) / 6, 6);
             Assert.Equal(6, PolygonObjectShapeDefinition.PlacePolygonObject(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1, 1, 0, 1, 0, 1, 1 }, 10).Triangles.Count / 3);
+            // Inner points beyond the outer ring have no partner and add no wall.
+            var outer = new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0) };
+            var inner = outer.Select(p => p + new Vector3D(0, 0, 1)).Concat(new[] { new Vector3D(5, 5, 5), new Vector3D(6, 6, 6) }).ToList();
+            Assert.Equal(6, new PolygonObjectShapeDefinition(1, outer, inner).GetMesh(10).Triangles.Count / 3);
+            // Every triangle of an extruded text winds as its normal points.
+            var text = PrimitivesReader.ReadDefinitions("1 PlaceExtrudedText 0.01 0.2 0 0 0 1 2 3\nHELLO").Single().GetMesh(10);
+            var tv = text.GetVertices();
+            var tn = text.GetNormals();
+            Assert.All(Enumerable.Range(0, text.Triangles.Count / 3), i => Assert.True(Vector3D.Dot((tv[text.Triangles[3 * i + 1]] - tv[text.Triangles[3 * i]]) * (tv[text.Triangles[3 * i + 2]] - tv[text.Triangles[3 * i]]), tn[text.Triangles[3 * i]]) > 0));
+            // A polyline of two segments meshes both tubes: its triangles reach the last of its 28 vertices.
+            Assert.Equal(27, new LineShapeDefinition(1, new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(2, 0, 0), new Vector3D(2, 2, 0) }, new Vector3D(), new Vector3D()).GetMesh(10).Triangles.Max());
+            // The slanted side faces of a triangular solid carry their own unit normals.
+            var triangular = TriangularSolidShapeDefinition.PlaceTriangularSolid(1, 1, 2, 0, 0, 0, 0, 0, 0, 10, null).GetNormals();
+            Assert.Equal(new[] { "0 -0.5 0.866", "0 -0.5 -0.866" }, new[] { V(triangular[6]), V(triangular[10]) });
         }
 
         [Fact]
@@ -88,6 +102,13 @@ namespace BellaFen.Solids.Tests
             Assert.Contains("11 19.75 -0.5", box.GetMidPoints().Select(V));
             Assert.Equal("11 20 0", V(box.GetCenter()));
             Assert.Equal(3, box.GetLinearHandles().Count());
+            var prism = new EccentricRectangularPrismShapeDefinition(1, 0, 0, 1, 1, 1, 1, 3, 0, 0, new Vector3D(), new Vector3D(10, 0, 0));
+            Assert.Equal("13 0 0", V(prism.GetAngularHandles().Last().Translation));
+            Assert.Equal("1 1 0", V(new Box2DShapeDefinition(1, 4, 2, 0, new Vector2D(1, 1)).GetLinearHandles().First().Translation));
+            var torusHandle = new TorusShapeDefinition(1, Math.PI / 2, 0.5, 2, new Vector3D(), new Vector3D()).GetAngularHandles().First().GetMesh(12).GetVertices(false);
+            Assert.Equal(0.1, torusHandle.Max(v => v.Z) - torusHandle.Min(v => v.Z), 3);
+            // A handle built from its values is drawn at scale 1: its discs reach 0.05 beyond the box centre line.
+            Assert.Equal(20.05, box.GetLinearHandles().First().GetMesh(12).GetVertices(false).Max(v => v.Y), 3);
             Assert.Contains("1.5 -0.375 0", new ConeShapeDefinition(1, 1, 0.5, 3, new Vector3D(), new Vector3D()).GetMidPoints().Select(V));
             var circles = new CylinderShapeDefinition(1, 0.2, 5, new Vector3D(), new Vector3D()).GetCircles().ToList();
             Assert.Equal(new[] { "0 0 0", "5 0 0" }, circles.Select(c => V(c.Translation)));

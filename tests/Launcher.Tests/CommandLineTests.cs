@@ -90,6 +90,9 @@ namespace Launcher.Tests
         public void UsageTextAndHelpDetection()
         {
             var usage = Model().GetDescription();
+            var withFlag = Model();
+            withFlag.AddParameter("flag", ParameterOccurrence.Optional);
+            Assert.Contains(" [-flag]", withFlag.GetDescription());
             Assert.StartsWith(" -req:example -in [-max] [-opt]", usage);
             Assert.Contains("-opt (Occurence: Optional; Help Text: Flag.)", usage);
             Assert.Contains("-max (Occurence: AtMostOnce; Valid Values: a, b, Help Text: Mode.)", usage);
@@ -121,6 +124,7 @@ namespace Launcher.Tests
             var error = Assert.Throws<CommandLineException>(() => new Tool("-in:a", "-zzz"));
             Assert.Contains("Parameter 'zzz' is unknown", error.Message);
             Assert.Contains(" -in:file [-log]", error.Message);
+            Assert.Contains("Parameter 'in' must be defined exactly once!", Assert.Throws<CommandLineException>(() => new Tool()).Message);
             var help = Assert.Throws<CommandLineHelpRequestException>(() => new Tool("-?"));
             Assert.Contains("-log (Occurence: Arbitrary; Help Text: Log file path.", help.Message);
         }

@@ -10,7 +10,7 @@ namespace BellaFen.Geometry.Solids
 {
     /// <summary>
     /// Builds the draw script for a transition piece that runs from a circle of diameter d1 to a
-    /// rectangle of l1 × l2. The circle is offset by l3, ak and bk and tilted by a2. The rectangle
+    /// rectangle of l1 × l2. The circle is offset by l3, l4 and l5 and tilted by a2. The rectangle
     /// is turned by a1.
     /// </summary>
     public class EccentricTransitionElement : Body
@@ -20,7 +20,7 @@ namespace BellaFen.Geometry.Solids
             List<string> data = [];
             double d1Value = Helper.ToDouble(D1.NumericValue), l1Value = Helper.ToDouble(L1.NumericValue), l2Value = Helper.ToDouble(L2.NumericValue),
                 l3Value = Helper.ToDouble(L3.NumericValue), a1Value = Helper.ToDouble(A1.NumericValue), a2Value = Helper.ToDouble(A2.NumericValue),
-                ak = Helper.ToDouble(L4.NumericValue), bk = Helper.ToDouble(L5.NumericValue);
+                l4Value = Helper.ToDouble(L4.NumericValue), l5Value = Helper.ToDouble(L5.NumericValue);
 
             data.Add("glPushMatrix()");
             data.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
@@ -29,12 +29,12 @@ namespace BellaFen.Geometry.Solids
             // Mode 6 is a triangle fan. The first vertex is the hub and every following vertex
             // lies on the rim.
             data.Add("glBegin(6)");
-            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + (ak).ToString(CultureInfo.InvariantCulture) + "," + (bk).ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + (l4Value).ToString(CultureInfo.InvariantCulture) + "," + (l5Value).ToString(CultureInfo.InvariantCulture) + ")");
             // The step is π/18, which is 10°. Running from 0 to 36 gives 37 points covering 0° to
             // 360°, so the last point repeats the first and closes the disc.
             for (var j = 0; j <= 36; j++)
             {
-                data.Add("glVertex3f(" + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Sin(j * System.Math.PI / 18) * (d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString(CultureInfo.InvariantCulture) + ")");   // Основание + Sin от a2Value
+                data.Add("glVertex3f(" + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Sin(j * System.Math.PI / 18) * (d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(j * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");   // Основание + Sin от a2Value
             }
             data.Add("glEnd()");
 
@@ -44,7 +44,7 @@ namespace BellaFen.Geometry.Solids
             data.Add("glVertex3f(" + (l2Value / 2 * System.Math.Sin(a1Value)).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (l2Value / 2 * System.Math.Cos(a1Value)).ToString(CultureInfo.InvariantCulture) + ")");
             for (int j = 0; j <= 9; j++)
             {
-                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
+                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
             }
             data.Add("glEnd()");
 
@@ -54,7 +54,7 @@ namespace BellaFen.Geometry.Solids
             // the neighbouring fans meet without a gap.
             for (int j = 9; j <= 18; j++)
             {
-                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
+                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
             }
             data.Add("glEnd()");
 
@@ -62,7 +62,7 @@ namespace BellaFen.Geometry.Solids
             data.Add("glVertex3f(" + (-l2Value / 2 * System.Math.Sin(a1Value)).ToString(CultureInfo.InvariantCulture) + "," + (l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l2Value / 2 * System.Math.Cos(a1Value)).ToString(CultureInfo.InvariantCulture) + ")");
             for (int j = 18; j <= 27; j++)
             {
-                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
+                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
             }
             data.Add("glEnd()");
 
@@ -70,7 +70,7 @@ namespace BellaFen.Geometry.Solids
             data.Add("glVertex3f(" + (-l2Value / 2 * System.Math.Sin(a1Value)).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l2Value / 2 * System.Math.Cos(a1Value)).ToString(CultureInfo.InvariantCulture) + ")");
             for (int j = 27; j <= 36; j++)
             {
-                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + bk).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
+                data.Add("glVertex3f(" + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Sin(a2Value) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-System.Math.Cos((j) * System.Math.PI / 18) * (d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Sin((j) * System.Math.PI / 18) * (d1Value / 2) * System.Math.Cos(a2Value) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");  // Верхнее основание + Sin от a2Value
             }
             data.Add("glEnd()");
 
@@ -78,14 +78,14 @@ namespace BellaFen.Geometry.Solids
             // lowest point to the rectangle's −l1/2 edge and fills the space between two corner
             // fans.
             data.Add("glBegin(5)");
-            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-(d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (bk).ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + (-(d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (l5Value).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");
 
             // This triangle joins the circle's highest point to the rectangle's +l1/2 edge.
             data.Add("glBegin(5)");
-            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + ((d1Value / 2) + ak).ToString(CultureInfo.InvariantCulture) + "," + (bk).ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + (l3Value).ToString(CultureInfo.InvariantCulture) + "," + ((d1Value / 2) + l4Value).ToString(CultureInfo.InvariantCulture) + "," + (l5Value).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");
@@ -93,7 +93,7 @@ namespace BellaFen.Geometry.Solids
             // This triangle joins the circle point on the −d1/2 side to the rectangle's −l2/2
             // edge.
             data.Add("glBegin(5)");
-            data.Add("glVertex3f(" + (System.Math.Sin(a2Value) * -(d1Value / 2) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a2Value) * -(d1Value / 2) + bk).ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + (System.Math.Sin(a2Value) * -(d1Value / 2) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a2Value) * -(d1Value / 2) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * -l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");
@@ -101,7 +101,7 @@ namespace BellaFen.Geometry.Solids
             // This triangle joins the circle point on the +d1/2 side to the rectangle's +l2/2
             // edge.
             data.Add("glBegin(5)");
-            data.Add("glVertex3f(" + (System.Math.Sin(a2Value) * (d1Value / 2) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (ak).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a2Value) * (d1Value / 2) + bk).ToString(CultureInfo.InvariantCulture) + ")");
+            data.Add("glVertex3f(" + (System.Math.Sin(a2Value) * (d1Value / 2) + l3Value).ToString(CultureInfo.InvariantCulture) + "," + (l4Value).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a2Value) * (d1Value / 2) + l5Value).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glVertex3f(" + (System.Math.Sin(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (-l1Value / 2).ToString(CultureInfo.InvariantCulture) + "," + (System.Math.Cos(a1Value) * l2Value / 2).ToString(CultureInfo.InvariantCulture) + ")");
             data.Add("glEnd()");

@@ -21,7 +21,7 @@ namespace BellaFen.Geometry.Solids
             // A1 is split into steps that are subtracted from a radian angle, so it acts as the
             // sweep in radians. R1 is the centre-line radius, and the walls sit at R1 plus or
             // minus L1/2.
-            var height = Helper.ToDouble(A1.NumericValue);
+            var sweepAngle = Helper.ToDouble(A1.NumericValue);
             var depth = Helper.ToDouble(L2.NumericValue);
             var width = Helper.ToDouble(L1.NumericValue);
             var innerRadius = Helper.ToDouble(R1.NumericValue);
@@ -30,7 +30,7 @@ namespace BellaFen.Geometry.Solids
             openGlBuffer.Add("glMultMatrixd( { " + TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
             openGlBuffer.Add("glColor4d(" + (Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
 
-            double aaa, bbb, ccc, ddd, eee, fff;
+            double angle, nextAngle, cosAngle, sinAngle, cosNext, sinNext;
             int ii;
 
             // Larger radii get more segments: under 0.1 gives 8, under 10 gives 18, under 100
@@ -40,50 +40,50 @@ namespace BellaFen.Geometry.Solids
             if (Helper.ToDouble(R1.NumericValue) < 0.1) segments = 8;
             else if (Helper.ToDouble(R1.NumericValue) < 10) segments = 18;
             else if (Helper.ToDouble(R1.NumericValue) < 100) segments = 36;
-            var slice = height / segments;
+            var slice = sweepAngle / segments;
 
             // cc picks the face: 0 outer, 1 inner, 2 top, 3 bottom. Each strip starts at 450
             // degrees (cos 0, sin 1) and walks segments+1 stations backwards, so the last station
             // lands on the end of the sweep.
             for (int cc = 0; cc <= 3; cc++)
             {
-                aaa = Helper.ToRad(90) + Helper.ToRad(360);
-                ccc = Math.Cos(aaa);
-                ddd = Math.Sin(aaa);
+                angle = Helper.ToRad(90) + Helper.ToRad(360);
+                cosAngle = Math.Cos(angle);
+                sinAngle = Math.Sin(angle);
                 openGlBuffer.Add("glBegin(5)");
 
                 for (ii = segments; ii >= 0; ii += -1)
                 {
-                    bbb = aaa - slice;
-                    eee = Math.Cos(bbb);
-                    fff = Math.Sin(bbb);
+                    nextAngle = angle - slice;
+                    cosNext = Math.Cos(nextAngle);
+                    sinNext = Math.Sin(nextAngle);
 
                     if (cc == 0) // outer wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 1) // inner wall
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 2) // top
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     else if (cc == 3) // bottom
                     {
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                        openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                        openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     }
 
                     // The new station becomes the previous one, so each step computes cos and sin
                     // only once.
-                    aaa = bbb;
-                    ccc = eee;
-                    ddd = fff;
+                    angle = nextAngle;
+                    cosAngle = cosNext;
+                    sinAngle = sinNext;
                 }
                 openGlBuffer.Add("glEnd()");
             }
@@ -91,40 +91,40 @@ namespace BellaFen.Geometry.Solids
 
             // Restarts from the same start angle to reach both ends for the caps. The middle
             // iterations only advance the angle.
-            aaa = Helper.ToRad(90) + Helper.ToRad(360);
-            ccc = Math.Cos(aaa);
-            ddd = Math.Sin(aaa);
+            angle = Helper.ToRad(90) + Helper.ToRad(360);
+            cosAngle = Math.Cos(angle);
+            sinAngle = Math.Sin(angle);
             for (ii = segments; ii >= 1; ii += -1)
             {
-                bbb = aaa - slice;
-                eee = Math.Cos(bbb);
-                fff = Math.Sin(bbb);
+                nextAngle = angle - slice;
+                cosNext = Math.Cos(nextAngle);
+                sinNext = Math.Sin(nextAngle);
 
                 // Checked first; segments is never below 8, so both caps never fall on the same
-                // pass. After the final step eee and fff hold the end angle. The vertex order
+                // pass. After the final step cosNext and sinNext hold the end angle. The vertex order
                 // differs from the start cap, which reverses the strip's winding.
                 if (ii == 1) // seal last slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (eee * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-fff * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosNext * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinNext * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosNext * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinNext * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosNext * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinNext * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosNext * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinNext * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     openGlBuffer.Add("glEnd()");
                 }
                 else if (ii == segments) // seal first slice
                 {
                     openGlBuffer.Add("glBegin(5)");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
-                    openGlBuffer.Add("glVertex3f(" + (ccc * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-ddd * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (-depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius - width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius - width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
+                    openGlBuffer.Add("glVertex3f(" + (cosAngle * (innerRadius + width / 2)).ToString(CultureInfo.InvariantCulture) + "," + (-sinAngle * (innerRadius + width / 2) + innerRadius).ToString(CultureInfo.InvariantCulture) + "," + (depth / 2).ToString(CultureInfo.InvariantCulture) + ")");
                     openGlBuffer.Add("glEnd()");
                 }
 
-                aaa = bbb;
-                ccc = eee;
-                ddd = fff;
+                angle = nextAngle;
+                cosAngle = cosNext;
+                sinAngle = sinNext;
             }
             openGlBuffer.Add("glPopMatrix()");
 

@@ -15,8 +15,8 @@ namespace BellaFen.Geometry.Solids
         {
             List<string> s = new List<string>();
             // The latitude runs from -90° to +90°, so the span in nphi is always 180°.
-            double phimax = Helper.ToRad(-90);
-            double phimin = Helper.ToRad(90);
+            double phimin = Helper.ToRad(-90);
+            double phimax = Helper.ToRad(90);
             double umax = Helper.ToRad(360);
             double umin = Helper.ToRad(-90);
             double a = -Helper.ToDouble(D1.NumericValue) / 2;
@@ -45,7 +45,7 @@ namespace BellaFen.Geometry.Solids
             }
             int ntheta = nl;
             // The band count scales with nl / 36: 180/10 × 1 = 18 for 36 segments, 36 for 72.
-            int nphi = Convert.ToInt32(Helper.ToDeg(phimin - phimax) / 10 * (nl / 36.0));
+            int nphi = Convert.ToInt32(Helper.ToDeg(phimax - phimin) / 10 * (nl / 36.0));
             if (ntheta < 0)
             {
                 ntheta = -ntheta;
@@ -53,8 +53,8 @@ namespace BellaFen.Geometry.Solids
             int i;
             for (i = 0; i <= nphi - 1; i++)
             {
-                double phi1 = phimax + i * (phimin - phimax) / nphi;
-                double phi2 = phimax + (i + 1) * (phimin - phimax) / nphi;
+                double phi1 = phimin + i * (phimax - phimin) / nphi;
+                double phi2 = phimin + (i + 1) * (phimax - phimin) / nphi;
                 double v1 = Math.Sin(phi1);
                 double v2 = Math.Cos(phi1);
                 double v3 = Math.Sin(phi2);
@@ -69,13 +69,13 @@ namespace BellaFen.Geometry.Solids
                     for (int j = 1; j <= ntheta + 1; j++)
                     {
                         double theta = umin + (j - 1) * (umax - umin) / ntheta;
-                        double st = Math.Cos(theta);
-                        double ct = Math.Sin(theta);
-                        double x2 = v2 * st;
-                        double y2 = v2 * ct;
+                        double cosTheta = Math.Cos(theta);
+                        double sinTheta = Math.Sin(theta);
+                        double x2 = v2 * cosTheta;
+                        double y2 = v2 * sinTheta;
                         s.Add("glVertex3f(" + (v1 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x2 * a).ToString(CultureInfo.InvariantCulture) + "," + (y2 * a).ToString(CultureInfo.InvariantCulture) + ")");
-                        double x1 = v4 * st;
-                        double y1 = v4 * ct;
+                        double x1 = v4 * cosTheta;
+                        double y1 = v4 * sinTheta;
                         s.Add("glVertex3f(" + (v3 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x1 * a).ToString(CultureInfo.InvariantCulture) + "," + (y1 * a).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                 }
@@ -87,16 +87,16 @@ namespace BellaFen.Geometry.Solids
                         for (int j = 1; j <= ntheta + 1; j++)
                         {
                             double theta = umin + (j - 1) * (umax - umin) / ntheta;
-                            double st = Math.Cos(theta);
-                            double ct = Math.Sin(theta);
-                            double x1 = v4 * st;
-                            double y1 = v4 * ct;
+                            double cosTheta = Math.Cos(theta);
+                            double sinTheta = Math.Sin(theta);
+                            double x1 = v4 * cosTheta;
+                            double y1 = v4 * sinTheta;
                             if (j == 1)
                             {
                                 s.Add("glVertex3f(" + (v3 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x1 * a).ToString(CultureInfo.InvariantCulture) + "," + (y1 * a).ToString(CultureInfo.InvariantCulture) + ")");
                             }
-                            double x2 = v2 * st;
-                            double y2 = v2 * ct;
+                            double x2 = v2 * cosTheta;
+                            double y2 = v2 * sinTheta;
                             s.Add("glVertex3f(" + (v1 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x2 * a).ToString(CultureInfo.InvariantCulture) + "," + (y2 * a).ToString(CultureInfo.InvariantCulture) + ")");
                         }
                     }
@@ -105,16 +105,16 @@ namespace BellaFen.Geometry.Solids
                         for (int j = 1; j <= ntheta + 1; j++)
                         {
                             double theta = umin + (j - 1) * (umax - umin) / ntheta;
-                            double st = Math.Cos(theta);
-                            double ct = Math.Sin(theta);
-                            double x1 = v2 * st;
-                            double y1 = v2 * ct;
+                            double cosTheta = Math.Cos(theta);
+                            double sinTheta = Math.Sin(theta);
+                            double x1 = v2 * cosTheta;
+                            double y1 = v2 * sinTheta;
                             if (j == 1)
                             {
                                 s.Add("glVertex3f(" + (v1 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x1 * a).ToString(CultureInfo.InvariantCulture) + "," + (y1 * a).ToString(CultureInfo.InvariantCulture) + ")");
                             }
-                            double x2 = v4 * st;
-                            double y2 = v4 * ct;
+                            double x2 = v4 * cosTheta;
+                            double y2 = v4 * sinTheta;
                             s.Add("glVertex3f(" + (v3 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x2 * a).ToString(CultureInfo.InvariantCulture) + "," + (y2 * a).ToString(CultureInfo.InvariantCulture) + ")");
                         }
                     }

@@ -64,13 +64,13 @@ namespace BellaFen.Geometry.Solids
                 for (int j = 1; j <= ntheta + 1; j++)
                 {
                     double theta = umin + (j - 1) * (umax - umin) / ntheta;
-                    double st = Math.Cos(theta);
-                    double ct = Math.Sin(theta);
-                    double x1 = v4 * st;
-                    double y1 = v4 * ct;
+                    double cosTheta = Math.Cos(theta);
+                    double sinTheta = Math.Sin(theta);
+                    double x1 = v4 * cosTheta;
+                    double y1 = v4 * sinTheta;
                     s.Add("glVertex3f(" + (v3 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x1 * a).ToString(CultureInfo.InvariantCulture) + "," + (y1 * a).ToString(CultureInfo.InvariantCulture) + ")");
-                    double x2 = v2 * st;
-                    double y2 = v2 * ct;
+                    double x2 = v2 * cosTheta;
+                    double y2 = v2 * sinTheta;
                     s.Add("glVertex3f(" + (v1 * r).ToString(CultureInfo.InvariantCulture) + "," + (-x2 * a).ToString(CultureInfo.InvariantCulture) + "," + (y2 * a).ToString(CultureInfo.InvariantCulture) + ")");
                 }
                 s.Add("glEnd()");

@@ -33,11 +33,11 @@ namespace BellaFen.Geometry.Solids
             double T = ToDouble(A1.NumericValue);
             int NT;
             int NC;
-            // ok, ik and jk hold the previous section's angle, cosine and sine. They start at
-            // angle 0, cos 1, sin 0, and each strip joins the new section to the previous one.
-            double ok = 0;
-            double ik = 1;
-            double jk = 0;
+            // The previous section's angle, cosine and sine start at angle 0, cos 1, sin 0, and each
+            // strip joins the new section to the previous one.
+            double previousAngle = 0;
+            double previousCos = 1;
+            double previousSin = 0;
             s1.Add("glPushMatrix()");
             // The matrix entries are rounded to 4 decimals here, unlike the other solids.
             s1.Add("glMultMatrixd({" + Math.Round(TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture)
@@ -71,10 +71,9 @@ namespace BellaFen.Geometry.Solids
             int i;
             for (i = NC; i >= 1; i += -1)
             {
-                double td = ok + Tstep;
-                // st holds the cosine and ct the sine of td.
-                double st = Math.Cos(td);
-                double ct = Math.Sin(td);
+                double td = previousAngle + Tstep;
+                double cosTd = Math.Cos(td);
+                double sinTd = Math.Sin(td);
                 s1.Add("glBegin(5)");
                 double u = 0;
                 int j;
@@ -85,8 +84,8 @@ namespace BellaFen.Geometry.Solids
                     z = Math.Cos(u);
                     y = Math.Sin(u);
                     x = r + p * z;
-                    s1.Add("glVertex3f(" + (ct * x).ToString(CultureInfo.InvariantCulture) + "," + (-st * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
-                    s1.Add("glVertex3f(" + (jk * x).ToString(CultureInfo.InvariantCulture) + "," + (-ik * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
+                    s1.Add("glVertex3f(" + (sinTd * x).ToString(CultureInfo.InvariantCulture) + "," + (-cosTd * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
+                    s1.Add("glVertex3f(" + (previousSin * x).ToString(CultureInfo.InvariantCulture) + "," + (-previousCos * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * y).ToString(CultureInfo.InvariantCulture) + ")");
                     u -= Tperiod;
                 }
                 s1.Add("glEnd()");
@@ -95,14 +94,14 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = 0;
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (ct * r).ToString(CultureInfo.InvariantCulture) + "," + (-st * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
+                    s1.Add("glVertex3f(" + (sinTd * r).ToString(CultureInfo.InvariantCulture) + "," + (-cosTd * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
                     for (j = NT; j >= 0; j += -1)
                     {
                         u -= Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (ct * x).ToString(CultureInfo.InvariantCulture) + "," + (-st * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * -y).ToString(CultureInfo.InvariantCulture) + ")");
+                        s1.Add("glVertex3f(" + (sinTd * x).ToString(CultureInfo.InvariantCulture) + "," + (-cosTd * x + r).ToString(CultureInfo.InvariantCulture) + "," + (-p * -y).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     s1.Add("glEnd()");
                 }
@@ -112,21 +111,21 @@ namespace BellaFen.Geometry.Solids
                 {
                     u = ToRad(360);
                     s1.Add("glBegin(6)");
-                    s1.Add("glVertex3f(" + (jk * r).ToString(CultureInfo.InvariantCulture) + "," + (-ik * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
+                    s1.Add("glVertex3f(" + (previousSin * r).ToString(CultureInfo.InvariantCulture) + "," + (-previousCos * r + r).ToString(CultureInfo.InvariantCulture) + "," + "0)");
                     for (j = 0; j <= NT; j++)
                     {
                         u += Tperiod;
                         z = Math.Cos(u);
                         y = Math.Sin(u);
                         x = r + p * z;
-                        s1.Add("glVertex3f(" + (jk * x).ToString(CultureInfo.InvariantCulture) + "," + (-ik * x + r).ToString(CultureInfo.InvariantCulture) + "," + (p * y).ToString(CultureInfo.InvariantCulture) + ")");
+                        s1.Add("glVertex3f(" + (previousSin * x).ToString(CultureInfo.InvariantCulture) + "," + (-previousCos * x + r).ToString(CultureInfo.InvariantCulture) + "," + (p * y).ToString(CultureInfo.InvariantCulture) + ")");
                     }
                     s1.Add("glEnd()");
                 }
                 // Shifts the current section into the previous-section slots for the next strip.
-                ok = td;
-                ik = st;
-                jk = ct;
+                previousAngle = td;
+                previousCos = cosTd;
+                previousSin = sinTd;
             }
             s1.Add("glPopMatrix()");
             return string.Join("\n", s1.ToArray());
@@ -158,14 +157,14 @@ namespace BellaFen.Geometry.Solids
             double[] parameters = new double[9];
 
             Vector3D refVector = new Vector3D(point0, newPoint);
-            // refAngle holds the distance from point0 to that mean point, not an angle.
-            double refAngle = refVector.Magnitude;
+            // The distance from point0 to that mean point.
+            double refDistance = refVector.Magnitude;
 
             // The consumer reads these by position: end angle, doubled axis1, the distance, three
             // Euler angles, then point0.
             parameters[0] = Helper.ToDeg(endAngle);
             parameters[1] = axis1 * 2;
-            parameters[2] = refAngle;
+            parameters[2] = refDistance;
             parameters[3] = Helper.ToDeg(rotationEuler[0]);
             parameters[4] = Helper.ToDeg(rotationEuler[1]);
             parameters[5] = Helper.ToDeg(rotationEuler[2]);

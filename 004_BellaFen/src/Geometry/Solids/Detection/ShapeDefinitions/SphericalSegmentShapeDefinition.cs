@@ -129,33 +129,33 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			Algebra.Matrix4D transform = new Algebra.Matrix4D(new Algebra.Vector3D(rx, ry, rz), new Algebra.Vector3D(tx, ty, tz));
 			PseudoMesh sphericalSegment = new PseudoMesh();
 
-			int Vol = edges;
+			int segments = edges;
 			double semValB = d1 / 2;
 			double arc23 = a2 - a1;
 			// The strip count scales with quality and with the fraction of a full turn covered,
 			// then is rounded to an even number of at least 2. Example: quality 16 over half a
 			// turn gives 2 * round(0.5 * 16 * 0.5 * 1.5) = 2 * 6 = 12 strips.
-			int hoek = Math.Max(2, 2 * (int)Math.Round(.5 * Vol * arc23 / (2 * Math.PI) * 1.5));
-			// Vol is made positive only after hoek is computed, so a negative quality still yields
+			int steps = Math.Max(2, 2 * (int)Math.Round(.5 * segments * arc23 / (2 * Math.PI) * 1.5));
+			// segments is made positive only after steps is computed, so a negative quality still yields
 			// the minimum of 2 strips.
-			if (Vol < 0)
+			if (segments < 0)
 			{
-				Vol = -Vol;
+				segments = -segments;
 			}
 			//generate vertices
-			for (int i = 0; i <= hoek - 1; i++)
+			for (int i = 0; i <= steps - 1; i++)
 			{
-				double arcangle1 = a1 + i * arc23 / hoek;
-				double arcangle2 = a1 + (i + 1) * arc23 / hoek;
+				double arcangle1 = a1 + i * arc23 / steps;
+				double arcangle2 = a1 + (i + 1) * arc23 / steps;
 				double sinypos1 = Math.Sin(arcangle1);
 				double cosypos1 = Math.Cos(arcangle1);
 				double sinypos2 = Math.Sin(arcangle2);
 				double cosypos2 = Math.Cos(arcangle2);
-				for (int j = 1; j <= Vol + 1; j++)
+				for (int j = 1; j <= segments + 1; j++)
 				{
-					// Each column starts at -90 degrees and sweeps through -a3 in Vol steps, so
-					// Vol + 1 columns cover both ends of the sweep.
-					var pangle = -Helper.ToRad(90) + (j - 1) * -a3 / Vol;
+					// Each column starts at -90 degrees and sweeps through -a3 in segments steps, so
+					// segments + 1 columns cover both ends of the sweep.
+					var pangle = -Helper.ToRad(90) + (j - 1) * -a3 / segments;
 
 					double cospitch = Math.Cos(pangle);
 					double sinpitch = Math.Sin(pangle);
@@ -189,14 +189,14 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			}
 
 			//generate triangles
-			for (int i = 0; i < hoek; i++)
+			for (int i = 0; i < steps; i++)
 			{
-				for (int j = 0; j <= Vol - 1; j++)
+				for (int j = 0; j <= segments - 1; j++)
 				{
-					// Each strip holds 2 * (Vol + 1) vertices; within a strip, consecutive column
+					// Each strip holds 2 * (segments + 1) vertices; within a strip, consecutive column
 					// pairs form a quad of two triangles.
-					sphericalSegment.TrianglesAdd(j * 2 + i * 2 * (Vol + 1), 1 + j * 2 + i * 2 * (Vol + 1), 2 + j * 2 + i * 2 * (Vol + 1));
-					sphericalSegment.TrianglesAdd(1 + j * 2 + i * 2 * (Vol + 1), 3 + j * 2 + i * 2 * (Vol + 1), 2 + j * 2 + i * 2 * (Vol + 1));
+					sphericalSegment.TrianglesAdd(j * 2 + i * 2 * (segments + 1), 1 + j * 2 + i * 2 * (segments + 1), 2 + j * 2 + i * 2 * (segments + 1));
+					sphericalSegment.TrianglesAdd(1 + j * 2 + i * 2 * (segments + 1), 3 + j * 2 + i * 2 * (segments + 1), 2 + j * 2 + i * 2 * (segments + 1));
 				}
 			}
 

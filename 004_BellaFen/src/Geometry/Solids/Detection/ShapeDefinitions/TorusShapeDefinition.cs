@@ -149,26 +149,26 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         {
             Algebra.Matrix4D transform = new Algebra.Matrix4D(new Algebra.Vector3D(rx, ry, rz), new Algebra.Vector3D(tx, ty, tz));
             PseudoMesh torusSegment = new PseudoMesh();
-            int Vol = edges;
+            int segments = edges;
             // The ring count follows the swept fraction and is at least 1. Example: quality 16
             // over a quarter turn gives round(16 * 0.25 * 1.5) = 6 rings.
-            int hoek = (int)Math.Max(Math.Round(edges * a1 / (2 * Math.PI) * 1.5), 1);
+            int steps = (int)Math.Max(Math.Round(edges * a1 / (2 * Math.PI) * 1.5), 1);
             // Vertices 0 and 1 are the start and end cap centres; ring vertices therefore begin at
             // index 2.
             torusSegment.VerticesAdd(new Algebra.Vector3D(0, 0, 0), new Algebra.Vector3D(-1, 0, 0), transform);
             torusSegment.VerticesAdd(new Algebra.Vector3D(Math.Sin(a1) * r1, r1 - Math.Cos(a1) * r1, 0), new Algebra.Vector3D(Math.Cos(a1), Math.Sin(a1), 0), transform);
 
 
-            // There are hoek + 1 rings of Vol vertices each, the first at angle 0 and the last at
+            // There are steps + 1 rings of segments vertices each, the first at angle 0 and the last at
             // a1, with smooth tube normals.
-            for (int i = 0; i <= hoek; i++)
+            for (int i = 0; i <= steps; i++)
             {
-                double valY1 = i * (a1 / hoek);
+                double valY1 = i * (a1 / steps);
                 double cosypos1 = Math.Cos(valY1);
                 double sinypos1 = Math.Sin(valY1);
-                for (int j = 0; j <= Vol - 1; j++)
+                for (int j = 0; j <= segments - 1; j++)
                 {
-                    double valZ1 = j * (2 * Math.PI / Vol);
+                    double valZ1 = j * (2 * Math.PI / segments);
                     double coszpos1 = Math.Cos(valZ1);
                     double sinzpos1 = Math.Sin(valZ1);
                     //verticest
@@ -180,15 +180,15 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
             // The first and last rings are added again with flat cap normals so the end faces
             // shade flat while sharing positions with the tube.
-            for (int i = 0; i <= hoek; i++)
+            for (int i = 0; i <= steps; i++)
             {
-                double valY1 = i * (a1 / hoek);
+                double valY1 = i * (a1 / steps);
                 double cosypos1 = Math.Cos(valY1);
                 double sinypos1 = Math.Sin(valY1);
                 //normals
-                for (int j = 0; j <= Vol - 1; j++)
+                for (int j = 0; j <= segments - 1; j++)
                 {
-                    double valZ1 = j * (2 * Math.PI / Vol);
+                    double valZ1 = j * (2 * Math.PI / segments);
                     double coszpos1 = Math.Cos(valZ1);
                     double sinzpos1 = Math.Sin(valZ1);
                     if (i == 0)
@@ -197,7 +197,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                             -cosypos1 * (r1 + d1 / 2 * coszpos1) + r1,
                             -(d1 / 2) * sinzpos1), new Algebra.Vector3D(-1, 0, 0), transform);
                     }
-                    else if (i == hoek)
+                    else if (i == steps)
                     {
                         torusSegment.VerticesAdd(new Algebra.Vector3D(sinypos1 * (r1 + d1 / 2 * coszpos1),
                             -cosypos1 * (r1 + d1 / 2 * coszpos1) + r1,
@@ -212,38 +212,38 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                 if (!getBoundsOnly)
                 {
                     //add triangles
-                    for (int i = 0; i <= hoek - 1; i++)
+                    for (int i = 0; i <= steps - 1; i++)
                     {
-                        for (int j = 0; j <= Vol - 2; j++)
+                        for (int j = 0; j <= segments - 2; j++)
                         {
-                            // Ring i starts at index 2 + i * Vol; each pair of neighbouring rings
+                            // Ring i starts at index 2 + i * segments; each pair of neighbouring rings
                             // is stitched into quads.
-                            torusSegment.TrianglesAdd(2 + i * Vol + j, 2 + i * Vol + j + 1, 2 + (i + 1) * Vol + j);
-                            torusSegment.TrianglesAdd(2 + i * Vol + j + 1, 2 + (i + 1) * Vol + j + 1, 2 + (i + 1) * Vol + j);
+                            torusSegment.TrianglesAdd(2 + i * segments + j, 2 + i * segments + j + 1, 2 + (i + 1) * segments + j);
+                            torusSegment.TrianglesAdd(2 + i * segments + j + 1, 2 + (i + 1) * segments + j + 1, 2 + (i + 1) * segments + j);
                         }
                         // This closes the tube seam by joining the last vertex of each ring back
                         // to its first.
-                        torusSegment.TrianglesAdd(2 + i * Vol + Vol - 1, 2 + i * Vol, 2 + (i + 1) * Vol + Vol - 1);
-                        torusSegment.TrianglesAdd(2 + i * Vol, 2 + (i + 1) * Vol, 2 + (i + 1) * Vol + Vol - 1);
+                        torusSegment.TrianglesAdd(2 + i * segments + segments - 1, 2 + i * segments, 2 + (i + 1) * segments + segments - 1);
+                        torusSegment.TrianglesAdd(2 + i * segments, 2 + (i + 1) * segments, 2 + (i + 1) * segments + segments - 1);
                     }
 
                     //add center triangles
-                    int normalsStart = (hoek + 1) * Vol;
-                    for (int j = 0; j <= Vol - 2; j++)
+                    int normalsStart = (steps + 1) * segments;
+                    for (int j = 0; j <= segments - 2; j++)
                     {
 						// This fans the start cap from the centre vertex 0.
 						torusSegment.TrianglesAdd(0, normalsStart + 2 + 1 + j, normalsStart + 2 + j);
                     }
                     // This closes the start fan between the first and last cap vertices.
-                    torusSegment.TrianglesAdd(0, normalsStart + 2, normalsStart + Vol + 1);
+                    torusSegment.TrianglesAdd(0, normalsStart + 2, normalsStart + segments + 1);
 
                     //add border triangles
-                    for (int j = 0; j <= Vol - 2; j++)
+                    for (int j = 0; j <= segments - 2; j++)
                     {
 						// This fans the end cap around the end centre vertex 1.
-						torusSegment.TrianglesAdd(normalsStart + 2 + Vol + j, normalsStart + 2 + Vol + j + 1, 1);
+						torusSegment.TrianglesAdd(normalsStart + 2 + segments + j, normalsStart + 2 + segments + j + 1, 1);
                     }
-                    torusSegment.TrianglesAdd(normalsStart + 2 + Vol + Vol - 1, normalsStart + 2 + Vol, 1);
+                    torusSegment.TrianglesAdd(normalsStart + 2 + segments + segments - 1, normalsStart + 2 + segments, 1);
 
                 }
             }

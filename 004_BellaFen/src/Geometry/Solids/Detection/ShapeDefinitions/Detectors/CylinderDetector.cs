@@ -77,20 +77,20 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                     return false;
             }
 
-            var pm = left.Select(index => vertices[index]).ToList();
-            var lm = right.Select(index => vertices[index]).ToList();
+            var leftPoints = left.Select(index => vertices[index]).ToList();
+            var rightPoints = right.Select(index => vertices[index]).ToList();
 
-            // Calculate the average diameter
-            var val = Helper.GetCoG(pm);
-            double diameter = 0;
-            foreach(var e in pm)
+            // Calculate the radius
+            var leftCentre = Helper.GetCoG(leftPoints);
+            double radius = 0;
+            foreach(var e in leftPoints)
             {
                 // Takes the distance of the first end point more than 0.005 from the centre of
                 // gravity as the radius, so a centre vertex on a capped end is skipped; if every
                 // point lies within 0.005, the radius stays 0.
-                if(Math.Abs(e.DistanceTo(val))>0.005)
+                if(Math.Abs(e.DistanceTo(leftCentre))>0.005)
                 {
-                    diameter = Math.Abs(e.DistanceTo(val));
+                    radius = Math.Abs(e.DistanceTo(leftCentre));
                     break;
                 }
             }
@@ -100,8 +100,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             // If that is successfull, this is probably a cylinder -
             // It only remains to calculate its lenght...
 
-            var lc = Circle3D.FromPoints(pm, 0.01, true);
-            var rc = Circle3D.FromPoints(lm, 0.01, true);
+            var lc = Circle3D.FromPoints(leftPoints, 0.01, true);
+            var rc = Circle3D.FromPoints(rightPoints, 0.01, true);
 
             // Check wether both shapes are circles...
             if (lc == null || rc == null)
@@ -120,8 +120,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             // The length is the magnitude of the main direction vector, not a distance measured
             // between the two fitted circles.
             export.Add(HasCaps(mesh, direction) ?
-            new CylinderShapeDefinition(1, 2 * diameter, direction.Magnitude, tRotation, val) :
-            CylinderShapeDefinition.CreateNoCapCylinder(1, 2 * diameter, direction.Magnitude, tRotation, val));
+            new CylinderShapeDefinition(1, 2 * radius, direction.Magnitude, tRotation, leftCentre) :
+            CylinderShapeDefinition.CreateNoCapCylinder(1, 2 * radius, direction.Magnitude, tRotation, leftCentre));
 
             return true;
         }

@@ -324,7 +324,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
 
                             // With no fourth point to test, the three points are taken as defining
                             // the plane.
-                            if (pointsToCheck.Count <= (j + 1)) { goto BEAK; }
+                            if (pointsToCheck.Count <= (j + 1)) { goto PlaneFound; }
 
                             for (int k = j + 1; k < pointsToCheck.Count; k++)
                             {
@@ -353,7 +353,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                             }
 
                             // All remaining points passed, so the set is treated as planar.
-                            goto BEAK;
+                            goto PlaneFound;
                         }
 
                         // Only the first usable pB is tried.
@@ -362,7 +362,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                 }
             }
 
-            BEAK:
+            PlaneFound:
             for (int i = 0; i < allPoints.Count; i++)
             {
                 // Points already in the set are not added twice.

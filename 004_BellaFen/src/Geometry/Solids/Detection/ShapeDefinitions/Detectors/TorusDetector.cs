@@ -672,20 +672,20 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             {
                 //create cylinders
                 ShapeDefinition cyl1 = CylinderDetector.CreateCylinderFromCaps(circle1, circle2, false);
-                Circle3D cyl1cirlce = circle1;
+                Circle3D cylinder1Cap = circle1;
                 //take remaining 2 circles
                 circles.Remove(circle1);
                 circles.Remove(circle2);
 
                 circle1 = circles[0];
                 circle2 = circles[1];
-                Circle3D cyl2cirlce = circle2;
+                Circle3D cylinder2Cap = circle2;
                 ShapeDefinition cyl2 = CylinderDetector.CreateCylinderFromCaps(circle1, circle2, false);
 
                 if (cyl1 != null && cyl2 != null)
                 {
                     //CalculateCrossPoint
-                    crossPoint = ProjectPointOnLine(cyl1cirlce.Translation, cyl1cirlce.Normal, cyl2cirlce.Translation);
+                    crossPoint = ProjectPointOnLine(cylinder1Cap.Translation, cylinder1Cap.Normal, cylinder2Cap.Translation);
 
                     List<ShapeDefinition> defs = new List<ShapeDefinition>();
                     defs.Add(cyl1);
@@ -707,7 +707,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
             //generate torus from 2 circles and their crosspoint
             Vector3D pos1 = circle1.Translation;
             Vector3D pos2 = circle2.Translation;
-            double r = 2 * circle1.Radius;
+            double diameter = 2 * circle1.Radius;
 
             Vector3D cyl2RelativeToCyl1 = pos1 - crossPoint;
             Vector3D normal = cyl2RelativeToCyl1.Normalized;
@@ -751,9 +751,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
 
             // Rejects a bend whose ring radius is below about half the tube value, using 0.49 for
             // tolerance.
-            if (outerRadius >= 0.49 * r)
+            if (outerRadius >= 0.49 * diameter)
             {
-                return new TorusShapeDefinition(1, angle, r, outerRadius, new Vector3D(euler[0], euler[1], euler[2]), pos1);
+                return new TorusShapeDefinition(1, angle, diameter, outerRadius, new Vector3D(euler[0], euler[1], euler[2]), pos1);
             }
 
             return null;
@@ -765,7 +765,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
         /// </summary>
         private static List<Circle3D> GetCirclesFromMesh(PseudoMesh mesh)
         {
-            var normals = new List<Circle3D>();
+            var circles = new List<Circle3D>();
             IList<Vector3D> vertices = mesh.GetVertices(false);
 
             Dictionary<int, Vector3D> surfaceNormalDictionary = new Dictionary<int, Vector3D>();
@@ -805,7 +805,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                     // For the larger groups, once a circle exists, the faces are split into a near
                     // half and a far half around the group centre. Each half is fitted separately,
                     // so one group can yield two circles.
-                    if (i > 1 && normals.Count > 0)
+                    if (i > 1 && circles.Count > 0)
                     {
                         //get 2nd smallest
                         Vector3D center = Helper.GetCoG(uniquePoints.Values.ToList());
@@ -835,7 +835,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                         var circle2 = Circle3D.FromPoints(uniquePoints.Values.ToList(), 0.01, true);
                         if (circle2 != null)
                         {
-                            normals.Add(circle2);
+                            circles.Add(circle2);
                         }
 
                         farthestPoints = descomposedCircles[i].OrderByDescending(g =>
@@ -862,12 +862,12 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                     var circle = Circle3D.FromPoints(uniquePoints.Values.ToList(), 0.01, true);
                     if (circle != null)
                     {
-                        normals.Add(circle);
+                        circles.Add(circle);
                     }
                 }
             }
 
-            return normals;
+            return circles;
         }
 
         /// <summary>
@@ -903,9 +903,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions.Detectors
                 return false;
             }
 
-            Vector3D main = ProjectPointOnLine(circle1.Translation, circle1.Normal, circle2.Translation); //crosspoint
+            Vector3D crossPoint = ProjectPointOnLine(circle1.Translation, circle1.Normal, circle2.Translation);
 
-            TorusShapeDefinition torus = CreateTorus90FromCaps(circle1, circle2, main);
+            TorusShapeDefinition torus = CreateTorus90FromCaps(circle1, circle2, crossPoint);
             if (torus == null)
             {
                 return false;

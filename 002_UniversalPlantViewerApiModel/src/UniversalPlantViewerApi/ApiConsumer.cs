@@ -27,10 +27,10 @@ namespace UniversalPlantViewerApi
                 var stream = client.GetStream();
                 // Four-byte length of the UTF-8 body in big-endian order, e.g. 300 bytes becomes
                 // 00 00 01 2C.
-                var myReadBuffer = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(bytesToSend.Length));
+                var length = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(bytesToSend.Length));
                 // The wire order is identifier, then length, then body.
                 stream.Write(Constants.ProtocolIdentifier, 0, Constants.ProtocolIdentifier.Length);
-                stream.Write(myReadBuffer, 0, myReadBuffer.Length);
+                stream.Write(length, 0, length.Length);
                 stream.Write(bytesToSend, 0, bytesToSend.Length);
             }
         }

@@ -33,18 +33,18 @@ namespace UpvWebLauncher
         /// </summary>
         private RegistryKey GetProtocolRegistryKey(RegistryKey registry, bool writable = false)
         {
-            var nameKey1 = registry.OpenSubKey(@"Software", writable);
-            if (nameKey1 == null)
+            var softwareKey = registry.OpenSubKey(@"Software", writable);
+            if (softwareKey == null)
             {
                 return null;
             }
-            var nameKey2 = nameKey1.OpenSubKey(@"Classes", writable);
-            if (nameKey2 == null)
+            var classesKey = softwareKey.OpenSubKey(@"Classes", writable);
+            if (classesKey == null)
             {
                 return null;
             }
 
-            return nameKey2.OpenSubKey(@"UPVApi", writable);
+            return classesKey.OpenSubKey(@"UPVApi", writable);
         }
 
         public bool ProtocolRegisteredGlobally()
@@ -80,14 +80,14 @@ namespace UpvWebLauncher
             _logger.Information($"Clearing user protocol registration...");
             try
             {
-                var nameKey1 = Registry.CurrentUser.OpenSubKey(@"Software", true);
-                var nameKey2 = nameKey1?.OpenSubKey(@"Classes", true);
-                if (nameKey2 == null)
+                var softwareKey = Registry.CurrentUser.OpenSubKey(@"Software", true);
+                var classesKey = softwareKey?.OpenSubKey(@"Classes", true);
+                if (classesKey == null)
                 {
                     return;
                 }
                 // Removes the whole user tree, including the stored URL and UseWeb values.
-                nameKey2.DeleteSubKeyTree(@"UPVApi");
+                classesKey.DeleteSubKeyTree(@"UPVApi");
                 _logger.Debug($"User protocol registration was cleared");
             } catch (Exception e)
             {
@@ -98,30 +98,30 @@ namespace UpvWebLauncher
         //RegistryKey from name
         public RegistryKey GetOrCreateRegistrySubKey(string name)
         {
-            var nameKey1 = Registry.CurrentUser.OpenSubKey(@"Software", true);
-            if (nameKey1 == null)
+            var softwareKey = Registry.CurrentUser.OpenSubKey(@"Software", true);
+            if (softwareKey == null)
             {
                 throw new ArgumentException(@"Could not open HKEY_CURRENT_USER\Software");
             }
 
-            var nameKey2 = nameKey1.OpenSubKey(@"Classes", true);
-            if (nameKey2 == null)
+            var classesKey = softwareKey.OpenSubKey(@"Classes", true);
+            if (classesKey == null)
             {
                 throw new ArgumentException(@"Could not open HKEY_CURRENT_USER\Software\Classes");
             }
             // Opened for writing so the key that is returned can be set by the caller.
-            var nameKey3 = nameKey2.OpenSubKey(name, true);
-            if (nameKey3 == null)
-                nameKey3 = nameKey2.CreateSubKey(name);
-            return nameKey3;
+            var key = classesKey.OpenSubKey(name, true);
+            if (key == null)
+                key = classesKey.CreateSubKey(name);
+            return key;
         }
         // RegistryKey from parent
         public RegistryKey GetOrCreateRegistrySubKey(string name, RegistryKey parent)
         {
-            var nameKey = parent.OpenSubKey(name, true);
-            if (nameKey == null)
-                nameKey = parent.CreateSubKey(name);
-            return nameKey;
+            var key = parent.OpenSubKey(name, true);
+            if (key == null)
+                key = parent.CreateSubKey(name);
+            return key;
         }
 
         public bool RegisterProtocolHandler()
@@ -141,13 +141,13 @@ namespace UpvWebLauncher
             }
             try
             {
-                var nameKey = GetOrCreateRegistrySubKey(@"UPVApi");
-                nameKey.SetValue("", "URL:UPVApi Protocol");
-                nameKey.SetValue("URL Protocol", "");
-                var nameKey2 = GetOrCreateRegistrySubKey(@"shell", nameKey);
-                var nameKey3 = GetOrCreateRegistrySubKey(@"open", nameKey2);
-                var nameKey4 = GetOrCreateRegistrySubKey(@"command", nameKey3);
-                string existingValue = nameKey4.GetValue(null) as string;
+                var protocolKey = GetOrCreateRegistrySubKey(@"UPVApi");
+                protocolKey.SetValue("", "URL:UPVApi Protocol");
+                protocolKey.SetValue("URL Protocol", "");
+                var shellKey = GetOrCreateRegistrySubKey(@"shell", protocolKey);
+                var openKey = GetOrCreateRegistrySubKey(@"open", shellKey);
+                var commandKey = GetOrCreateRegistrySubKey(@"command", openKey);
+                string existingValue = commandKey.GetValue(null) as string;
                 string upvApiExe = null;
                 if (!string.IsNullOrEmpty(existingValue))
                 {
@@ -176,10 +176,10 @@ namespace UpvWebLauncher
                 // a valid path set by another installer is kept.
                 if (string.IsNullOrEmpty(upvApiExe))
                 {
-                    nameKey4.SetValue("",
+                    commandKey.SetValue("",
                         $"\"{System.Windows.Forms.Application.ExecutablePath}\" -model \"%1\"");
-                    var nameKey5 = GetOrCreateRegistrySubKey(@"DefaultIcon", nameKey);
-                    nameKey5.SetValue("", $"\"{Assembly.GetEntryAssembly().Location}\"");
+                    var iconKey = GetOrCreateRegistrySubKey(@"DefaultIcon", protocolKey);
+                    iconKey.SetValue("", $"\"{Assembly.GetEntryAssembly().Location}\"");
                 }
                      
                 return true;
@@ -200,11 +200,11 @@ namespace UpvWebLauncher
                 // wins, and an empty string is returned when none has one.
                 foreach (var registry in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
                 {
-                    var nameKey = GetProtocolRegistryKey(registry, false)?.OpenSubKey(KeyUpvWebServicesUrl, false);
+                    var urlKey = GetProtocolRegistryKey(registry, false)?.OpenSubKey(KeyUpvWebServicesUrl, false);
 
-                    if (nameKey != null)
+                    if (urlKey != null)
                     {
-                        var result = nameKey.GetValue(null, null) as string;
+                        var result = urlKey.GetValue(null, null) as string;
                         if (result != null)
                             return result;
                     }
@@ -224,10 +224,10 @@ namespace UpvWebLauncher
             {
                 foreach (var registry in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
                 {
-                    var nameKey = GetProtocolRegistryKey(registry, false)?.OpenSubKey(KeyUseWeb, false);
+                    var useWebKey = GetProtocolRegistryKey(registry, false)?.OpenSubKey(KeyUseWeb, false);
 
-                    if (nameKey != null)
-                        return Convert.ToBoolean(nameKey.GetValue(null) ?? "false");
+                    if (useWebKey != null)
+                        return Convert.ToBoolean(useWebKey.GetValue(null) ?? "false");
                 }
             }
             catch (Exception e)
@@ -248,15 +248,15 @@ namespace UpvWebLauncher
                 foreach (var registry in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
                 {
                     failedOnKey = registry;
-                    var nameKey = GetProtocolRegistryKey(registry, true);
-                    if (nameKey != null)
+                    var protocolKey = GetProtocolRegistryKey(registry, true);
+                    if (protocolKey != null)
                     {
-                        var nameKey2 = GetOrCreateRegistrySubKey(KeyUpvWebServicesUrl, nameKey);
-                        nameKey2.SetValue(null, url);
-                        var nameKey3 = GetOrCreateRegistrySubKey(KeyUseWeb, nameKey);
+                        var urlKey = GetOrCreateRegistrySubKey(KeyUpvWebServicesUrl, protocolKey);
+                        urlKey.SetValue(null, url);
+                        var useWebKey = GetOrCreateRegistrySubKey(KeyUseWeb, protocolKey);
                         // A bool is stored as the string "True" or "False", which GetUseWeb reads
                         // back with Convert.ToBoolean.
-                        nameKey3.SetValue(null, useWeb);
+                        useWebKey.SetValue(null, useWeb);
 
                         return null;
                     } 

@@ -133,9 +133,9 @@ public class Equation
                 // operand that goes to the output.
                 for (int i = 0; i <= split.GetUpperBound(0); i++)
                 {
-                    string xy2 = split[i];
+                    string token = split[i];
                     int pre = -1;
-                    switch (xy2.ToLowerInvariant())
+                    switch (token.ToLowerInvariant())
                     {
                         case "=":
                         case "<>":
@@ -211,7 +211,7 @@ public class Equation
                         case "arccos":
                         case "sqrt":
                         case "tan":
-                            _infixStack.Push(xy2);
+                            _infixStack.Push(token);
                             break;
 
                         case ")":
@@ -232,7 +232,7 @@ public class Equation
                             break;
 
                         default:
-                            _output = _output + " " + xy2;
+                            _output = _output + " " + token;
                             break;
                     }
 
@@ -320,7 +320,7 @@ public class Equation
                             } while (!(prg < pre | s == "(" | _infixStack.Count == 0));
                         }
 
-                        _infixStack.Push(xy2);
+                        _infixStack.Push(token);
                     }
                 }
 

@@ -18,9 +18,9 @@ public class Formula
         if (_prettyPrintedValue == null)
         {
             string str;
-            // Padding applies only while inQuote is true. It starts true and flips at each double
-            // quote, so text between a pair of double quotes is copied unchanged.
-            bool inQuote = true;
+            // Padding applies only while outsideQuotes is true. It starts true and flips at each
+            // double quote, so text between a pair of double quotes is copied unchanged.
+            bool outsideQuotes = true;
 
             // quote strings do not contain formulae!
             if (_formula.IndexOf('\'') > -1)
@@ -36,9 +36,9 @@ public class Formula
                     character = _formula[i - 1];
 
                     if (character == '"')
-                        inQuote = !inQuote;
+                        outsideQuotes = !outsideQuotes;
 
-                    if (inQuote)
+                    if (outsideQuotes)
                     {
                         var rpadChar = false;
                         var lpadChar = false;

@@ -80,11 +80,11 @@ namespace BellaFen.Photogrammetry
                 case MappingType.Seed:
                     if (coordinates.Count <= 2)
                         return null;
-                    var writer = new CameraPoseGuesser
+                    var poseGuesser = new CameraPoseGuesser
                     {
                         MappedCoordinates = coordinates
                     };
-                    var cameraPoseMatrix = writer.Guess(seedOrigin3d);
+                    var cameraPoseMatrix = poseGuesser.Guess(seedOrigin3d);
                     var results = new ProjectionConfiguration()
                     {
                         MappedCoordinates = coordinates,

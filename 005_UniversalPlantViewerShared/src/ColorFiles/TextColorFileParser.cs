@@ -42,10 +42,10 @@ namespace UniversalPlantViewerShared.ColorFiles
                 if (line.Contains('|'))
                     splitChar = '|';
 
-                var separator = line.Split(splitChar);
+                var parts = line.Split(splitChar);
                 // The line is skipped when it does not contain exactly one separator. For example,
                 // "red|a|b" gives 3 parts.
-                if (separator.Length != 2)
+                if (parts.Length != 2)
                 {
                     skippedCount++;
                     continue;
@@ -53,7 +53,7 @@ namespace UniversalPlantViewerShared.ColorFiles
                 string colorStr = null, aspectStr = null;
                 // The split is capped at 2 parts, so only the first ';' separates the colour.
                 // Everything after it stays as one aspect string to be split again below.
-                var colorParts = separator[0].Split(new char[] { ';' }, 2);
+                var colorParts = parts[0].Split(new char[] { ';' }, 2);
                 colorStr = colorParts[0];
                 if (colorParts.Length > 1) {
                     aspectStr = colorParts[1];
@@ -68,7 +68,7 @@ namespace UniversalPlantViewerShared.ColorFiles
                 //If we have aspects, we read by ';', otherwise empty array
                 ParseAspects(aspectStr, new char[] { ';' }, out IList<string> filterKeys);
 
-                string conditionStr = separator[1];
+                string conditionStr = parts[1];
 
                 // A text rule gets no group, a line width factor of 0, no legend text, and is
                 // always shown in the legend.

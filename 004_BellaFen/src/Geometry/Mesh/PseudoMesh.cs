@@ -440,9 +440,9 @@ namespace BellaFen.Geometry.Mesh
             var detectedCircle = new Circle3D(Helper.Median(distances), matrix.Angles(),matrix.Translation());
             // Line along the circle normal through its centre; the clicked point is projected onto
             // it to choose where on the axis the circle sits.
-            var line3Dlol = new Line3D(detectedCircle.Translation, detectedCircle.Translation + detectedCircle.Normal);
+            var axis = new Line3D(detectedCircle.Translation, detectedCircle.Translation + detectedCircle.Normal);
 
-            return new Circle3D(detectedCircle.Radius, detectedCircle.Rotation, line3Dlol.ClosestPointOnLine(clickPoint));
+            return new Circle3D(detectedCircle.Radius, detectedCircle.Rotation, axis.ClosestPointOnLine(clickPoint));
         }
 
         /// <summary>
@@ -1001,17 +1001,17 @@ namespace BellaFen.Geometry.Mesh
                         var normal = (_verticesWithGotos[connectedPointIndex].Key - point.Key) *
                                      (_verticesWithGotos[point.Value[1]].Key - point.Key);
                         // for each of the connected vertices, their distance should be as close as possible. let's define PART_OF as allowed deviation
-                        var helloIAmFlag = true;
+                        var isCircle = true;
                         foreach (var p in point.Value)
                         {
                             
-                            var anotherPoint = _verticesWithGotos[p].Key.DistanceTo(point.Key);
+                            var neighbourDistance = _verticesWithGotos[p].Key.DistanceTo(point.Key);
                             // Each neighbour's distance may differ from the first by at most 10
                             // percent; for example 1.0 and 1.1 pass, and 1.0 and 1.2 do not.
-                            if (Math.Max(firstDistance, anotherPoint) / Math.Min(firstDistance, anotherPoint) >
+                            if (Math.Max(firstDistance, neighbourDistance) / Math.Min(firstDistance, neighbourDistance) >
                                 1+maximumLengthDeviationPart)
                             {
-                                helloIAmFlag = false;
+                                isCircle = false;
                                 break;
                             }
 
@@ -1019,18 +1019,18 @@ namespace BellaFen.Geometry.Mesh
                             if (Math.Abs((_verticesWithGotos[p].Key - point.Key).AngleTo(normal) - Helper.ToRad(90)) >
                                 normalDeviationThreshold)
                             {
-                                helloIAmFlag = false;
+                                isCircle = false;
                                 break;
                             }
                         }
                         // The centroid of the neighbours must lie within 0.5 percent of the radius
                         // from the centre vertex, so a fan that is lopsided does not count as a
                         // circle.
-                        if (helloIAmFlag && center.DistanceTo(point.Key) > maximumCentralityDeviationPart * firstDistance)
+                        if (isCircle && center.DistanceTo(point.Key) > maximumCentralityDeviationPart * firstDistance)
                         {
-                            helloIAmFlag = false;
+                            isCircle = false;
                         }
-                        if (helloIAmFlag)
+                        if (isCircle)
                         {
                             _circles.Add(new Circle3D(point.Key, normal, firstDistance));
                         }

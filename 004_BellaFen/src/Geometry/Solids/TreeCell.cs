@@ -203,8 +203,7 @@ namespace BellaFen.Geometry.Solids
                 // handles text placed there by other means.
                 if (NumericValue.IndexOf("'", StringComparison.Ordinal) == -1)
                 {
-                    double xd;
-                    string bug;
+                    double number;
 
                     switch (Quantity)
                     {
@@ -225,11 +224,10 @@ namespace BellaFen.Geometry.Solids
                             Status = "";
                             if (Helper.IsNumeric(NumericValue))
                             {
-                                xd = Helper.ToDouble(NumericValue);
+                                number = Helper.ToDouble(NumericValue);
                                 // Any nonzero number displays as True. For example, 0 gives False
                                 // and 2.5 gives True.
-                                bug = xd == 0 ? "False" : "True";
-                                displayValue = bug;
+                                displayValue = number == 0 ? "False" : "True";
                             }
                             else
                             {
@@ -250,8 +248,8 @@ namespace BellaFen.Geometry.Solids
                                 var str2 = Units.ConvertFromBase(NumericValue, Symbol);
                                 if (Helper.IsNumeric(str2))
                                 {
-                                    xd = Helper.ToDouble(str2);
-                                    displayValue = xd.ToString(NumberFormat) + Space + Symbol;
+                                    number = Helper.ToDouble(str2);
+                                    displayValue = number.ToString(NumberFormat) + Space + Symbol;
                                 }
                                 else
                                 {

@@ -48,9 +48,9 @@ namespace AlveLia.Libraries.CommandLine
         {
             _model = CreateCommandLineModel();
             // Adds an optional "log" switch unless the derived model already defines one.
-            if (_model.GetParameterInfo("log") == null)
+            if (_model.GetParameterInfo(CommandLineParamenterConstants.Log) == null)
             {
-                _model.AddParameter("log", ParameterOccurrence.Arbitrary,
+                _model.AddParameter(CommandLineParamenterConstants.Log, ParameterOccurrence.Arbitrary,
                     string.Empty, "Log file path. If not defined, log file is placed in "+Environment.GetEnvironmentVariable("TEMP"));
             }
             Initialize(args);
@@ -63,8 +63,8 @@ namespace AlveLia.Libraries.CommandLine
                 if (args != null && args.Length != 0)
                 {
                     _parameters = new CommandLineParameters(args, new CommandLineParameterParser(), _model);
-                    if (_parameters.ContainsKey("log"))
-                        LogFile = _parameters["log"];
+                    if (_parameters.ContainsKey(CommandLineParamenterConstants.Log))
+                        LogFile = _parameters[CommandLineParamenterConstants.Log];
                 }
                 else
                 {

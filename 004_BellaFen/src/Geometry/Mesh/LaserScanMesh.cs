@@ -736,7 +736,6 @@ namespace BellaFen.Geometry.Mesh
             var currentCount = TrianglesPerQuality(quality);
             var tmp = new List<string>();
 
-            var _index = index;
             for (var i = 0; i <= quality; i++)
             {
                 int mul = 4;
@@ -745,22 +744,21 @@ namespace BellaFen.Geometry.Mesh
 
                 var thisCount = currentCount / mul;
 
-                var index2 = _index / thisCount;
-                _index %= thisCount;
+                var index2 = index / thisCount;
+                index %= thisCount;
                 currentCount = thisCount;
 
                 if (i == 0)
                 {
-                    tmp.Add(((char)(index2 + 'A')).ToString() ?? "");
+                    tmp.Add(((char)(index2 + 'A')).ToString());
                 }
                 else
                 {
-                    tmp.Add(((int)(index2)).ToString());
+                    tmp.Add(index2.ToString());
                 }
             }
 
-            var result = string.Join("", tmp.ToArray());
-            return result;
+            return string.Join("", tmp.ToArray());
         }
 
         public static Triangles.TriangleData GetPermutatedTriangle(Triangles.TriangleData source) 

@@ -31,7 +31,7 @@ namespace BellaFen.Geometry.Solids
                     parameters[i] = 0.001;
                 }
                 parameters[i] = Math.Round(parameters[i], 3);
-                val = (string)(val + " " + parameters[i]);
+                val = val + " " + parameters[i];
             }
             // Number formatting follows the current culture, which may use a comma as the decimal
             // separator. This line turns those commas into dots. It also changes any comma that is
@@ -538,9 +538,9 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> value = new List<string>();
-            double length = (double)Helper.ToDouble(this.L1.NumericValue);
-            double width = (double)Helper.ToDouble(this.L2.NumericValue);
-            double height = (double)Helper.ToDouble(this.L3.NumericValue);
+            double length = Helper.ToDouble(this.L1.NumericValue);
+            double width = Helper.ToDouble(this.L2.NumericValue);
+            double height = Helper.ToDouble(this.L3.NumericValue);
             // Every body's output is wrapped in a push/pop pair, so its matrix does not affect the
             // bodies drawn after it.
             value.Add("glPushMatrix()");
@@ -600,9 +600,9 @@ namespace BellaFen.Geometry.Solids
             // same row-by-row order.
             value.Add("glMultMatrixd( { " + this.TransformationMatrix[0].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[4].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[8].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[12].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[1].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[5].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[9].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[13].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[2].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[6].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[10].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[14].ToString(CultureInfo.InvariantCulture) + "} {" + this.TransformationMatrix[3].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[7].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[11].ToString(CultureInfo.InvariantCulture) + "," + this.TransformationMatrix[15].ToString(CultureInfo.InvariantCulture) + "} )");
             value.Add("glColor4d(" + ((double)this.Color.r / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.g / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.b / 255).ToString(CultureInfo.InvariantCulture) + "," + ((double)this.Color.a / 255).ToString(CultureInfo.InvariantCulture) + ")");
-            double length = (double)Helper.ToDouble(this.L1.NumericValue);
-            double radius1 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
-            double radius2 = (double)Helper.ToDouble(this.D2.NumericValue) / 2.0;
+            double length = Helper.ToDouble(this.L1.NumericValue);
+            double radius1 = Helper.ToDouble(this.D1.NumericValue) / 2.0;
+            double radius2 = Helper.ToDouble(this.D2.NumericValue) / 2.0;
             value.Add("glBegin(5)");
             // The loop includes index == segments, so the ring returns to its start angle. Each
             // far-end vertex is taken one step ahead of its near-end partner.
@@ -664,9 +664,9 @@ namespace BellaFen.Geometry.Solids
             value.Add("glPushMatrix()");
             value.Add("glMultMatrixd({" + (Math.Round(base.TransformationMatrix[0], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[4], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[8], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[12], 4).ToString(CultureInfo.InvariantCulture))) + "}{" + Math.Round(base.TransformationMatrix[1], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[5], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[9], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[13], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[2], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[6], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[10], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[14], 4).ToString(CultureInfo.InvariantCulture)) + "}{" + Math.Round(base.TransformationMatrix[3], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[7], 4).ToString(CultureInfo.InvariantCulture) + "," + (Math.Round(base.TransformationMatrix[11], 4).ToString(CultureInfo.InvariantCulture) + "," + Math.Round(base.TransformationMatrix[15], 4).ToString(CultureInfo.InvariantCulture)) + "})");
             value.Add("glColor4d(" + (this.Color.r / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.g / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.b / 255.0).ToString(CultureInfo.InvariantCulture) + "," + (this.Color.a / 255.0).ToString(CultureInfo.InvariantCulture) + ")");
-            double length = (double)Helper.ToDouble(this.L1.NumericValue);
-            double radius1 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
-            double radius2 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
+            double length = Helper.ToDouble(this.L1.NumericValue);
+            double radius1 = Helper.ToDouble(this.D1.NumericValue) / 2.0;
+            double radius2 = Helper.ToDouble(this.D1.NumericValue) / 2.0;
             value.Add("glBegin(5)");
             for (int index = 0; index <= segments; index++)
             {
@@ -711,13 +711,13 @@ namespace BellaFen.Geometry.Solids
         public override string ToString()
         {
             List<string> value = new List<string>();
-            double angle1 = (double)Helper.ToDouble(this.A1.NumericValue);
-            double angle2 = (double)Helper.ToDouble(this.A2.NumericValue);
-            double length1 = (double)Helper.ToDouble(this.L1.NumericValue);
-            double length2 = (double)Helper.ToDouble(this.L2.NumericValue);
-            double length3 = (double)Helper.ToDouble(this.L3.NumericValue);
-            double radius1 = (double)Helper.ToDouble(this.D1.NumericValue) / 2.0;
-            double radius2 = (double)Helper.ToDouble(this.D2.NumericValue) / 2.0;
+            double angle1 = Helper.ToDouble(this.A1.NumericValue);
+            double angle2 = Helper.ToDouble(this.A2.NumericValue);
+            double length1 = Helper.ToDouble(this.L1.NumericValue);
+            double length2 = Helper.ToDouble(this.L2.NumericValue);
+            double length3 = Helper.ToDouble(this.L3.NumericValue);
+            double radius1 = Helper.ToDouble(this.D1.NumericValue) / 2.0;
+            double radius2 = Helper.ToDouble(this.D2.NumericValue) / 2.0;
             int segments = 72;
             if (Helper.ToDouble(D1.NumericValue) < .1)
                 segments = 8;

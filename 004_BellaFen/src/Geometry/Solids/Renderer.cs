@@ -80,8 +80,8 @@ namespace BellaFen.Geometry.Solids
         public void MultiplyMatrix(Vector3D rotation, ref Vector3D translation)
         {
             // Rotation comes in degrees and is converted to radians. Translation is only read.
-            var TheMatrix = new Matrix4D(rotation.X * Math.PI / 180, rotation.Y * Math.PI / 180, rotation.Z * Math.PI / 180, translation.X, translation.Y, translation.Z);
-            MultiplyMatrix(TheMatrix.OpenGlMatrix);
+            var matrix = new Matrix4D(rotation.X * Math.PI / 180, rotation.Y * Math.PI / 180, rotation.Z * Math.PI / 180, translation.X, translation.Y, translation.Z);
+            MultiplyMatrix(matrix.OpenGlMatrix);
         }
         public void Color(Color color)
         {

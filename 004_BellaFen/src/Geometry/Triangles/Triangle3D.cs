@@ -102,15 +102,14 @@ namespace BellaFen.Geometry.Triangles
                 Z = Vertex[1].Position.Z - Vertex[2].Position.Z,
             };
 
-            // Longest side is Distances[2], and the shape is flat when it equals the other two
+            // Longest side is distances[2], and the shape is flat when it equals the other two
             // summed. The gap is rounded to two places first, so sides 3, 4 and 7.004 count as
             // collinear but 7.006 does not.
-            var Distances = new List<double> { A.Magnitude, B.Magnitude, C.Magnitude };
-            Distances.Sort();
+            var distances = new List<double> { A.Magnitude, B.Magnitude, C.Magnitude };
+            distances.Sort();
 
             //side + side - hypotenuse = 0
-            bool Return = Math.Abs(Math.Round(Distances[2] - Distances[1] - Distances[0], 2)) < 9.9999999999999995E-05;
-            return Return;
+            return Math.Abs(Math.Round(distances[2] - distances[1] - distances[0], 2)) < 9.9999999999999995E-05;
         }
 
         protected virtual void Dispose(bool disposing)

@@ -30,11 +30,10 @@ namespace BellaFen.Geometry.Solids.Generation
 
             foreach (Vector2D vertex in extrudedSolidShapeDefinition.Vertices)
             {
-                var vertex2 = (Vector3D) vertex;
                 // Outline point k becomes vertex 2k at x=0 and vertex 2k+1 at x=Length. Outline X
                 // maps to Y and outline Y maps to Z.
-                outVertices.Add(new Vector3D(0.0,vertex2.X,vertex2.Y));
-                outVertices.Add(new Vector3D(extrudedSolidShapeDefinition.Length,vertex2.X,vertex2.Y));
+                outVertices.Add(new Vector3D(0.0,vertex.X,vertex.Y));
+                outVertices.Add(new Vector3D(extrudedSolidShapeDefinition.Length,vertex.X,vertex.Y));
             }
 
 

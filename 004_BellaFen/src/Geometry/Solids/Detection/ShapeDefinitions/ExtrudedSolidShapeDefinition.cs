@@ -224,7 +224,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 				{
 					// Each hole becomes a 72-gon at 5° steps. For radius 1 at (3,0), j=18 gives
 					// the point (4,0).
-					double d = (double)hole.Radius * 2.0;
+					double d = hole.Radius * 2.0;
 					double px = hole.Position.X;
 					double py = hole.Position.Y;
 					Polygon hole2 = new Polygon();
@@ -232,7 +232,7 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 					{
 						for (int j = 0; j < 72; j++)
 						{
-							hole2.Vertices.Add(new Vector2D(Math.Sin((double)j * Math.PI / 36.0) * d / 2.0 + px, Math.Cos((double)j * Math.PI / 36.0) * d / 2.0 + py));
+							hole2.Vertices.Add(new Vector2D(Math.Sin(j * Math.PI / 36.0) * d / 2.0 + px, Math.Cos(j * Math.PI / 36.0) * d / 2.0 + py));
 						}
 						polygonHoles.Add(hole2);
 					}
@@ -267,13 +267,13 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 			{
 				// The contour list includes the hole outlines, so hole walls get side quads as
 				// well.
-				Mesh2D twice = Tesselator.CreateTriangles(polygon, polygonHoles, out IList<Polygon> contour);
-				foreach (Polygon polyz in contour)
+				Mesh2D tris = Tesselator.CreateTriangles(polygon, polygonHoles, out IList<Polygon> contour);
+				foreach (Polygon contourPolygon in contour)
 				{
 					// Each contour's quads index from the vertex count already present, since
 					// contours are appended one after another.
 					int count = mesh.GetVertices(false).Count;
-					IList<Vector2D> verts = polyz.Vertices;
+					IList<Vector2D> verts = contourPolygon.Vertices;
 					for (int i = 0; i < verts.Count; i++)
 					{
 						Vector2D v0 = verts[i];
@@ -302,9 +302,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
 				// Cap vertices come after all side vertices, so triangle indices are offset by k.
 				int k = mesh.GetVertices(false).Count;
-				IList<int> t = twice.GetTriangles();
+				IList<int> t = tris.GetTriangles();
 
-				foreach (Vector2D p in twice.GetVertices())
+				foreach (Vector2D p in tris.GetVertices())
 				{
 					// Cap vertices are interleaved: the near cap at even offsets and the far cap
 					// at odd offsets.

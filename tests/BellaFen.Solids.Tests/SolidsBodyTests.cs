@@ -82,8 +82,16 @@ namespace BellaFen.Solids.Tests
             polygon.Vertices2.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
             Assert.Contains("glVertex3f(1,0,2)", polygon.ToString().Split('\n'));
             var truncated = new TruncatedRectangularPrism { L1 = new TreeCell("1"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), L4 = new TreeCell("0.5"), L5 = new TreeCell("2"), TransformationMatrix = new Matrix4D() };
-            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular, truncated })
-                Assert.All(body.ToString().Split('\n'), l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
+            var eccentric = new EccentricTransitionElement { D1 = new TreeCell("1"), L1 = new TreeCell("2"), L2 = new TreeCell("2"), L3 = new TreeCell("3"), L4 = new TreeCell("0"), L5 = new TreeCell("0"), A1 = new TreeCell("0"), A2 = new TreeCell("0"), TransformationMatrix = new Matrix4D() };
+            foreach (var body in new Body[] { transition, hexagonal, octagonal, triangular, truncated, eccentric })
+            {
+                var text = body.ToString().Split('\n');
+                Assert.All(text, l => Assert.Matches(@"^gl(PushMatrix|PopMatrix|MultMatrixd|Color4d|Begin|End|Vertex3f|Normal3)\([-0-9.,E{} ]*\)$", l));
+                Assert.Equal(text.Count(l => l.StartsWith("glBegin(")), text.Count(l => l == "glEnd()"));
+            }
+            // An isosceles profile with legs 5 and base 6 is 4 high: its apex sits at -2/3 of that.
+            var tall = new TriangularSolid { L1 = new TreeCell("5"), L2 = new TreeCell("6"), L3 = new TreeCell("2"), TransformationMatrix = new Matrix4D() };
+            Assert.Contains("glVertex3f(0,-2.66666666666667,0)", tall.ToString().Split('\n'));
         }
 
         [Fact]

@@ -86,6 +86,11 @@ namespace BellaFen.Solids.Tests
             var tv = text.GetVertices();
             var tn = text.GetNormals();
             Assert.All(Enumerable.Range(0, text.Triangles.Count / 3), i => Assert.True(Vector3D.Dot((tv[text.Triangles[3 * i + 1]] - tv[text.Triangles[3 * i]]) * (tv[text.Triangles[3 * i + 2]] - tv[text.Triangles[3 * i]]), tn[text.Triangles[3 * i]]) > 0));
+            // The text's bounds take the extrusion on X and the advance on Y, as its mesh does.
+            var textBounds = ExtrudedTextShapeDefinition.GetExtrudedTextBounds("HELLO", 0.01, 0.2);
+            var textMeshBounds = ExtrudedTextShapeDefinition.PlaceExtrudedText("HELLO", 0.01, 0.2, 0, 0, 0, 0, 0, 0, null).GetBounds(false);
+            Assert.Equal(0.01, textBounds.Max.X, 6);
+            Assert.InRange(textMeshBounds.Max.Y, 0.5, textBounds.Max.Y);
             // A polyline of two segments meshes both tubes: its triangles reach the last of its 28 vertices.
             Assert.Equal(27, new LineShapeDefinition(1, new List<Vector3D> { new Vector3D(0, 0, 0), new Vector3D(2, 0, 0), new Vector3D(2, 2, 0) }, new Vector3D(), new Vector3D()).GetMesh(10).Triangles.Max());
             // The slanted side faces of a triangular solid carry their own unit normals.
@@ -163,6 +168,12 @@ namespace BellaFen.Solids.Tests
             var body = new Box { L1 = new TreeCell("2"), L2 = new TreeCell("1"), L3 = new TreeCell("0.5"), V = new TreeCell("1"), Aspect = 3 };
             body.TransformationMatrix = new Matrix4D(new Vector3D(0, 0, Math.PI / 2), new Vector3D(1, 2, 3));
             Assert.Equal("3 PlaceBox 2 1 0.5 0 0 90 1 2 3", Lines(new BoxShapeDefinition(body)));
+            var polygon = new PolygonObject { V = new TreeCell("1"), Aspect = 2 };
+            polygon.Vertices.AddRange("0 0 0 1 0 0 0 1 0".Split(' ').Select(n => new TreeCell(n)));
+            polygon.Vertices2.AddRange("0 0 1 1 0 1 0 1 1".Split(' ').Select(n => new TreeCell(n)));
+            var polygonShape = new PolygonObjectShapeDefinition(polygon);
+            Assert.Equal("2 PlacePolygonObject 0 0 0 1 0 0 0 1 0 0 0 1 1 0 1 0 1 1", Lines(polygonShape));
+            Assert.Equal(6, polygonShape.GetMesh(10).Triangles.Count / 3);
         }
     }
 }

@@ -37,10 +37,11 @@ namespace BellaFen.Geometry.Solids
 
             var width = Helper.ToDouble(L1.NumericValue);
             var height = Helper.ToDouble(L2.NumericValue);
-            // The leading 0 factor makes x and y always 0, so the profile apex sits at the origin
-            // and both base points lie on the axis too.
-            var x = 0 * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
-            var y = 0 * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
+            // The isosceles profile has legs L1 and base L2, so its height is h = sqrt(L1² - (L2/2)²).
+            // The apex sits at -2h/3 and the base at h/3, putting the centroid on the axis, as the
+            // shape definition's mesh has it.
+            var x = -2 / 3d * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
+            var y = 1 / 3d * Math.Sin(Helper.ToRad(90) - Math.Asin(height / (2 * width))) * width;
             var points =  new List<Vector2D>();
             // The closed outline repeats the first point at the end, giving four points for three
             // corners.

@@ -573,8 +573,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
 
 		/// <summary>
 		/// Returns the box the text would take before rotation and translation: X runs from 0 to
-		/// the total advance, Y from 0 to l1, and Z covers the lowest and highest outline point
-		/// scaled by l2 / 20. Characters with no table entry are skipped and add no width.
+		/// l1, Y from 0 to the total advance, and Z covers the lowest and highest outline point
+		/// scaled by l2 / 20, as in the mesh. Characters with no table entry are skipped and add no width.
 		/// </summary>
 		public static BoundsD GetExtrudedTextBounds(string text, double l1, double l2)
 		{
@@ -613,9 +613,9 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
                 }
 			}
 
-			// The advance lies on the X axis of these bounds, while the mesh places it on local Y.
-			// With l2 = 20 and text "I", the box runs from (0, 0, 0) to (4, l1, 20).
-			bounds.SetMinMax(new Vector3D(0, 0, l2 * min / 20.0), new Vector3D(x, l1, l2 * max / 20.0));
+			// The extrusion lies on X and the advance on Y, as the mesh places them.
+			// With l2 = 20 and text "I", the box runs from (0, 0, 0) to (l1, 4, 20).
+			bounds.SetMinMax(new Vector3D(0, 0, l2 * min / 20.0), new Vector3D(l1, x, l2 * max / 20.0));
 
             return bounds;
 		}

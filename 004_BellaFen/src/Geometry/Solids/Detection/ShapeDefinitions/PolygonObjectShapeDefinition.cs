@@ -88,8 +88,8 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
         }
 
         /// <summary>
-        /// Copies only visibility, colour, name, path and aspect from the body; Vertices1 and
-        /// Vertices2 are not assigned here.
+        /// Copies visibility, colour, name, path and aspect from the body, and reads Vertices1 and
+        /// Vertices2 from its flat x,y,z lists; an incomplete trailing triple is dropped.
         /// </summary>
         public PolygonObjectShapeDefinition(BellaFen.Geometry.Solids.Body body)
         {
@@ -98,6 +98,12 @@ namespace BellaFen.Geometry.Solids.Detection.ShapeDefinitions
             this.Name = body.Name;
             this.Path = body.Path;
             this.Aspect = body.Aspect;
+            Vertices1 = new List<Vector3D>();
+            for (int i = 0; i < body.Vertices.Count / 3; i++)
+                Vertices1.Add(new Vector3D(Helper.ToDouble(body.Vertices[i * 3].NumericValue), Helper.ToDouble(body.Vertices[i * 3 + 1].NumericValue), Helper.ToDouble(body.Vertices[i * 3 + 2].NumericValue)));
+            Vertices2 = new List<Vector3D>();
+            for (int i = 0; i < body.Vertices2.Count / 3; i++)
+                Vertices2.Add(new Vector3D(Helper.ToDouble(body.Vertices2[i * 3].NumericValue), Helper.ToDouble(body.Vertices2[i * 3 + 1].NumericValue), Helper.ToDouble(body.Vertices2[i * 3 + 2].NumericValue)));
         }
 
         /// <summary>

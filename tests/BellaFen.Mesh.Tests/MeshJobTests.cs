@@ -215,6 +215,9 @@ namespace BellaFen.Mesh.Tests
             comparer.Compare();
             var merged = comparer.Meshes[0];
             Assert.InRange(merged.Triangles.Average(i => merged.GetVertices(false)[i].X), 1, 4);
+            // The merged scan keeps its normals and colours.
+            Assert.Equal(merged.GetVertices().Count, merged.GetNormals().Count);
+            Assert.Equal(merged.GetVertices().Count, merged.GetColors().Count);
         }
 
         [Fact]

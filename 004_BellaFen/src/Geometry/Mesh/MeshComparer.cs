@@ -60,8 +60,8 @@ namespace BellaFen.Geometry.Mesh
                     // half of the space between the two origins.
                     var validTrianglesB = GetValidTriangles(Meshes[k], Meshes[i], verticesB, verticesA, originA, planeCenter, planePointABNormal, true);
 
-                    Meshes[i] = new PseudoMesh(verticesA.ToList(), validTrianglesA);
-                    Meshes[k] = new PseudoMesh(verticesB.ToList(), validTrianglesB);
+                    Meshes[i] = new PseudoMesh(verticesA.ToList(), validTrianglesA, Meshes[i].GetNormals().ToList(), Meshes[i].GetColors().ToList());
+                    Meshes[k] = new PseudoMesh(verticesB.ToList(), validTrianglesB, Meshes[k].GetNormals().ToList(), Meshes[k].GetColors().ToList());
                     // New PseudoMesh instances do not carry the origin over, so it is restored
                     // here.
                     Meshes[i].Origin = originA;
@@ -84,8 +84,8 @@ namespace BellaFen.Geometry.Mesh
             var validTrianglesA = GetValidTriangles(mesh0, mesh1, verticesA, verticesB, originB, planeCenter, planePointABNormal, false);
             var validTrianglesB = GetValidTriangles(mesh1, mesh0, verticesB, verticesA, originA, planeCenter, planePointABNormal, true);
 
-            mesh0 = new PseudoMesh(verticesA.ToList(), validTrianglesA);
-            mesh1 = new PseudoMesh(verticesB.ToList(), validTrianglesB);
+            mesh0 = new PseudoMesh(verticesA.ToList(), validTrianglesA, mesh0.GetNormals().ToList(), mesh0.GetColors().ToList());
+            mesh1 = new PseudoMesh(verticesB.ToList(), validTrianglesB, mesh1.GetNormals().ToList(), mesh1.GetColors().ToList());
             mesh0.Origin = originA;
             mesh1.Origin = originB;
         }

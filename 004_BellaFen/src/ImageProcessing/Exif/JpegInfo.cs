@@ -710,7 +710,7 @@ namespace BellaFen.ImageProcessing.Exif
         /// <summary>
         /// 画像摘要作成者名（Unicode）
         /// </summary>
-        public int XpAuthor;
+        public string XpAuthor;
         /// <summary>
         /// キーワード 任意のテキスト（Unicode）
         /// </summary>
